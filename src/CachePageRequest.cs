@@ -1,0 +1,174 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using UnityEngine.UI;    //Image作用域  
+using UnityEngine.EventSystems;            //EventTrigger作用域
+
+
+public class CachePageRequest : MonoBehaviour
+{
+    private string url1;
+    /// <summary>
+    /// Position i in url and title matches CacheItem i, so a matching url at index 8 or above would
+    /// overrun the eight-slot lists.
+    /// </summary>
+    public static List<string> url = new List<string>();
+    public static List<string> title = new List<string>();
+    public static int pageNumber = 1;
+    private int weizhi;
+    private string panduan;
+    private string pecent;
+    private string speed;
+
+    private List<GameObject> cacheItemList = new List<GameObject>();
+    private List<Transform> ImgCover = new List<Transform>();
+    private List<Text> txtPercent = new List<Text>();
+    private List<Text> txtSpeed = new List<Text>();
+    private List<Transform> btnDownload = new List<Transform>();
+    private List<Transform> btnPause = new List<Transform>();
+    private List<Transform> btnPlay = new List<Transform>();
+    private List<RawImage> btnGroup = new List<RawImage>();
+    private List<EventTrigger> groupSystem = new List<EventTrigger>(); 
+    //初始化第一个缓存列表   
+    private void Awake()
+    {
+        // The hierarchy must contain Page/GridGroup/CacheItem0 to CacheItem7; a missing one throws
+        // here.
+        for (int i = 0; i < 8; i++)
+        {
+
+            GameObject temp = base.transform.Find("Page/GridGroup/CacheItem" + i).gameObject;
+            cacheItemList.Add(temp);
+        }
+
+        // All per-item lists are filled in the same order, so one index addresses the same item in
+        // each.
+        for (int i = 0; i < 8; i++)
+        {
+            groupSystem.Add(cacheItemList[i].GetComponent<EventTrigger>());
+            ImgCover.Add((cacheItemList[i].transform.FindChild("BtnGroup/ImgCover")));
+            txtPercent.Add((cacheItemList[i].transform.FindChild("BtnGroup/TxtPercent")).gameObject.GetComponent<Text>());
+            txtSpeed.Add((cacheItemList[i].transform.FindChild("BtnGroup/TxtSpeed")).gameObject.GetComponent<Text>());
+            btnDownload.Add((cacheItemList[i].transform.FindChild("BtnGroup/BtnDownload")));
+            btnPause.Add((cacheItemList[i].transform.FindChild("BtnGroup/BtnPause")));
+            btnPlay.Add((cacheItemList[i].transform.FindChild("BtnGroup/BtnPlay")));
+            btnGroup.Add((cacheItemList[i].transform.FindChild("BtnGroup")).gameObject.GetComponent<RawImage>());
+        }
+
+
+    }
+    private static Dictionary<string, int> hz; 
+    /*** 这个原生过来的 代码决定当前地址url，为哪一个ui item赋值 */
+    public void NativeRequst(string SS)
+    {
+
+        // Only acts once Awake has filled all eight slots; messages that arrive earlier are
+        // dropped, not queued.
+        if (btnGroup.Count == 8)
+        {
+
+            // Expected message shape is url, state, percent and speed joined by H_U_3D (any letter
+            // case). Fewer than four parts throws at the indexing below.
+            string[] sArray = Regex.Split(SS, "H_U_3D", RegexOptions.IgnoreCase);
+
+            url1 = sArray[0];
+            panduan = sArray[1];
+            pecent = sArray[2];
+            speed = sArray[3];
+            LogUtil.Log("++++++++++++++++++++url.Count" + url.Count);
+            // No break here, so every slot whose url equals the message's url is updated. A url
+            // found nowhere changes nothing.
+            for (int i = 0; i < url.Count; i++)
+            {
+                if (url[i] == url1)
+                {
+                    LogUtil.Log("+++++++++++++++++++++++++url[i]" + url[i]);
+                    weizhi = i;
+                    LogUtil.Log("weizhi:" + weizhi);
+                    ShuaXin1(weizhi, panduan, pecent, speed);
+                    LogUtil.Log(sArray.Length);
+                }
+            }
+        }
+
+    }
+
+    public void ShuaXin1(int weizhi, string panduan, string pecent, string speed)
+    {
+        // While AppConst.isPause is true, incoming states are discarded, so the item keeps its
+        // last shown state.
+        if (AppConst.isPause == true)
+        {
+            return;
+        }
+        // States 1 and 2 render identically. Any state outside 0 to 4 leaves the item untouched.
+        switch (panduan)
+        {
+            case "0":
+                {
+
+                    LogUtil.Log("+++++++++++++pan1");
+                    ImgCover[weizhi].gameObject.SetActive(true);
+                    txtPercent[weizhi].text = "等待下载...";
+                    txtSpeed[weizhi].text = string.Empty;
+                    LogUtil.Log("++++++++++++++++++++++++txtPercent" + txtPercent[weizhi].text);
+                    btnPlay[weizhi].gameObject.SetActive(false);
+                    btnDownload[weizhi].gameObject.SetActive(false); ;
+                    btnPause[weizhi].gameObject.SetActive(false);
+                }
+                break;
+            case "1":
+                {
+                    LogUtil.Log("+++++++++++++pan1");
+                    ImgCover[weizhi].gameObject.SetActive(true);
+                    txtPercent[weizhi].text = pecent + "%";
+                    txtSpeed[weizhi].text = speed;
+                    LogUtil.Log("++++++++++++++++++++++++txtPercent" + txtPercent[weizhi].text);
+                    btnPlay[weizhi].gameObject.SetActive(false);
+                    btnDownload[weizhi].gameObject.SetActive(true); ;
+                    btnPause[weizhi].gameObject.SetActive(false);
+                }
+                break;
+            case "2":
+                {
+                    LogUtil.Log("+++++++++++++++++++++++pan2");
+                    ImgCover[weizhi].gameObject.SetActive(true);
+                    txtPercent[weizhi].text = pecent + "%";
+                    txtSpeed[weizhi].text = speed;
+                    btnPlay[weizhi].gameObject.SetActive(false);
+                    btnDownload[weizhi].gameObject.SetActive(true); ;
+                    btnPause[weizhi].gameObject.SetActive(false);
+                }
+                break;
+            case "3":
+                {
+                    LogUtil.Log("下载完成!");
+                    // Only the finished state turns on the item's EventTrigger and the play Button
+                    // component.
+                    groupSystem[weizhi].enabled = true;
+                    btnPlay[weizhi].GetComponent<Button>().enabled = true;
+                    ImgCover[weizhi].gameObject.SetActive(false);
+                    txtPercent[weizhi].text = string.Empty;
+                    txtSpeed[weizhi].text = string.Empty;
+                    btnPlay[weizhi].gameObject.SetActive(true);
+                    btnDownload[weizhi].gameObject.SetActive(false); ;
+                    btnPause[weizhi].gameObject.SetActive(false);
+                }
+                break;
+            case "4":
+                {
+                    LogUtil.Log("暂停下载!");
+                    ImgCover[weizhi].gameObject.SetActive(true);
+                    // A paused item keeps its last percent, prefixed, and shows the pause word in
+                    // place of a speed.
+                    txtPercent[weizhi].text = "已下载：" + pecent + "%";
+                    txtSpeed[weizhi].text = "暂停";
+                    btnDownload[weizhi].gameObject.SetActive(false); ;
+                    btnPause[weizhi].gameObject.SetActive(true);
+                    btnPlay[weizhi].gameObject.SetActive(false);
+                }
+                break;
+
+        }
+    }
+}

@@ -1,0 +1,32 @@
+public class FollowMediator : PureMVC.Patterns.Mediator
+{
+	public new const string NAME = "FollowMediator";
+
+	public FollowMediator() : base (NAME)
+	{
+		var view = new FollowView();
+        ViewComponent = view;
+        view.Recenter += OnRecenterClick;
+    }
+
+    private FollowView FollowView
+    {
+        get 
+        {
+            return (FollowView)ViewComponent;
+        }
+    }
+
+    private void OnRecenterClick() 
+    {
+        var _vrModule = BaseVRModule.SetupVRModule();
+        _vrModule.Recenter();
+        // Only the key's presence is checked; any stored value suppresses the guide.
+        if(!UnityEngine.PlayerPrefs.HasKey("HasGuide"))
+        {
+            // A GuideMediator must already be registered under this name.
+            var grule = Facade.RetrieveMediator("GuideMediator") as GuideMediator;
+            grule.StartGuide();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using UnityEngine;
+using cn.sharesdk.unity3d;
+using Galrinex.VrPlayer.Model;
+using Galrinex.VrPlayer.Internal;
+
+/// <summary>
+/// Headset lens settings read from data: distortion coefficients and field of view.
+/// </summary>
+[Serializable]
+public class GlassInfo
+{
+    public string id;
+    public string name;
+    public float[] distortion;
+    public int fov;
+}
