@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using cn.sharesdk.unity3d;
 using Galrinex.VrPlayer.Model;
 using Galrinex.VrPlayer.Internal;
 

@@ -1,4 +1,5 @@
 using System;
+using Galrinex.VrPlayer.Internal;
 using UnityEngine;
 
 [Serializable]

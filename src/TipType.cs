@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of a tip dialog (TipInfo.tipType).
+/// </summary>
+public enum TipType
+{
+    Normal
+}

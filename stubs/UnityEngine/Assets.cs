@@ -1,0 +1,211 @@
+// Stand-in for the Unity engine's rendering, audio and physics objects. Nothing is drawn or played:
+// materials hold their properties, meshes hold their arrays and compute bounds, cameras and
+// renderers hold their fields, and Physics.Raycast finds nothing.
+using System.Collections.Generic;
+
+namespace UnityEngine.Rendering
+{
+    public enum ShadowCastingMode
+    {
+        Off,
+        On
+    }
+
+    public enum ReflectionProbeUsage
+    {
+        Off,
+        BlendProbes
+    }
+}
+
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        internal Texture2D() : this(2, 2)
+        {
+        }
+    }
+
+    public class Sprite : Object
+    {
+    }
+
+    public class AudioClip : Object
+    {
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+
+        public Texture mainTexture
+        {
+            get { return GetTexture("_MainTex"); }
+            set { properties["_MainTex"] = value; }
+        }
+
+        public Texture GetTexture(string name)
+        {
+            return properties.TryGetValue(name, out object v) ? v as Texture : null;
+        }
+
+        public void SetTextureScale(string name, Vector2 value)
+        {
+            properties[name + "_ST.scale"] = value;
+        }
+
+        public Vector2 GetTextureScale(string name)
+        {
+            return properties.TryGetValue(name + "_ST.scale", out object v) ? (Vector2)v : Vector2.one;
+        }
+
+        public void SetTextureOffset(string name, Vector2 value)
+        {
+            properties[name + "_ST.offset"] = value;
+        }
+
+        public Vector2 GetTextureOffset(string name)
+        {
+            return properties.TryGetValue(name + "_ST.offset", out object v) ? (Vector2)v : Vector2.zero;
+        }
+
+        public void SetVector(string name, Vector4 value)
+        {
+            properties[name] = value;
+        }
+
+        public Vector4 GetVector(string name)
+        {
+            return properties.TryGetValue(name, out object v) ? (Vector4)v : Vector4.zero;
+        }
+    }
+
+    public class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0];
+        public int[] triangles = new int[0];
+        public Vector2[] uv = new Vector2[0];
+
+        public Bounds bounds
+        {
+            get
+            {
+                if (vertices.Length == 0)
+                {
+                    return new Bounds(Vector3.zero, Vector3.zero);
+                }
+                Bounds b = new Bounds(vertices[0], Vector3.zero);
+                foreach (Vector3 v in vertices)
+                {
+                    b.Encapsulate(v);
+                }
+                return b;
+            }
+        }
+    }
+
+    public class Renderer : Component
+    {
+        Material mat;
+
+        public bool enabled = true;
+        public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
+        public bool receiveShadows = true;
+        public bool useLightProbes = true;
+        public Rendering.ReflectionProbeUsage reflectionProbeUsage = Rendering.ReflectionProbeUsage.BlendProbes;
+
+        // As in the engine, a renderer without a material is given a default one on first use.
+        public Material material
+        {
+            get
+            {
+                if (mat == null)
+                {
+                    mat = new Material { name = "Default-Material" };
+                }
+                return mat;
+            }
+            set { mat = value; }
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class MeshFilter : Component
+    {
+        Mesh m;
+
+        public Mesh mesh
+        {
+            get
+            {
+                if (m == null)
+                {
+                    m = new Mesh();
+                }
+                return m;
+            }
+            set { m = value; }
+        }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled = true;
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+    }
+
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60f;
+    }
+
+    public class Animator : Behaviour
+    {
+        public readonly List<string> triggers = new List<string>();
+
+        public void SetTrigger(string name)
+        {
+            triggers.Add(name);
+        }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public float volume = 1f;
+
+        public void PlayOneShot(AudioClip clip)
+        {
+        }
+    }
+
+    public static class Physics
+    {
+        // Colliders have no shapes here, so a ray hits nothing.
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+        {
+            hitInfo = new RaycastHit();
+            return false;
+        }
+    }
+}

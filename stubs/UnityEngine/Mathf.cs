@@ -1,0 +1,98 @@
+// Stand-in for the Unity engine's Mathf and Random: real maths, only the members the project calls.
+using System;
+
+namespace UnityEngine
+{
+    public static class Mathf
+    {
+        public const float PI = MathF.PI;
+        public const float Deg2Rad = MathF.PI / 180f;
+        public const float Rad2Deg = 180f / MathF.PI;
+
+        public static float Sin(float f) { return MathF.Sin(f); }
+        public static float Cos(float f) { return MathF.Cos(f); }
+        public static float Asin(float f) { return MathF.Asin(f); }
+        public static float Sqrt(float f) { return MathF.Sqrt(f); }
+        public static float Abs(float f) { return MathF.Abs(f); }
+
+        public static int Min(int a, int b) { return a < b ? a : b; }
+        public static float Min(float a, float b) { return a < b ? a : b; }
+        public static int Max(int a, int b) { return a > b ? a : b; }
+        public static float Max(float a, float b) { return a > b ? a : b; }
+
+        public static float Clamp(float value, float min, float max)
+        {
+            return value < min ? min : value > max ? max : value;
+        }
+
+        public static int Clamp(int value, int min, int max)
+        {
+            return value < min ? min : value > max ? max : value;
+        }
+
+        public static float Clamp01(float value)
+        {
+            return Clamp(value, 0f, 1f);
+        }
+
+        // t is clamped to [0, 1].
+        public static float Lerp(float a, float b, float t)
+        {
+            return a + (b - a) * Clamp01(t);
+        }
+
+        public static int FloorToInt(float f)
+        {
+            return (int)MathF.Floor(f);
+        }
+
+        // Halves go to the even neighbour: 0.5 -> 0, 1.5 -> 2, 2.5 -> 2.
+        public static int RoundToInt(float f)
+        {
+            return (int)MathF.Round(f, MidpointRounding.ToEven);
+        }
+
+        public static bool Approximately(float a, float b)
+        {
+            return MathF.Abs(b - a) < MathF.Max(1e-6f * MathF.Max(MathF.Abs(a), MathF.Abs(b)), float.Epsilon * 8f);
+        }
+    }
+
+    // The engine's random numbers. It starts from a fixed seed so runs repeat; InitState reseeds.
+    public static class Random
+    {
+        private static System.Random generator = new System.Random(0);
+
+        public static void InitState(int seed)
+        {
+            generator = new System.Random(seed);
+        }
+
+        // A number from 0 to 1, both ends included.
+        public static float value
+        {
+            get { return generator.Next(0, (1 << 24) + 1) / (float)(1 << 24); }
+        }
+
+        // A number from min to max, both ends included.
+        public static float Range(float min, float max)
+        {
+            return min + (max - min) * value;
+        }
+
+        // A whole number from min up to but not including max; min when they are equal. When min is
+        // above max the roles swap: from max + 1 up to min.
+        public static int Range(int min, int max)
+        {
+            if (min < max)
+            {
+                return generator.Next(min, max);
+            }
+            if (min == max)
+            {
+                return min;
+            }
+            return generator.Next(max + 1, min + 1);
+        }
+    }
+}
