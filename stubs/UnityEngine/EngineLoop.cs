@@ -24,6 +24,7 @@ namespace UnityEngine
         static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        static readonly System.Collections.Concurrent.ConcurrentQueue<Action> posted = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
         // Seconds each frame advances the clock.
         public static float FixedStep = 0.02f;
@@ -34,6 +35,10 @@ namespace UnityEngine
             Time.deltaTime = FixedStep;
             Time.time += FixedStep;
             SceneManager.LoadPending();
+            while (posted.TryDequeue(out Action action))
+            {
+                action();
+            }
             List<MonoBehaviour> live = LiveBehaviours();
             foreach (MonoBehaviour mb in live)
             {
@@ -74,6 +79,12 @@ namespace UnityEngine
             {
                 Frame();
             }
+        }
+
+        // Runs work handed over from another thread (the phone app's messages) at the next frame.
+        internal static void Post(Action action)
+        {
+            posted.Enqueue(action);
         }
 
         // Destroys every object and forgets all pending work: a fresh player, for tests.
