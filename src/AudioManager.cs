@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Galrinex.VrPlayer.Internal;
 
 public class AudioManager : Singleton<AudioManager>
 {

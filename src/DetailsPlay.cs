@@ -4,6 +4,7 @@ using Galrinex.VrPlayer;
 using Galrinex.VrPlayer.Model;
 using System;
 using Galrinex.VrPlayer.Device;
+using Galrinex.VrPlayer.Internal;
 
 /// <summary>
 /// Turns a chosen film (home list, detail page or local history) into a VideoData and opens the

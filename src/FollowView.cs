@@ -3,6 +3,7 @@ using Galrinex.VrPlayer.View.Internal;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Galrinex.VrPlayer.Internal;
 
 public class FollowView : BaseView
 {

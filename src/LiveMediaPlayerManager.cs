@@ -3,6 +3,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using RenderHeads.Media.AVProVideo;
+using Galrinex.VrPlayer.Internal;
 
 /// <summary>
 /// Owns the single AVPro MediaPlayer, routes its frames to every shown projection and raises

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using RenderHeads.Media.AVProVideo;
 using System;
+using Galrinex.VrPlayer.Internal;
 
 public class PlayerCinemaEventTriggerManager : MonoBehaviour
 {

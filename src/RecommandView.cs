@@ -3,6 +3,7 @@ using Galrinex.VrPlayer.View.Internal;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Galrinex.VrPlayer.Model;
 
 public class RecommandView : BaseView
 {

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Experimental.Networking;
 using Galrinex.VrPlayer.Device;
 using Galrinex.VrPlayer.Internal;
+using Galrinex.VrPlayer.Model;
 
 /// <summary>
 /// Tracks requests in flight: POST and GET enqueue their url on start and dequeue it once the
@@ -33,6 +34,14 @@ public class UnityHttp : INetwork
         data.Add("version", BaseDevice.GetDevice().GetAppVersion());
         data.Add("token", Utils.EncryptToken());
         UIRoot.Instance.StartCoroutine(POST(url, data, onRespond));
+    }
+
+    /// <summary>
+    /// A GET whose reply is decoded and queued as a POST's (POST with no form).
+    /// </summary>
+    public void Request(string url, System.Action<string> onRespond)
+    {
+        UIRoot.Instance.StartCoroutine(POST(url, null, onRespond));
     }
 
     public void Request(string url, System.Action<Texture2D> onRespond)
@@ -122,11 +131,11 @@ public class UnityHttp : INetwork
     {
         urlQueue.Enqueue(url);
         WWWForm form = new WWWForm();
-        foreach (KeyValuePair<string, string> post_arg in post)
+        foreach (KeyValuePair<string, string> post_arg in post ?? new Dictionary<string, string>())
         {
             form.AddField(post_arg.Key, post_arg.Value);
         }
-        WWW www = new WWW(url, form);
+        WWW www = post == null ? new WWW(url) : new WWW(url, form);
         yield return www;
         if (www.isDone)
         {

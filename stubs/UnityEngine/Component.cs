@@ -97,6 +97,11 @@ namespace UnityEngine
         {
             for (Type t = source.GetType(); t != typeof(Component); t = t.BaseType)
             {
+                if (t == typeof(MonoBehaviour))
+                {
+                    // The lifecycle state is the copy's own: it gets its Awake, OnEnable and Start.
+                    continue;
+                }
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     object value = f.GetValue(source);

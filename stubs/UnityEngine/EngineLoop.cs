@@ -97,6 +97,9 @@ namespace UnityEngine
             coroutines.Clear();
             invokes.Clear();
             pendingDestroy.Clear();
+            while (posted.TryDequeue(out Action _))
+            {
+            }
             SceneManager.Reset();
             Time.time = 0f;
             Time.frameCount = 0;

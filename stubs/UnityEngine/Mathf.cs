@@ -14,6 +14,22 @@ namespace UnityEngine
         public static float Asin(float f) { return MathF.Asin(f); }
         public static float Sqrt(float f) { return MathF.Sqrt(f); }
         public static float Abs(float f) { return MathF.Abs(f); }
+        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+
+        // The shortest signed difference between two angles in degrees, in [-180, 180].
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = (target - current) % 360f;
+            if (delta > 180f)
+            {
+                delta -= 360f;
+            }
+            else if (delta < -180f)
+            {
+                delta += 360f;
+            }
+            return delta;
+        }
 
         public static int Min(int a, int b) { return a < b ? a : b; }
         public static float Min(float a, float b) { return a < b ? a : b; }
@@ -58,15 +74,10 @@ namespace UnityEngine
         }
     }
 
-    // The engine's random numbers. It starts from a fixed seed so runs repeat; InitState reseeds.
+    // The engine's random numbers. It starts from a fixed seed so runs repeat.
     public static class Random
     {
-        private static System.Random generator = new System.Random(0);
-
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
+        private static readonly System.Random generator = new System.Random(0);
 
         // A number from 0 to 1, both ends included.
         public static float value

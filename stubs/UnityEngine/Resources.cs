@@ -1,8 +1,10 @@
 // Stand-in for the Unity engine's Resources. Assets are not shipped: a path with no file answers
 // with a blank object of the type asked for, named after its last segment (a GameObject so made is
-// a placeholder, see GameObject.cs). Loads of the same path answer the same object.
+// a placeholder, see GameObject.cs). A GameObject path with a file Resources/<path>.prefab.txt is
+// built from it (Prefab.cs). Loads of the same path answer the same object.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -32,7 +34,8 @@ namespace UnityEngine
                 string name = path.Substring(path.LastIndexOf('/') + 1);
                 if (type == typeof(GameObject))
                 {
-                    asset = new GameObject(name, true, true);
+                    string file = Prefab.FilePath(path);
+                    asset = File.Exists(file) ? Prefab.Build(file) : new GameObject(name, true, true);
                 }
                 else
                 {

@@ -127,6 +127,10 @@ namespace Galrinex.VrPlayer.Model
     [Serializable]
     public class CacheData : ServerData
     {
+        /// <summary>
+        /// Days a cached texture file stays fresh.
+        /// </summary>
+        public static int cacheDays = 7;
         public CacheModel[] data;
     }
 

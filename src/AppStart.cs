@@ -1,0 +1,41 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Galrinex.VrPlayer.Internal;
+
+/// <summary>
+/// The start: made in scene Start and kept across scenes, it creates in each scene what the scene
+/// holds that no code creates. Every scene gets its UIRoot; Start goes on to MainUI; MainUI gets
+/// the input and log handlers, made once and kept, and its first pages.
+/// </summary>
+public class AppStart : MonoBehaviour
+{
+    private void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+        SceneManager.sceneLoaded += OnSceneLoaded;
+        OnSceneLoaded(SceneManager.GetActiveScene(), LoadSceneMode.Single);
+    }
+
+    private void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
+    private void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
+    {
+        new GameObject("UIRoot").AddComponent<UIRoot>();
+        switch (scene.name)
+        {
+            case "Start":
+                SceneController.LoadScene("MainUI");
+                break;
+            case "MainUI":
+                if (FindObjectOfType(typeof(InputManager)) == null)
+                {
+                    DontDestroyOnLoad(InputManager.Instance.gameObject);
+                    DontDestroyOnLoad(new GameObject("LogOutputHandler").AddComponent<LogOutputHandler>().gameObject);
+                }
+                break;
+        }
+    }
+}
