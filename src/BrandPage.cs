@@ -5,8 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Galrinex;
 using PathologicalGames;
-using SimpleJSON;
-using UnityEngine.Video;
 using UnityEngine.Events;
 using Galrinex.VrPlayer.Model;
 using System.Diagnostics;

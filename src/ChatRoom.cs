@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Galrinex.VrPlayer.Device;
-using Google.ProtocolBuffers;
-using Com.Galrinex.Domestic.Proto.Basic;
-using Com.Galrinex.Domestic.Proto.Content;
 using UnityEngine.UI;
 
 /// <summary>

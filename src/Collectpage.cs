@@ -1,14 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GalrinexProto;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
-using GalrinexHttp;
 using Galrinex.VrPlayer.Internal;
 using Galrinex.VrPlayer.Device;
 using Galrinex.VrPlayer.Model;
-using Galrinex.VrPlayer.Player;
 using System;
 
 public class Collectpage : UIPage

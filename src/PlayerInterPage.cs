@@ -1,4 +1,3 @@
-using Assets.Scripts.VRClientRuntime;
 using Galrinex.VrPlayer.Internal;
 using UnityEngine;
 using Slider = UnityEngine.UI.Slider;

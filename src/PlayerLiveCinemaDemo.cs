@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using DG.Tweening;
-using Galrinex.Protobuf;
 using System.Collections.Generic;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Galrinex.VrPlayer;
 using Galrinex.VrPlayer.Internal;
 using Galrinex.VrPlayer.Model;
-using SimpleJson;
 using UnityEngine;
 using UnityEngine.UI;
 
