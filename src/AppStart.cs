@@ -5,7 +5,8 @@ using Galrinex.VrPlayer.Internal;
 /// <summary>
 /// The start: made in scene Start and kept across scenes, it creates in each scene what the scene
 /// holds that no code creates. Every scene gets its UIRoot; Start goes on to MainUI; MainUI gets
-/// the input and log handlers, made once and kept, and its first pages.
+/// the input and log handlers, made once and kept, and its first pages; the player scenes get
+/// their media player managers, and VRPlayer the camera that DragScreenView turns.
 /// </summary>
 public class AppStart : MonoBehaviour
 {
@@ -35,6 +36,20 @@ public class AppStart : MonoBehaviour
                     DontDestroyOnLoad(InputManager.Instance.gameObject);
                     DontDestroyOnLoad(new GameObject("LogOutputHandler").AddComponent<LogOutputHandler>().gameObject);
                 }
+                UIManager.ShowPage<FollowPage>();
+                UIManager.ShowPage<HomeMenuPage>();
+                break;
+            case "VRPlayer":
+                GameObject view = new GameObject("DragScreenView");
+                new GameObject("Main Camera", typeof(Camera)).transform.SetParent(view.transform, false);
+                view.AddComponent<DragScreenView>();
+                new GameObject("MediaPlayerManager").AddComponent<MediaPlayerManager>();
+                break;
+            case "Cinema":
+                new GameObject("MediaPlayerManager").AddComponent<MediaPlayerManager>();
+                break;
+            case "LiveCinemaDemo":
+                new GameObject("LiveMediaPlayerManager").AddComponent<LiveMediaPlayerManager>();
                 break;
         }
     }

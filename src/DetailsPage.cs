@@ -312,8 +312,7 @@ public class DetailsPage : UIPage
         LogUtil.Log("+++++++++++data.selectedUrl:" + tempdata.selectedUrl);
         string type = videoJsonData.type;
         tempdata.type = type;
-        // is_interaction comes as a value whose string form is "1" for interactive.
-        tempdata.is_interaction = videoJsonData.is_interaction.ToString().Equals("1");
+        tempdata.is_interaction = videoJsonData.is_interaction;
         tempdata.scripts = videoJsonData.scripts;
         tempdata.definition = this.SelectedDefinition;
         tempdata.targetSceneID = 1;

@@ -202,7 +202,7 @@ public class DetailsPlay
         LogUtil.Log("+++++++++++data.selectedUrl:" + data.selectedUrl);
         string type = videoJsonData.type.ToString();
         data.type = type;
-        data.is_interaction = videoJsonData.is_interaction.ToString().Equals("1");
+        data.is_interaction = videoJsonData.is_interaction;
         data.scripts = videoJsonData.scripts;
         data.definition = SelectedDefinition;
         data.targetSceneID = 1;

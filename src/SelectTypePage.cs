@@ -46,7 +46,7 @@ public class SelectTypePage : UIPage
 			{
 				go.SetActive (false);
 			}
-			Text[] text = go.GetComponentsInChildren<Text> ();
+			Text[] text = go.GetComponentsInChildren<Text> (true);
 			text [0].text = Utils.ParseVideoTypeName (item);
 		}
 	}

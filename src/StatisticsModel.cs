@@ -138,7 +138,7 @@ public class StatisticsModel
         // JsonUtility serializes only public fields, so every uploaded value must stay a public
         // field.
         string jsonStr = JsonUtility.ToJson(this);
-        LogUtil.Log("Statistic" + jsonStr);
+        LogUtil.Log("Statistics_" + jsonStr);
     }
 
     /// <summary>

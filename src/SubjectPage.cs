@@ -341,7 +341,7 @@ public class SubjectPage : UIPage
         {
             subItemList[i].Clear();
         }
-        UIManager.ClosePage<BrandPage>();
+        UIManager.ClosePage<SubjectPage>();
 
         // Forces a collection after the items are cleared and before the Start scene loads.
         GC.Collect();

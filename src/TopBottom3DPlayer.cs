@@ -45,7 +45,7 @@ public class TopBottom3DPlayer : BaseMediaPlayer
         {
             hasRatio = true;
             //renderer for left side text.
-            var ratio = CalculateRatio(new Vector2(tex.width * 0.5f, tex.height), screenSize);
+            var ratio = CalculateRatio(new Vector2(tex.width, tex.height * 0.5f), screenSize);
             scale.y *= ratio.y;
             scale.y = flip ? -scale.y : scale.y;
             leftEyeObj.transform.localScale = scale;

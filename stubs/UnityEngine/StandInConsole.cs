@@ -138,7 +138,7 @@ namespace UnityEngine
                         yield return "[InputField " + Quote(field.text) + "]";
                         break;
                     case RawImage raw:
-                        yield return "[RawImage " + (raw.texture != null ? raw.texture.name : "no texture") + "]";
+                        yield return "[RawImage " + (raw.texture == null ? "no texture" : raw.texture.name != "" ? raw.texture.name : raw.texture.width + "x" + raw.texture.height) + "]";
                         break;
                     case Image image when !image.raycastTarget:
                         yield return "[Image no raycast]";

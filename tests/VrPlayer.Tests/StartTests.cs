@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Galrinex.VrPlayer.Internal;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace VrPlayer.Tests
@@ -43,6 +44,40 @@ namespace VrPlayer.Tests
             Assert.True(loadingSeen);
             Assert.Contains("\"resources\"", reply);
             Assert.Null(Active("UIRoot/TraceRoot/LoadingPage(Clone)"));
+        }
+
+        const string Follow = "UIRoot/FollowRoot/FollowPage(Clone)/";
+        const string Hot = "UIRoot/WorldRoot/HotPage(Clone)/";
+
+        [Fact]
+        public void FirstUseWalksTheGuideThenOpensTheHotTabWithTheServersPicks()
+        {
+            Boot();
+            Assert.NotNull(Active(Follow + "Guide"));
+            Assert.Null(Active("UIRoot/WorldRoot/HomeMenu(Clone)"));
+
+            Console("click " + Follow + "BtnRecenter");
+            Assert.Null(Active(Follow + "Guide"));
+            Console("click " + Follow + "Guide1/BtnPlay");
+            Console("click " + Follow + "Guide2/BtnPlay");
+            EngineLoop.RunSeconds(1f);
+
+            Assert.True(PlayerPrefs.HasKey("FirstUseFlag"));
+            Assert.True(Active("UIRoot/WorldRoot/HomeMenu(Clone)/GridGroup/HotBtn").GetComponent<Toggle>().isOn);
+            Console("enter " + Hot + "HotItem0");
+            Assert.Equal("Alpine Dawn", Active(Hot + "HotItem0/Image/Image (1)/TxtName").GetComponent<Text>().text);
+            Assert.Equal(4, Active(Hot + "HotItem0/Img").GetComponent<RawImage>().texture.width);
+        }
+
+        [Fact]
+        public void ASecondStartSkipsTheGuide()
+        {
+            PlayerPrefs.SetInt("FirstUseFlag", 1);
+            Boot();
+            EngineLoop.RunSeconds(1f);
+
+            Assert.Null(Active(Follow + "Guide"));
+            Assert.NotNull(Active(Hot + "HotItem6"));
         }
     }
 }
