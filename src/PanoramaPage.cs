@@ -177,8 +177,9 @@ public class PanoramaPage : UIPage
     private void RequestChannelList(string channelId)
     {
         // Inside a category list, escape returns to the recommendations instead of leaving the
-        // page. The minus before the plus keeps the handler from being added twice.
+        // page. The minuses before the plus keep either handler from being added twice.
         InputManager.OnEscapeClick -= OnClickBack;
+        InputManager.OnEscapeClick -= OnClickBtnBack;
         InputManager.OnEscapeClick += OnClickBtnBack;
         if (channelId.Length < 0)
         {

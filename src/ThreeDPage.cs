@@ -217,6 +217,7 @@ public class ThreeDPage : UIPage {
         // In the channel view escape returns to the featured view instead of leaving the scene;
         // OnClickBtnBack swaps the handlers back.
         InputManager.OnEscapeClick -= OnClickBack;
+        InputManager.OnEscapeClick -= OnClickBtnBack;
         InputManager.OnEscapeClick += OnClickBtnBack;
         Singleton<NetworkManager>.Instance.Request("https://app.vrplayer.example/v1" + "/channel/3dchannel", null
         , Get3DTitleData);

@@ -54,7 +54,7 @@ namespace UnityEngine
         static void Write(object message, LogType type, string stackTrace = "")
         {
             string text = message == null ? "Null" : message.ToString();
-            Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
+            Console.WriteLine(type == LogType.Log ? text : type == LogType.Exception ? type + ": " + text + "\n" + stackTrace : type + ": " + text);
             Application.RaiseLog(text, stackTrace ?? "", type);
         }
     }

@@ -2,9 +2,11 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.Json.Nodes;
 using System.Threading;
-using Galrinex.VrPlayer.Internal;
 using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
 
 namespace VrPlayer.Tests
 {
@@ -26,15 +28,41 @@ namespace VrPlayer.Tests
                 probe.Start();
                 int port = ((IPEndPoint)probe.LocalEndpoint).Port;
                 probe.Stop();
-                string catalogue = Path.Combine(RepoRoot, "stubs", "ContentServer", "catalogue.json");
+                string catalogue = WriteCatalogue();
                 string log = Path.Combine(Path.GetTempPath(), "vrplayer-test-server.log");
                 new Thread(() => ContentServer.Program.Main(new[] { port.ToString(), catalogue, log })) { IsBackground = true }.Start();
                 server = "http://127.0.0.1:" + port;
                 Thread.Sleep(300);
             }
             Environment.SetEnvironmentVariable("VRPLAYER_SERVER", server);
-            InputManager.OnEscapeClick = null;
-            UIManager.HideAll();
+        }
+
+        /// <summary>
+        /// The sample catalogue with one more 3D channel, "Archive", long enough (85 sets, eleven
+        /// pages) to need the page-group arrows; written to a temporary folder with the media.
+        /// </summary>
+        static string WriteCatalogue()
+        {
+            string sample = Path.Combine(RepoRoot, "stubs", "ContentServer");
+            string folder = Path.Combine(Path.GetTempPath(), "vrplayer-test-catalogue");
+            Directory.CreateDirectory(Path.Combine(folder, "media"));
+            foreach (string file in Directory.GetFiles(Path.Combine(sample, "media")))
+            {
+                File.Copy(file, Path.Combine(folder, "media", Path.GetFileName(file)), true);
+            }
+            JsonObject cat = JsonNode.Parse(File.ReadAllText(Path.Combine(sample, "catalogue.json"))).AsObject();
+            JsonArray ids = new JsonArray();
+            for (int i = 1; i <= 85; i++)
+            {
+                string id = (9000 + i).ToString();
+                cat["sets"].AsArray().Add(new JsonObject { ["id"] = id, ["name"] = "Archive " + i, ["type"] = "3d",
+                    ["post_url"] = new JsonArray("http://cdn.media.example/media/poster.png"), ["videos"] = new JsonArray("2011") });
+                ids.Add(id);
+            }
+            cat["channels"]["3d"].AsArray().Add(new JsonObject { ["id"] = "29", ["name"] = "Archive", ["sets"] = ids });
+            string path = Path.Combine(folder, "catalogue.json");
+            File.WriteAllText(path, cat.ToJsonString());
+            return path;
         }
 
         static string FindRoot()
@@ -50,6 +78,35 @@ namespace VrPlayer.Tests
         protected static void Boot()
         {
             Program.Boot();
+        }
+
+        /// <summary>
+        /// A start after the first-use guide, with the home menu's last tab open.
+        /// </summary>
+        protected static void BootHome()
+        {
+            PlayerPrefs.SetInt("FirstUseFlag", 1);
+            Boot();
+            EngineLoop.RunSeconds(1f);
+        }
+
+        /// <summary>
+        /// Runs each console command as a user would, letting the requests it started come back
+        /// before the next; a command that finds nothing to act on fails the test.
+        /// </summary>
+        protected static void Do(params string[] commands)
+        {
+            foreach (string command in commands)
+            {
+                string result = Console(command);
+                Assert.False(result.Contains("not found") || result.Contains("nothing happened"), result);
+                EngineLoop.RunSeconds(1f);
+            }
+        }
+
+        protected static string TextAt(string path)
+        {
+            return Active(path).GetComponent<Text>().text;
         }
 
         protected static string Console(string command)
