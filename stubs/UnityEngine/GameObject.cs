@@ -228,6 +228,30 @@ namespace UnityEngine
                 {
                     return t.gameObject;
                 }
+                t = FindActive(go.transform, parts, 1);
+                if (t != null)
+                {
+                    return t.gameObject;
+                }
+            }
+            return null;
+        }
+
+        // The path through active objects only, whichever of same-named siblings is active (two pages
+        // built from one prefab share a name).
+        static Transform FindActive(Transform t, string[] parts, int i)
+        {
+            if (i == parts.Length)
+            {
+                return t;
+            }
+            foreach (Transform child in t.children.Where(c => c.name == parts[i] && c.gameObject.activeInHierarchy).ToArray())
+            {
+                Transform found = FindActive(child, parts, i + 1);
+                if (found != null)
+                {
+                    return found;
+                }
             }
             return null;
         }
