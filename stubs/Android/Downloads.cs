@@ -2,9 +2,12 @@
 // (VRPLAYER_DOWNLOADS, default Application.persistentDataPath + "/downloads") and reports progress to
 // the player with UnitySendMessage("CachePage", "NativeRequst", url H_U_3D state H_U_3D percent
 // H_U_3D speed); state 0 waiting, 1 connected, 2 downloading, 3 done, 4 paused (also after a failure).
+// VRPLAYER_DOWNLOAD_RATE (bytes a second of frame time; unset: as fast as the network) slows each
+// transfer to that pace on the frame clock, so progress can be followed and runs see the same steps.
 // http and https URLs go to VRPLAYER_SERVER when it is set, keeping path and query, as the engine's
 // network does.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
@@ -145,21 +148,29 @@ namespace AndroidApp
                     {
                         return;
                     }
-                    using (Stream body = await response.Content.ReadAsStreamAsync(token))
+                    long rate = long.TryParse(AppStore.Setting("VRPLAYER_DOWNLOAD_RATE", ""), out long r) && r > 0 ? r : 0;
+                    using (Stream body = rate > 0 ? new MemoryStream(await response.Content.ReadAsByteArrayAsync(token)) : await response.Content.ReadAsStreamAsync(token))
                     using (FileStream output = new FileStream(part, resumed ? FileMode.Append : FileMode.Create, FileAccess.Write))
                     {
                         byte[] buffer = new byte[81920];
-                        Stopwatch clock = Stopwatch.StartNew();
-                        long lastBytes = have;
+                        int chunk = rate > 0 ? (int)Math.Clamp(rate / 4, 1, buffer.Length) : buffer.Length;
+                        Stopwatch watch = Stopwatch.StartNew();
+                        Func<double> clock = () => rate > 0 ? Time.time : watch.Elapsed.TotalSeconds;
+                        double start = clock(), last = start;
+                        long first = have, lastBytes = have;
                         int read;
-                        while ((read = await body.ReadAsync(buffer, 0, buffer.Length, token)) > 0)
+                        while ((read = await body.ReadAsync(buffer, 0, chunk, token)) > 0)
                         {
+                            if (rate > 0)
+                            {
+                                await FrameClock.Until(start + (double)(have + read - first) / rate, token);
+                            }
                             await output.WriteAsync(buffer, 0, read, token);
                             have += read;
-                            if (clock.ElapsedMilliseconds >= 250)
+                            if (clock() - last >= 0.25)
                             {
-                                string speed = Speed((have - lastBytes) / clock.Elapsed.TotalSeconds);
-                                clock.Restart();
+                                string speed = Speed((have - lastBytes) / (clock() - last));
+                                last = clock();
                                 lastBytes = have;
                                 if (!Update(d, run, 2, have, length < 0 ? 0 : d.total, speed))
                                 {
@@ -233,12 +244,12 @@ namespace AndroidApp
             }
         }
 
-        // Shown as it is after the percent, e.g. "512KB/s" or "1.5MB/s".
+        // Shown as it is after the percent, e.g. "20B/s", "512KB/s" or "1.5MB/s".
         static string Speed(double bytesPerSecond)
         {
             return bytesPerSecond >= 1024 * 1024
                 ? (bytesPerSecond / (1024 * 1024)).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + "MB/s"
-                : ((long)(bytesPerSecond / 1024)) + "KB/s";
+                : bytesPerSecond >= 1024 ? ((long)(bytesPerSecond / 1024)) + "KB/s" : ((long)bytesPerSecond) + "B/s";
         }
 
         // A hash of the whole URL and the extension of its path, so the query never reaches the name.
@@ -262,6 +273,62 @@ namespace AndroidApp
             int rest = url.IndexOfAny(new[] { '/', '?', '#' }, scheme + 3);
             string pathAndQuery = rest < 0 ? "/" : url.Substring(rest);
             return server.TrimEnd('/') + (pathAndQuery.StartsWith("/") ? "" : "/") + pathAndQuery;
+        }
+    }
+
+    // Completes waits on the frame clock: an object kept across scenes checks them each frame, and a
+    // wait's continuation runs there, on the main thread. A fresh player (EngineLoop.Reset) drops them.
+    internal sealed class FrameClock : MonoBehaviour
+    {
+        static FrameClock instance;
+        static readonly List<KeyValuePair<double, TaskCompletionSource<bool>>> waits = new List<KeyValuePair<double, TaskCompletionSource<bool>>>();
+
+        internal static Task Until(double time, CancellationToken token)
+        {
+            TaskCompletionSource<bool> done = new TaskCompletionSource<bool>();
+            token.Register(() => done.TrySetCanceled());
+            lock (waits)
+            {
+                waits.Add(new KeyValuePair<double, TaskCompletionSource<bool>>(time, done));
+            }
+            EngineLoop.Post(() =>
+            {
+                if (instance == null)
+                {
+                    GameObject go = new GameObject("DownloadClock");
+                    DontDestroyOnLoad(go);
+                    instance = go.AddComponent<FrameClock>();
+                }
+            });
+            return done.Task;
+        }
+
+        void Update()
+        {
+            List<TaskCompletionSource<bool>> due = new List<TaskCompletionSource<bool>>();
+            lock (waits)
+            {
+                foreach (KeyValuePair<double, TaskCompletionSource<bool>> wait in waits.ToArray())
+                {
+                    if (wait.Key <= Time.time + 1e-4)
+                    {
+                        waits.Remove(wait);
+                        due.Add(wait.Value);
+                    }
+                }
+            }
+            foreach (TaskCompletionSource<bool> wait in due)
+            {
+                wait.TrySetResult(true);
+            }
+        }
+
+        void OnDestroy()
+        {
+            lock (waits)
+            {
+                waits.Clear();
+            }
         }
     }
 }
