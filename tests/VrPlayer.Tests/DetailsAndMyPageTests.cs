@@ -26,17 +26,12 @@ namespace VrPlayer.Tests
         public DetailsAndMyPageTests()
         {
             PlayerPrefs.SetInt("FirstUseFlag", 1);
-            AppConst.homeToggleIndex = 0;
-            AppConst.myToggleIndex = 0;
-            AppConst.selectedVideoData = null;
         }
 
         public override void Dispose()
         {
             Environment.SetEnvironmentVariable("VRPLAYER_DOWNLOAD_RATE", null);
             Environment.SetEnvironmentVariable("VRPLAYER_LOCAL_VIDEOS", null);
-            AppConst.homeToggleIndex = 0;
-            AppConst.myToggleIndex = 0;
             base.Dispose();
         }
 
@@ -228,7 +223,7 @@ namespace VrPlayer.Tests
         [Fact]
         public void TheDownloadsTabFollowsProgressPauseResumeAndPlaysAFinishedOne()
         {
-            Environment.SetEnvironmentVariable("VRPLAYER_DOWNLOAD_RATE", "20");
+            Environment.SetEnvironmentVariable("VRPLAYER_DOWNLOAD_RATE", "5");
             Boot();
             OpenHotDetails(0);
             Click(Details + "Details/BtnCache");
@@ -260,7 +255,7 @@ namespace VrPlayer.Tests
         [Fact]
         public void ProgressReachesTheSlotOfItsOwnDownload()
         {
-            Environment.SetEnvironmentVariable("VRPLAYER_DOWNLOAD_RATE", "20");
+            Environment.SetEnvironmentVariable("VRPLAYER_DOWNLOAD_RATE", "5");
             Boot();
             OpenHotDetails(0);
             Click(Details + "Details/BtnCache");

@@ -73,6 +73,20 @@ namespace VrPlayer.Tests
         }
 
         [Fact]
+        public void EscapeOnAPageOpenedFromTheTabGoesBackToTheTab()
+        {
+            BootHome();
+            List<string> scenes = new List<string>();
+            SceneManager.sceneLoaded += (scene, mode) => scenes.Add(scene.name);
+
+            Do("click " + Hot + "CollectBtn", "key Escape");
+
+            Assert.Empty(scenes);
+            Assert.NotNull(Active(Hot + "HotItem0"));
+            Assert.Null(Active("UIRoot/WorldRoot/PanoramaPage(Clone)"));
+        }
+
+        [Fact]
         public void EscapeGoesBackToStart()
         {
             BootHome();
@@ -178,6 +192,7 @@ namespace VrPlayer.Tests
             Do("enter " + Page + "GridGroup/ChannelItem0", "click " + Page + "GridGroup/ChannelItem0/BtnEntry");
             Assert.Null(Active(Page));
             Do("click UIRoot/WorldRoot/DetailsPage(Clone)/DetailsPage/BtnBack");
+            EngineLoop.RunSeconds(1f);
 
             Assert.True(Active(Page + "ChildGroup/ChildToggle6").GetComponent<Toggle>().isOn);
             Assert.Equal("Jungle Rain", TextAt(Page + "GridGroup/ChannelItem0/TxtName"));

@@ -78,6 +78,12 @@ namespace Galrinex.VrPlayer.Internal
 
         private static void Show(UIPage page)
         {
+            // A page shown again while it is shown is hidden first, so that each Refresh is paired
+            // with a Hide (the tab toggles of the home menu open their page twice).
+            if (page.isActive)
+            {
+                page.Hide();
+            }
             if (page.mode != UIMode.DoNothing)
             {
                 if (page.mode == UIMode.HideOther)
