@@ -49,7 +49,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+        Dictionary<string, object> properties = new Dictionary<string, object>();
 
         public Texture mainTexture
         {
@@ -91,6 +91,14 @@ namespace UnityEngine
         {
             return properties.TryGetValue(name, out object v) ? (Vector4)v : Vector4.zero;
         }
+
+        // A copy holds its own properties.
+        internal override Object CloneAsset()
+        {
+            Material copy = (Material)base.CloneAsset();
+            copy.properties = new Dictionary<string, object>(properties);
+            return copy;
+        }
     }
 
     public class Mesh : Object
@@ -120,6 +128,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material mat;
+        bool ownMaterial;
 
         public bool enabled = true;
         public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
@@ -127,7 +136,8 @@ namespace UnityEngine
         public bool useLightProbes = true;
         public Rendering.ReflectionProbeUsage reflectionProbeUsage = Rendering.ReflectionProbeUsage.BlendProbes;
 
-        // As in the engine, a renderer without a material is given a default one on first use.
+        // As in the engine, the renderer's material is its own: a material assigned to it (a shared
+        // asset) is copied on first use, and a renderer without one is given a default one.
         public Material material
         {
             get
@@ -136,9 +146,20 @@ namespace UnityEngine
                 {
                     mat = new Material { name = "Default-Material" };
                 }
+                else if (!ownMaterial)
+                {
+                    string name = mat.name + " (Instance)";
+                    mat = (Material)mat.CloneAsset();
+                    mat.name = name;
+                }
+                ownMaterial = true;
                 return mat;
             }
-            set { mat = value; }
+            set
+            {
+                mat = value;
+                ownMaterial = false;
+            }
         }
     }
 
