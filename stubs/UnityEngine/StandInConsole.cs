@@ -1,6 +1,6 @@
 // Stand-in for the player's screen and controller: each line is a command that shows the scene's UI
-// or plays the gaze pointer and the keys (show, click, enter, exit, set, key, wait, quit). The host
-// and the tests call it.
+// or plays the gaze pointer, the head and the keys (show, click, enter, exit, set, look, key, wait,
+// quit). The host and the tests call it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,7 +16,7 @@ namespace UnityEngine
 {
     public static class StandInConsole
     {
-        const string Help = "commands: show, click PATH, enter PATH, exit PATH, set PATH VALUE, key NAME, wait SECONDS, quit";
+        const string Help = "commands: show, click PATH, enter PATH, exit PATH, set PATH VALUE, look PITCH YAW, key NAME, wait SECONDS, quit";
 
         // Reads commands until the input ends or `quit`, printing each answer.
         public static void Run(TextReader input, TextWriter output)
@@ -59,6 +59,8 @@ namespace UnityEngine
                         return Pointer(rest, EventTriggerType.PointerExit, "exit");
                     case "set":
                         return Set(rest);
+                    case "look":
+                        return Look(rest);
                     case "key":
                         return Key(rest);
                     case "wait":
@@ -331,6 +333,22 @@ namespace UnityEngine
             }
             EngineLoop.Frame();
             return "set " + path + ": " + string.Join(", ", done);
+        }
+
+        // Turns the viewer's head, as the headset's sensors would: pitch (looking down is positive)
+        // and yaw in degrees; the head stays there until turned again.
+        static string Look(string rest)
+        {
+            string[] angles = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (angles.Length != 2)
+            {
+                return "usage: look PITCH YAW";
+            }
+            float pitch = float.Parse(angles[0], CultureInfo.InvariantCulture);
+            float yaw = float.Parse(angles[1], CultureInfo.InvariantCulture);
+            GvrViewer.Instance.SetHeadRotation(Quaternion.Euler(pitch, yaw, 0f));
+            EngineLoop.Frame();
+            return "looking at pitch " + angles[0] + ", yaw " + angles[1];
         }
 
         // A key press and release: down in the next frame, up in the one after.
