@@ -20,6 +20,7 @@ public class Recommend2DPage : UIPage
     private int timer = 10;
     private List<RecommendItem> ItemList = new List<RecommendItem>();
     private string encryptToken = string.Empty;
+    private Coroutine countdown;
 
     public Recommend2DPage() : base(UIType.Root2D, UIMode.DoNothing)
     {
@@ -62,14 +63,13 @@ public class Recommend2DPage : UIPage
         BaseVRModule.SetupVRModule().EnableGyro(true);
         toggleCollect.isOn = IsCollect();
         RequestRecommend2D();
-        // The coroutine runs on the shared UIRoot. Hide stops every coroutine on that object, not
-        // just this countdown.
-        Singleton<UIRoot>.Instance.StartCoroutine(CountdownTimer2D());
+        // The coroutine runs on the shared UIRoot; Hide stops only this countdown there.
+        countdown = Singleton<UIRoot>.Instance.StartCoroutine(CountdownTimer2D());
     }
     public override void Hide()
     {
         InputManager.OnEscapeClick -= OnBackClick;
-        Singleton<UIRoot>.Instance.StopAllCoroutines();
+        Singleton<UIRoot>.Instance.StopCoroutine(countdown);
         base.Hide();
     }
 

@@ -20,6 +20,7 @@ public class Recommend3DPage : UIPage
     private int timer = 10;
     private List<RecommendItem> ItemList = new List<RecommendItem>();
     string encryptToken = string.Empty;
+    Coroutine countdown;
 
     public Recommend3DPage() : base(UIType.Follow3D, UIMode.DoNothing)
     {
@@ -62,13 +63,13 @@ public class Recommend3DPage : UIPage
         MediaPlayerManager.SwitchEventSystem(false);
         BaseVRModule.SetupVRModule().EnableGyro(true);
         RequestRecommend3D();
-        Singleton<UIRoot>.Instance.StartCoroutine(CountdownTimer3D());
+        countdown = Singleton<UIRoot>.Instance.StartCoroutine(CountdownTimer3D());
     }
     public override void Hide()
     {
         InputManager.OnEscapeClick -= OnBackClick;
-        // Stops every coroutine on the shared UIRoot, including ones not started by this page.
-        Singleton<UIRoot>.Instance.StopAllCoroutines();
+        // Stops only the countdown on the shared UIRoot; requests in flight there finish.
+        Singleton<UIRoot>.Instance.StopCoroutine(countdown);
         base.Hide();
     }
     private IEnumerator CountdownTimer3D()
