@@ -95,8 +95,8 @@ public class RecommendItem
     {
         ItemData = data;
 
-        // Listeners are added without clearing first, so calling InitItem twice on one item makes
-        // a click run the request once per call.
+        // Cleared first, so an item filled again on a later showing still requests once per click.
+        btnPlay.onClick.RemoveAllListeners();
         btnPlay.onClick.AddListener(() => OnClickItem(vrMode));
 
         if (null != txtTitle)
