@@ -1,0 +1,221 @@
+using System;
+using System.IO;
+using System.Linq;
+using Galrinex.VrPlayer.Internal;
+using Mobcast.Coffee.FX;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace VrPlayer.Tests
+{
+    /// <summary>
+    /// Base of the playback tests: 3 s clips, the first-use guide already seen, and ways to start a
+    /// video as the app does.
+    /// </summary>
+    public abstract class PlaybackTest : AppTest
+    {
+        protected const string Hot = "UIRoot/WorldRoot/HotPage(Clone)/";
+        protected const string P2 = "UIRoot/Root2D/Player2DPage(Clone)/";
+        protected const string P3 = "UIRoot/FollowRoot/Player3DPage(Clone)/";
+        protected const string R2 = "UIRoot/Root2D/Recommend2DPage(Clone)/";
+        protected const string R3 = "UIRoot/FollowRoot/Recommend3DPage(Clone)/Recommend3DPanel/";
+
+        protected PlaybackTest()
+        {
+            Environment.SetEnvironmentVariable("VRPLAYER_CLIP_SECONDS", "3");
+            Environment.SetEnvironmentVariable("VRPLAYER_PLATFORM", null);
+            AppConst.isAdsFinish = false;
+            AppConst.currentTimeMs = 0;
+            AppConst.statisticsData = null;
+            GvrViewer.Instance.SetHeadRotation(Quaternion.identity);
+            PlayerPrefs.SetInt("FirstUseFlag", 1);
+        }
+
+        // The pages leave the player's static events, as a scene change makes them do.
+        public override void Dispose()
+        {
+            UIManager.HideAll();
+            base.Dispose();
+        }
+
+        /// <summary>
+        /// Plays a hot card by its play button (DetailsPlay: online, back to MainUI).
+        /// </summary>
+        protected static void PlayHot(int card)
+        {
+            Boot();
+            EngineLoop.RunSeconds(1f);
+            Console("enter " + Hot + "HotItem" + card);
+            Console("click " + Hot + "HotItem" + card + "/Image/BtnPlay");
+            Assert.True(Until(() => Clip != ""));
+        }
+
+        /// <summary>
+        /// Plays a video handed to the player as NativeItem does for a local file, or as the phone
+        /// app's launch does (targetSceneID 0): selectedVideoData, then AppManager.LoadLevel.
+        /// </summary>
+        protected static void Play(VideoData video, bool guideSeen = true)
+        {
+            if (guideSeen)
+            {
+                PlayerPrefs.SetInt("2DPlayerFirstUseFlag", 1);
+            }
+            Boot();
+            AppConst.selectedVideoData = video;
+            AppManager.LoadLevel(video.GetVideoType());
+            Assert.True(Until(() => Clip != ""));
+        }
+
+        protected static VideoData Local(string type)
+        {
+            return new VideoData { name = "clip", type = type, sd_url = "", hd_url = "/videos/clip.mp4", uhd_url = "", definition = Definition.HD, isLocal = true, targetSceneID = 1 };
+        }
+
+        /// <summary>
+        /// City Lights (set 1003) as the phone app's launch hands it over (back to Start), with or
+        /// without its panorama advert.
+        /// </summary>
+        protected static VideoData Launched(bool withAd = false)
+        {
+            const string url = "http://cdn.media.example/media/sample.mp4?v=";
+            return new VideoData
+            {
+                id = "2003", name = "City Lights", type = "vr", videoSetID = "1003", definition = Definition.HD,
+                sd_url = url + "2003&q=sd", hd_url = url + "2003&q=hd", uhd_url = url + "2003&q=uhd",
+                ad = withAd ? new Advertisement { type = "vr", resource = url + "ad9001&q=hd" } : null
+            };
+        }
+
+        protected static bool Playing()
+        {
+            return MediaPlayerManager.MediaPlayer != null && MediaPlayerManager.MediaPlayer.Control.IsPlaying();
+        }
+
+        protected static float Now
+        {
+            get { return MediaPlayerManager.MediaPlayer.Control.GetCurrentTimeMs(); }
+        }
+
+        /// <summary>
+        /// The URL of the clip on screen: the stand-in names its frame after it.
+        /// </summary>
+        protected static string Clip
+        {
+            get
+            {
+                Texture frame = MediaPlayerManager.MediaPlayer == null ? null : MediaPlayerManager.MediaPlayer.TextureProducer.GetTexture();
+                return frame == null ? "" : frame.name;
+            }
+        }
+
+        protected static bool Until(Func<bool> done, float seconds = 15f)
+        {
+            for (int i = 0; i < seconds / EngineLoop.FixedStep && !done(); i++)
+            {
+                EngineLoop.Frame();
+            }
+            return done();
+        }
+
+        protected static T Get<T>(string path) where T : Component
+        {
+            return Active(path).GetComponent<T>();
+        }
+    }
+
+    public class PlaybackTests : PlaybackTest
+    {
+        [Theory]
+        [InlineData("vr", "VRPlayer", "MediaPlayers/PanoramaPlayer", null)]
+        [InlineData("LeftRight360", "VRPlayer", "MediaPlayers/LeftRight360Player/RightEye", null)]
+        [InlineData("3dvr", "VRPlayer", "MediaPlayers/TopBottom360Player/RightEye", null)]
+        [InlineData("LeftRight180", "VRPlayer", "MediaPlayers/LeftRight180Player/RightEye", null)]
+        [InlineData("TopBottom180", "VRPlayer", "MediaPlayers/TopBottom180Player/RightEye", null)]
+        [InlineData("Common2D", "VRPlayer", "MediaPlayers/Common2DPlayer/PlayerObj", null)]
+        [InlineData("Common2D", "VRPlayer", "MediaPlayers/Common2DPlayer", "Android")]
+        [InlineData("3d", "Cinema", "CompleteCinema/RightScreen", null)]
+        [InlineData("TopBottom3D", "Cinema", "CompleteCinema/RightScreen", null)]
+        [InlineData("2d", "Cinema", "CompleteCinema/TwoDScreen", null)]
+        public void EachTypePlaysInItsSceneOnTheScreenItsPlayerBuilds(string type, string scene, string screen, string platform)
+        {
+            Environment.SetEnvironmentVariable("VRPLAYER_PLATFORM", platform);
+            Play(Local(type));
+
+            Assert.Equal(scene, SceneManager.GetActiveScene().name);
+            GameObject shown = Active(screen);
+            Assert.NotNull(shown);
+            if (scene == "VRPlayer" && shown.name != "PlayerObj")
+            {
+                Assert.NotEmpty(shown.GetComponent<MeshFilter>().mesh.vertices);
+            }
+            VideoTexture canvas = shown.name == "PlayerObj" ? shown.GetComponent<VideoTexture>() : null;
+            Material material = canvas == null ? shown.GetComponent<MeshRenderer>().material : null;
+            Func<Texture> onScreen = () => canvas != null ? canvas.mainTexture : material.mainTexture;
+            Texture frame = MediaPlayerManager.MediaPlayer.TextureProducer.GetTexture();
+            Assert.Same(frame, onScreen());
+            if (shown.name.StartsWith("Right"))
+            {
+                // Each eye samples its own half of the frame.
+                Material left = shown.transform.parent.Find(shown.name.Replace("Right", "Left")).GetComponent<MeshRenderer>().material;
+                Assert.Same(frame, left.mainTexture);
+                Assert.True(left.GetVector("_Offset") != material.GetVector("_Offset") || left.GetTextureOffset("_MainTex") != material.GetTextureOffset("_MainTex"));
+            }
+
+            if (canvas != null)
+            {
+                canvas.SetTargetTexture(null, false);
+            }
+            else
+            {
+                material.mainTexture = null;
+            }
+            EngineLoop.Frame();
+            Assert.Same(frame, onScreen());
+        }
+
+        [Fact]
+        public void AfterPlaybackTheStatisticsRecordReachesTheLogService()
+        {
+            PlayHot(0);
+            Assert.True(Until(() => Active(R3) != null));
+            string record = logs.Single(l => l.StartsWith("Log: Statistics_")).Substring("Log: ".Length);
+            string log = Path.Combine(Path.GetTempPath(), "vrplayer-test-server.log");
+
+            Assert.True(Until(() => File.ReadAllText(log).Contains("Message=" + record)));
+            Assert.Contains("\"video_id\":\"2001\"", record);
+            Assert.Contains("\"play_full\":true", record);
+            Assert.Matches("\"fps\":\"[1-9][0-9.]*\"", record);
+            Assert.Matches("\"loading_time\":\"[0-9.]+\"", record);
+        }
+
+        [Fact]
+        public void PinchingInTheVrPlayerSceneZoomsTheView()
+        {
+            PlayHot(0);
+            Camera camera = GameObject.Find("DragScreenView/Main Camera").GetComponent<Camera>();
+            float before = camera.fieldOfView;
+
+            Input.SetTouches(
+                new Touch { fingerId = 0, position = new Vector2(100f, 300f), deltaPosition = new Vector2(-20f, 0f), phase = TouchPhase.Moved },
+                new Touch { fingerId = 1, position = new Vector2(500f, 300f), deltaPosition = new Vector2(20f, 0f), phase = TouchPhase.Moved });
+            EngineLoop.Frame();
+            Input.SetTouches();
+
+            Assert.True(camera.fieldOfView < before);
+        }
+
+        [Fact]
+        public void RecenterInTheCinemaTurnsTheViewBackToTheFront()
+        {
+            Play(Local("2d"));
+            Transform head = BaseVRModule.SetupVRModule().HeadObj;
+            Console("look 0 50");
+            Assert.Equal(50f, head.eulerAngles.y, 1);
+
+            Console("click UIRoot/FollowRoot/FollowPage(Clone)/BtnRecenter");
+
+            Assert.Equal(0f, Mathf.DeltaAngle(0f, head.eulerAngles.y), 1);
+        }
+    }
+}

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace VrPlayer.Tests
+{
+    public class Player2DPageTests : PlaybackTest
+    {
+        const string Bar = P2 + "BottomBar/";
+
+        [Fact]
+        public void AnAdvertOfTheVideosTypePlaysFirstThenTheVideo()
+        {
+            Play(Launched(true));
+            Assert.Contains("v=ad9001", Clip);
+            Assert.Null(Active(P2 + "BottomBar"));
+
+            Assert.True(Until(() => Clip.Contains("v=2003&q=hd")));
+            Assert.NotNull(Active(Bar + "BtnPause"));
+        }
+
+        [Fact]
+        public void PlayPauseAndTheSeekSliderMoveTheClipAndItsTimeLabels()
+        {
+            Play(Launched());
+            Console("click " + Bar + "BtnPause");
+            Assert.False(Playing());
+
+            Console("set " + Bar + "SliderProgress 0.5");
+            EngineLoop.RunSeconds(0.1f);
+            Assert.Equal(1500f, Now, 0);
+            Assert.Equal("00:00:01", Get<Text>(Bar + "TxtCurrentTime").text);
+            Assert.Equal("00:00:03", Get<Text>(Bar + "TxtTotalTime").text);
+
+            Console("click " + Bar + "BtnPlay");
+            Assert.True(Playing());
+            Assert.NotNull(Active(Bar + "BtnPause"));
+        }
+
+        [Fact]
+        public void TheQualityDropdownReloadsTheVideoAtTheSamePosition()
+        {
+            Play(Launched());
+            EngineLoop.RunSeconds(1f);
+            float at = Now;
+
+            Console("set " + P2 + "TopBar/Bg/Definition/DropdownDefinition 0");
+
+            Assert.True(Until(() => Clip.Contains("v=2003&q=sd")));
+            Assert.InRange(Now, at, at + 100f);
+        }
+
+        [Fact]
+        public void TheProjectionDropdownSwitchesTheProjectionOfALocalVideo()
+        {
+            Play(Local("Common2D"));
+            Assert.NotNull(Active("MediaPlayers/Common2DPlayer"));
+
+            Console("set " + P2 + "TopBar/Bg/Type/DropdownVideoType 0");
+            EngineLoop.RunSeconds(0.3f);
+
+            Assert.Null(Active("MediaPlayers/Common2DPlayer"));
+            Assert.Same(MediaPlayerManager.MediaPlayer.TextureProducer.GetTexture(), Active("MediaPlayers/PanoramaPlayer").GetComponent<MeshRenderer>().material.mainTexture);
+            Assert.NotNull(Active(P2));
+        }
+
+        [Fact]
+        public void SlideStopsTheHeadFollowingTheGyroAndGyroBringsItBack()
+        {
+            Play(Launched());
+            Transform head = BaseVRModule.SetupVRModule().HeadObj;
+
+            Console("click " + Bar + "BtnSlide");
+            Console("look 0 30");
+            Assert.Equal(0f, head.eulerAngles.y, 1);
+
+            Console("click " + Bar + "BtnGyro");
+            Assert.Equal(30f, head.eulerAngles.y, 1);
+            Assert.NotNull(Active(Bar + "BtnSlide"));
+        }
+
+        [Fact]
+        public void TheHeadsetButtonGoesOnWithTheClipInThePlayer3DPage()
+        {
+            Play(Launched());
+            EngineLoop.RunSeconds(1f);
+            float at = Now;
+
+            Console("click " + Bar + "BtnDualEye");
+            EngineLoop.RunSeconds(0.5f);
+
+            Assert.Null(Active(P2));
+            Assert.NotNull(Active(P3));
+            Assert.True(BaseVRModule.SetupVRModule().IsVRMode());
+            Assert.True(Now > at + 400f);
+        }
+
+        [Fact]
+        public void TheFirstUseGuidePausesUntilItIsFinished()
+        {
+            Play(Local("Common2D"), false);
+            Assert.NotNull(Active(P2 + "GuidePage"));
+
+            Console("click " + P2 + "GuidePage/page1/btnNextStep");
+            Assert.False(Playing());
+            Console("click " + P2 + "GuidePage/page2/btnFinishGuide");
+
+            Assert.Null(Active(P2 + "GuidePage"));
+            Assert.True(Playing());
+            Assert.True(PlayerPrefs.HasKey("2DPlayerFirstUseFlag"));
+        }
+
+        [Fact]
+        public void TheBarsHideEightSecondsAfterTheyShowAndATapShowsThem()
+        {
+            Environment.SetEnvironmentVariable("VRPLAYER_CLIP_SECONDS", "20");
+            Play(Local("Common2D"));
+            CanvasGroup bottom = Get<CanvasGroup>(P2 + "BottomBar");
+            EngineLoop.RunSeconds(7f);
+            Assert.True(bottom.blocksRaycasts);
+
+            EngineLoop.RunSeconds(1.5f);
+            Assert.False(bottom.blocksRaycasts);
+            Assert.Equal(0f, bottom.alpha);
+
+            Console("click " + P2 + "BtnUISwitch");
+            Assert.True(bottom.blocksRaycasts);
+        }
+
+        [Fact]
+        public void AtTheEndOfALocalVideoThePageBacksOutToMainUi()
+        {
+            Play(Local("Common2D"));
+            bool recommended = false;
+
+            Assert.True(Until(() =>
+            {
+                recommended |= Active(R2) != null;
+                return SceneManager.GetActiveScene().name == "MainUI";
+            }));
+            Assert.False(recommended);
+        }
+
+        [Fact]
+        public void BackOnALaunchedVideoReturnsThroughStart()
+        {
+            Play(Launched());
+            List<string> scenes = new List<string>();
+            SceneManager.sceneLoaded += (scene, mode) => scenes.Add(scene.name);
+
+            Console("click " + P2 + "TopBar/BtnBack");
+
+            Assert.True(Until(() => scenes.Contains("MainUI")));
+            Assert.Equal(new[] { "Start", "MainUI" }, scenes);
+        }
+    }
+}
