@@ -292,6 +292,8 @@ namespace UnityEngine
                     ((Component)pair.Value).CopyFrom(src, map);
                 }
             }
+            // The copy starts as a root: the original's parent was copied with the transform's fields.
+            copy.transform.parentT = null;
             EngineLoop.RefreshLifecycle(copy);
             return copy;
         }
