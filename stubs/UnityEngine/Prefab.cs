@@ -2,8 +2,9 @@
 // One line per object, indented two spaces a level, in child order:
 //   Name: Component, Component(field=value, field=value), inactive
 // A Toggle joins the nearest ToggleGroup on its object or above; an EventTrigger lists its calls as
-// EventTrigger(PointerEnter=Child/Path.SetActive(true)). The objects are placeholders, so whatever
-// the file leaves out is still made blank when code looks it up.
+// EventTrigger(PointerEnter=Child/Path.SetActive(true)). A field holding an object or component
+// names a path under its own object (txtName=TxtName); a Vector2 is written (x, y). The
+// objects are placeholders, so whatever the file leaves out is still made blank when code looks it up.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,6 +29,7 @@ namespace UnityEngine
         {
             List<GameObject> open = new List<GameObject>();
             List<Toggle> toggles = new List<Toggle>();
+            List<Action> links = new List<Action>();
             GameObject root = null;
             string[] lines = File.ReadAllLines(file);
             for (int n = 0; n < lines.Length; n++)
@@ -92,7 +94,7 @@ namespace UnityEngine
                         {
                             throw new FormatException(where + "expected field=value in " + item);
                         }
-                        Assign(c, assignment.Substring(0, eq).Trim(), assignment.Substring(eq + 1).Trim(), where);
+                        Assign(c, assignment.Substring(0, eq).Trim(), assignment.Substring(eq + 1).Trim(), where, links);
                     }
                 }
             }
@@ -100,6 +102,7 @@ namespace UnityEngine
             {
                 throw new FormatException(file + ": no objects");
             }
+            links.ForEach(link => link());
             foreach (Toggle toggle in toggles.Where(t => t.group == null))
             {
                 for (Transform p = toggle.transform; p != null; p = p.parent)
@@ -114,8 +117,9 @@ namespace UnityEngine
             return root;
         }
 
-        // Sets a field or property; on an EventTrigger an event name takes a call instead.
-        static void Assign(Component c, string key, string value, string where)
+        // Sets a field or property; on an EventTrigger an event name takes a call instead. A reference
+        // to an object or component is linked once the whole file is built.
+        static void Assign(Component c, string key, string value, string where, List<Action> links)
         {
             if (c is EventTrigger trigger && Enum.TryParse(key, out EventTriggerType id))
             {
@@ -141,6 +145,24 @@ namespace UnityEngine
                 FieldInfo f = t.GetField(key, flags | BindingFlags.DeclaredOnly);
                 if ((p != null && p.CanWrite) || f != null)
                 {
+                    Type fieldType = p != null && p.CanWrite ? p.PropertyType : f.FieldType;
+                    if (typeof(GameObject).IsAssignableFrom(fieldType) || typeof(Component).IsAssignableFrom(fieldType))
+                    {
+                        links.Add(() =>
+                        {
+                            GameObject target = c.transform.Find(value).gameObject;
+                            object linked = fieldType == typeof(GameObject) ? target : (object)target.GetComponent(fieldType);
+                            if (p != null && p.CanWrite)
+                            {
+                                p.SetValue(c, linked);
+                            }
+                            else
+                            {
+                                f.SetValue(c, linked);
+                            }
+                        });
+                        return;
+                    }
                     object parsed;
                     try
                     {
@@ -179,6 +201,11 @@ namespace UnityEngine
             if (type.IsEnum)
             {
                 return Enum.Parse(type, text);
+            }
+            if (type == typeof(Vector2))
+            {
+                float[] v = text.Trim('(', ')').Split(',').Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+                return new Vector2(v[0], v[1]);
             }
             if (typeof(Object).IsAssignableFrom(type) && !typeof(GameObject).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type))
             {
