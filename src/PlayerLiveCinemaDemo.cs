@@ -219,6 +219,8 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
 
     public override void Hide()
     {
+        InputManager.OnEscapeClick -= OnBackClick;
+        LiveMediaPlayerManager.OnFinishedPlaying -= OnBackClick;
         base.Hide();
     }
 
@@ -321,9 +323,9 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
     #region 声音音量按钮按钮和滑动条改变响应事件
     void OnVolumeSliderValueChanged(float value)
     {
-        // Sets the mute state from the slider, then OnVolSwitch reads it and inverts it, so a
-        // value of 0 ends unmuted and any other value ends muted, with the icon to match.
-        LiveMediaPlayerManager.MediaPlayer.Control.MuteAudio(value == 0);
+        // Sets the opposite of the wanted mute state, then OnVolSwitch reads it and inverts it, so
+        // a value of 0 ends muted and any other value ends unmuted, with the icon to match.
+        LiveMediaPlayerManager.MediaPlayer.Control.MuteAudio(value != 0);
         OnVolSwitch();
         // The device volume gets the raw slider value, so the slider range must be what SetVolume
         // accepts.
