@@ -15,9 +15,9 @@ public class BasePlayerUIPage : UIPage
 
     public virtual void OnBackClick()
     {
-        // targetSceneID 1 goes back to MainUI with a fade through the SceneController instance.
-        // Any other value loads Start directly.
-        if (AppConst.selectedVideoData.targetSceneID == 1)
+        // targetSceneID 1, or no video played yet (a live hall), goes back to MainUI with a fade
+        // through the SceneController instance. Any other value loads Start directly.
+        if (AppConst.selectedVideoData == null || AppConst.selectedVideoData.targetSceneID == 1)
         {
             LogUtil.Log(new object[]
             {
