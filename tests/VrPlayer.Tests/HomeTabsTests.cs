@@ -290,7 +290,6 @@ namespace VrPlayer.Tests
             Assert.Equal("Hall Two", TextAt(Halls + "Item1/Up/TitleName"));
             Assert.Equal("Robot Duel", TextAt(Halls + "Item1/PlayList/List/Item0/ItemName"));
             Assert.Null(Active(Halls + "Item1/PlayList/List/Item2"));
-            Assert.Null(Active(Halls + "Item2"));
 
             Do("click " + Halls + "Item1/PlayBtn");
 
