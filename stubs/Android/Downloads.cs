@@ -130,7 +130,7 @@ namespace AndroidApp
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(part));
                 long have = File.Exists(part) ? new FileInfo(part).Length : 0;
-                HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, Redirect(d.url));
+                HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, HttpFetch.Redirect(d.url, Environment.GetEnvironmentVariable("VRPLAYER_SERVER")));
                 if (have > 0)
                 {
                     request.Headers.Range = new System.Net.Http.Headers.RangeHeaderValue(have, null);
@@ -258,21 +258,6 @@ namespace AndroidApp
             string path = Uri.TryCreate(url, UriKind.Absolute, out Uri uri) ? uri.AbsolutePath : url.Split('?', '#')[0];
             byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(url));
             return Convert.ToHexString(hash, 0, 10).ToLowerInvariant() + Path.GetExtension(path);
-        }
-
-        // The engine network's rule: everything after the host is kept as written.
-        static string Redirect(string url)
-        {
-            string server = Environment.GetEnvironmentVariable("VRPLAYER_SERVER");
-            int scheme = url.IndexOf("://", StringComparison.Ordinal);
-            string name = scheme < 0 ? string.Empty : url.Substring(0, scheme).ToLowerInvariant();
-            if (string.IsNullOrEmpty(server) || (name != "http" && name != "https"))
-            {
-                return url;
-            }
-            int rest = url.IndexOfAny(new[] { '/', '?', '#' }, scheme + 3);
-            string pathAndQuery = rest < 0 ? "/" : url.Substring(rest);
-            return server.TrimEnd('/') + (pathAndQuery.StartsWith("/") ? "" : "/") + pathAndQuery;
         }
     }
 

@@ -115,7 +115,7 @@ namespace UnityEngine
         }
 
         // Points an http or https URL at the server setting, keeping path and query.
-        static string Redirect(string url, string server)
+        internal static string Redirect(string url, string server)
         {
             int scheme = url == null ? -1 : url.IndexOf("://", StringComparison.Ordinal);
             if (string.IsNullOrEmpty(server) || scheme < 0)
