@@ -1,10 +1,12 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Galrinex.VrPlayer.Internal;
+using Galrinex.VrPlayer.Device;
 
 /// <summary>
 /// The start: made in scene Start and kept across scenes, it creates in each scene what the scene
-/// holds that no code creates. Every scene gets its UIRoot; Start goes on to MainUI; MainUI gets
+/// holds that no code creates. Every scene gets its UIRoot; Start plays the video the phone app
+/// launched the player with, if any, and otherwise goes on to MainUI; MainUI gets
 /// the input and log handlers, made once and kept, and its first pages; the player scenes get
 /// their media player managers, and VRPlayer the camera that DragScreenView turns.
 /// </summary>
@@ -28,7 +30,23 @@ public class AppStart : MonoBehaviour
         switch (scene.name)
         {
             case "Start":
-                SceneController.LoadScene("MainUI");
+                string playUrl = BaseDevice.GetDevice().GetPlayUrl();
+                if (playUrl == null)
+                {
+                    SceneController.LoadScene("MainUI");
+                    break;
+                }
+                // Built as NativeItem.OnClickPlay builds a local video, but back goes to Start.
+                AppConst.statisticsData = null;
+                VideoData videoData = new VideoData();
+                videoData.sd_url = string.Empty;
+                videoData.hd_url = playUrl;
+                videoData.uhd_url = string.Empty;
+                videoData.targetSceneID = 0;
+                videoData.definition = Definition.HD;
+                videoData.isLocal = !playUrl.Contains("://");
+                AppConst.selectedVideoData = videoData;
+                AppManager.LoadLevel(videoData.GetVideoType());
                 break;
             case "MainUI":
                 if (FindObjectOfType(typeof(InputManager)) == null)

@@ -63,6 +63,9 @@ namespace AndroidApp
         public List<Record> history = new List<Record>();
         public List<Download> downloads = new List<Download>();
 
+        // The launch's video has been handed over; not saved, so each start of the app hands it over.
+        internal bool launchTaken;
+
         string file;
 
         internal static string Setting(string name, string fallback)

@@ -2,7 +2,8 @@
 // through AndroidJavaObject. Favourites, history and downloads are kept by AppStore and Downloads;
 // local videos are the video files in VRPLAYER_LOCAL_VIDEOS (default Application.persistentDataPath
 // + "/videos"); VRPLAYER_APP_VERSION (default "1.0.0"), VRPLAYER_APP_PLATFORM (default "android") and
-// VRPLAYER_SYSTEM_VERSION (default "7.1.1") answer the app's questions. There is no microphone and no
+// VRPLAYER_SYSTEM_VERSION (default "7.1.1") answer the app's questions; VRPLAYER_PLAY_URL (a video URL
+// or a local file path) is the video the app launches the player with. There is no microphone and no
 // chat service: voice and chat answer at once through UnitySendMessage to "MsgRecevier".
 using System;
 using System.Collections.Generic;
@@ -143,6 +144,18 @@ namespace AndroidApp
                     ["imagePath"] = Poster(f)
                 }).ToList();
             return Data(items);
+        }
+
+        // The launch hands its video over once: the first call gives it, later calls give null.
+        public string getPlayUrl()
+        {
+            AppStore store = AppStore.Current;
+            lock (AppStore.Sync)
+            {
+                string url = store.launchTaken ? null : AppStore.Setting("VRPLAYER_PLAY_URL", null);
+                store.launchTaken = true;
+                return url;
+            }
         }
 
         public string getAppVersion()

@@ -35,6 +35,7 @@ namespace VrPlayer.Tests
                 Thread.Sleep(300);
             }
             Environment.SetEnvironmentVariable("VRPLAYER_SERVER", server);
+            Environment.SetEnvironmentVariable("VRPLAYER_PLAY_URL", null);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -10,6 +11,40 @@ namespace VrPlayer.Tests
     public class Player2DPageTests : PlaybackTest
     {
         const string Bar = P2 + "BottomBar/";
+
+        [Fact]
+        public void AVideoThePhoneAppLaunchesWithPlaysOnThePhonePageAndBackGoesOnToMainUi()
+        {
+            PlayerPrefs.SetInt("2DPlayerFirstUseFlag", 1);
+            Environment.SetEnvironmentVariable("VRPLAYER_PLAY_URL", "http://cdn.media.example/media/sample.mp4?v=launch");
+            Boot();
+            Assert.True(Until(() => Clip.Contains("v=launch")));
+            Assert.NotNull(Active(Bar + "BtnPause"));
+            Assert.False(BaseVRModule.SetupVRModule().IsVRMode());
+
+            Assert.True(Until(() => Active(R2) != null));
+            Console("click " + R2 + "buttonBar/btnBack");
+
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "MainUI"));
+        }
+
+        [Fact]
+        public void ALaunchedLocalFileChangesProjectionAndBacksOutToMainUiAtItsEnd()
+        {
+            PlayerPrefs.SetInt("2DPlayerFirstUseFlag", 1);
+            Environment.SetEnvironmentVariable("VRPLAYER_PLAY_URL", "/videos/launch.mp4");
+            Boot();
+            Assert.True(Until(() => Clip != ""));
+            Dropdown types = Get<Dropdown>(P2 + "TopBar/Bg/Type/DropdownVideoType");
+            Assert.Equal(new[] { "全景", "左右360", "上下360", "左右180", "上下180", "原片" }, types.options.Select(o => o.text));
+
+            Console("set " + P2 + "TopBar/Bg/Type/DropdownVideoType 5");
+            EngineLoop.RunSeconds(0.3f);
+            Assert.NotNull(Active("MediaPlayers/Common2DPlayer"));
+
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "MainUI"));
+            Assert.Null(Active(R2));
+        }
 
         [Fact]
         public void AnAdvertOfTheVideosTypePlaysFirstThenTheVideo()

@@ -98,6 +98,10 @@ namespace Galrinex.Record.Vr {
             return activity.Call<string>("getPlatform");
         }
 
+        public override string GetPlayUrl() {
+            return activity.Call<string>("getPlayUrl");
+        }
+
         public override string GetDeviceId() {
             return activity.Call<string>("getDeviceId");
         }
