@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's rendering, audio and physics objects. Nothing is drawn or played:
 // materials hold their properties, meshes hold their arrays and compute bounds, cameras and
-// renderers hold their fields, and Physics.Raycast finds nothing.
+// renderers hold their fields, and Physics.Raycast hits only what the console's gaze command names.
 using System.Collections.Generic;
 
 namespace UnityEngine.Rendering
@@ -222,11 +222,22 @@ namespace UnityEngine
 
     public static class Physics
     {
-        // Colliders have no shapes here, so a ray hits nothing.
+        // Colliders have no shapes here: what the viewer's gaze meets is set by the console's gaze
+        // command, an object and a point in its own local space. Every ray hits that while the
+        // object is active, and nothing otherwise.
+        internal static Transform gazeTarget;
+        internal static Vector3 gazePoint;
+
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
             hitInfo = new RaycastHit();
-            return false;
+            if (gazeTarget == null || !gazeTarget.gameObject.activeInHierarchy)
+            {
+                return false;
+            }
+            hitInfo.transform = gazeTarget;
+            hitInfo.point = gazeTarget.TransformPoint(gazePoint);
+            return true;
         }
     }
 }

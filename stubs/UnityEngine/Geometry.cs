@@ -76,7 +76,7 @@ namespace UnityEngine
         }
     }
 
-    // What a raycast hit. Physics here finds nothing, so it stays as the raycast left it.
+    // What a raycast hit: the console's gaze target and the world point on it.
     public struct RaycastHit
     {
         public Vector3 point { get; set; }

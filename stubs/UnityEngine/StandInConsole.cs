@@ -1,6 +1,6 @@
 // Stand-in for the player's screen and controller: each line is a command that shows the scene's UI
-// or plays the gaze pointer, the head and the keys (show, click, enter, exit, set, look, key, wait,
-// quit). The host and the tests call it.
+// or plays the gaze pointer, the head and the keys (show, click, enter, exit, set, look, gaze, key,
+// wait, quit). The host and the tests call it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,7 +16,7 @@ namespace UnityEngine
 {
     public static class StandInConsole
     {
-        const string Help = "commands: show, click PATH, enter PATH, exit PATH, set PATH VALUE, look PITCH YAW, key NAME, wait SECONDS, quit";
+        const string Help = "commands: show, click PATH, enter PATH, exit PATH, set PATH VALUE, look PITCH YAW, gaze [PATH X Y], key NAME, wait SECONDS, quit";
 
         // Reads commands until the input ends or `quit`, printing each answer.
         public static void Run(TextReader input, TextWriter output)
@@ -61,6 +61,8 @@ namespace UnityEngine
                         return Set(rest);
                     case "look":
                         return Look(rest);
+                    case "gaze":
+                        return Gaze(rest);
                     case "key":
                         return Key(rest);
                     case "wait":
@@ -349,6 +351,35 @@ namespace UnityEngine
             GvrViewer.Instance.SetHeadRotation(Quaternion.Euler(pitch, yaw, 0f));
             EngineLoop.Frame();
             return "looking at pitch " + angles[0] + ", yaw " + angles[1];
+        }
+
+        // Where the gaze ray meets the scene from now on: the object at PATH, at the point (X, Y) in
+        // its own local space; `gaze` alone ends it, and rays hit nothing again.
+        static string Gaze(string rest)
+        {
+            string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                Physics.gazeTarget = null;
+                EngineLoop.Frame();
+                return "gaze meets nothing";
+            }
+            if (words.Length < 3)
+            {
+                return "usage: gaze PATH X Y, or gaze alone to end it";
+            }
+            string path = string.Join(" ", words.Take(words.Length - 2));
+            GameObject go = Resolve(path, out string error);
+            if (go == null)
+            {
+                return error;
+            }
+            float x = float.Parse(words[words.Length - 2], CultureInfo.InvariantCulture);
+            float y = float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture);
+            Physics.gazeTarget = go.transform;
+            Physics.gazePoint = new Vector3(x, y, 0f);
+            EngineLoop.Frame();
+            return "gaze meets " + path + " at (" + words[words.Length - 2] + ", " + words[words.Length - 1] + ")";
         }
 
         // A key press and release: down in the next frame, up in the one after.

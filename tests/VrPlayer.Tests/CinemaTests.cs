@@ -71,7 +71,7 @@ namespace VrPlayer.Tests
         }
 
         [Fact]
-        public void LockingTheViewSwapsFollowForGazeUntilTheUnlockButton()
+        public void LockingTheViewSwapsFollowForGazeUntilASecondsGazeOnTheUnlockButton()
         {
             PlayConcert("30");
             Transform head = BaseVRModule.SetupVRModule().HeadObj;
@@ -84,9 +84,12 @@ namespace VrPlayer.Tests
                 Assert.NotNull(Active("UIRoot/WorldRoot/GazePage(Clone)/GazeCircle"));
                 Assert.Null(Active("UIRoot/FollowRoot/FollowPage(Clone)"));
 
-                // The gaze dwell clicks the button on a ray hit, which the stand-in never has; a
-                // console click is that same OnPointerClick.
-                Assert.StartsWith("clicked", Console("click " + Page + "BtnUnlockView"));
+                Console("gaze CompleteCinema/LeftScreen 0 0");
+                Assert.Null(Active("UIRoot/WorldRoot/GazePage(Clone)/GazeCircle"));
+                Console("gaze " + Page + "BtnUnlockView 0 0");
+                EngineLoop.RunSeconds(0.5f);
+                Assert.NotNull(Active(Page + "BtnUnlockView"));
+                EngineLoop.RunSeconds(0.6f);
                 Assert.Null(Active(Page + "BtnUnlockView"));
                 Assert.Null(Active("UIRoot/WorldRoot/GazePage(Clone)"));
                 Assert.NotNull(Active("UIRoot/FollowRoot/FollowPage(Clone)/BtnRecenter"));
@@ -96,6 +99,19 @@ namespace VrPlayer.Tests
             {
                 GvrViewer.Instance.SetHeadRotation(Quaternion.identity);
             }
+        }
+
+        [Fact]
+        public void AGazeClickOnTheSeekBarSeeksToTheGazedPoint()
+        {
+            PlayConcert("40");
+            Console("enter " + Panel + "BottomPanel/sliderVideoSeekBar");
+            Console("gaze " + Panel + "BottomPanel/sliderVideoSeekBar 200 0");
+            Assert.Equal("00:00:30", TextAt(Panel + "BottomPanel/sliderVideoSeekBar/sliderBg/currentValue"));
+
+            Console("click " + Panel + "BottomPanel/sliderVideoSeekBar");
+
+            Assert.InRange(Player.Control.GetCurrentTimeMs(), 30000f, 30100f);
         }
 
         [Fact]

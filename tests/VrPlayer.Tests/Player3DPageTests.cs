@@ -49,6 +49,27 @@ namespace VrPlayer.Tests
         }
 
         [Fact]
+        public void GazeOnTheSeekBarSeeksThereAndOnTheVolumeBarSetsTheVolumeInTenths()
+        {
+            System.Environment.SetEnvironmentVariable("VRPLAYER_CLIP_SECONDS", "40");
+            PlayHot(0);
+            Console("look 40 0");
+            Console("enter " + P3 + "OptionPanel/btnShowPanel");
+            Console("enter " + Panel + "sliderVideoSeekBar");
+            Console("gaze " + Panel + "sliderVideoSeekBar -200 0");
+            Assert.Equal("00:00:10", TextAt(Panel + "sliderVideoSeekBar/textTargetTime"));
+            Console("click " + Panel + "sliderVideoSeekBar");
+            Assert.InRange(Now, 10000f, 10100f);
+
+            Console("exit " + Panel + "sliderVideoSeekBar");
+            Console("enter " + Panel + "btnVolOn");
+            Console("enter " + Panel + "volumePanel/sliderVolBar");
+            Console("gaze " + Panel + "volumePanel/sliderVolBar 0 47");
+            Console("click " + Panel + "volumePanel/sliderVolBar");
+            Assert.Equal(0.7f, Get<Slider>(Panel + "volumePanel/sliderVolBar").value, 3);
+        }
+
+        [Fact]
         public void TheQualityPopupReloadsAtTheSamePositionWithOneQualityOn()
         {
             PlayHot(0);
