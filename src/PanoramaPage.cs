@@ -159,6 +159,7 @@ public class PanoramaPage : UIPage
     public override void Hide()
     {
         InputManager.OnEscapeClick -= this.OnClickBack;
+        InputManager.OnEscapeClick -= OnClickBtnBack;
         base.Hide();
     }
 

@@ -202,6 +202,7 @@ public class ThreeDPage : UIPage {
     public override void Hide()
     {
         InputManager.OnEscapeClick -= OnClickBack;
+        InputManager.OnEscapeClick -= OnClickBtnBack;
         base.Hide();
     }
 

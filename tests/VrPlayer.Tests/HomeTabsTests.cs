@@ -87,15 +87,18 @@ namespace VrPlayer.Tests
         }
 
         [Fact]
-        public void EscapeGoesBackToStart()
+        public void EscapeGoesBackToStartAlsoAfterAChannelViewWasLeftByAnotherTab()
         {
             BootHome();
             List<string> scenes = new List<string>();
             SceneManager.sceneLoaded += (scene, mode) => scenes.Add(scene.name);
 
             Do("key Escape");
-
             Assert.Equal(new[] { "Start", "MainUI" }, scenes);
+
+            Do("click UIRoot/WorldRoot/HomeMenu(Clone)/GridGroup/LatestBtn", "click UIRoot/WorldRoot/ThreeDPage/PanoramaPage/PanHotGroup/AllBtn");
+            Do("click UIRoot/WorldRoot/HomeMenu(Clone)/GridGroupSmall/HotBtn", "key Escape", "key Escape");
+            Assert.Equal(new[] { "Start", "MainUI", "Start", "MainUI", "Start", "MainUI" }, scenes);
         }
     }
 
