@@ -172,6 +172,7 @@ public class RecommendItem
         // non-null before any response comes in.
         tmpData.targetSceneID = AppConst.selectedVideoData.targetSceneID;
         AppConst.selectedVideoData = tmpData;
+        AppConst.statisticsData = new StatisticsModel(tmpData);
 
         // at last 
         UIManager.ClosePage<Recommend3DPage>();
@@ -185,6 +186,7 @@ public class RecommendItem
         tmpData.videoSetID = videoSetID;
         tmpData.targetSceneID = AppConst.selectedVideoData.targetSceneID;
         AppConst.selectedVideoData = tmpData;
+        AppConst.statisticsData = new StatisticsModel(tmpData);
 
         UIManager.ClosePage<Recommend2DPage>();
         UIManager.ShowPage<Player2DPage>();

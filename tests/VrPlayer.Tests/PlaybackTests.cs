@@ -187,6 +187,10 @@ namespace VrPlayer.Tests
             Assert.Contains("\"play_full\":true", record);
             Assert.Matches("\"fps\":\"[1-9][0-9.]*\"", record);
             Assert.Matches("\"loading_time\":\"[0-9.]+\"", record);
+
+            // The countdown plays the first related video, whose own record follows.
+            Assert.True(Until(() => logs.Count(l => l.StartsWith("Log: Statistics_")) == 2, 25f));
+            Assert.Contains("\"video_id\":\"2002\"", logs.Last(l => l.StartsWith("Log: Statistics_")));
         }
 
         [Fact]
