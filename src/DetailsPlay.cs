@@ -213,6 +213,7 @@ public class DetailsPlay
         data.videoSetID = detailData.vSetId;
         data.imgURL = detailData.imgURL;
         data.info = detailData.info;
+        data.id = detailData.videoId;
         data.scripts = videoJsonData.scripts;
         data.ad = videoJsonData.ad;
         // The statistics and the selected video are handed to the next scene through static fields

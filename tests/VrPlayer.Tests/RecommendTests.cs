@@ -52,7 +52,7 @@ namespace VrPlayer.Tests
         }
 
         [Fact]
-        public void TheFavouriteToggleAddsAndRemovesTheVideo()
+        public void TheFavouriteToggleAddsAndRemovesTheVideoAndTheFavouritePlays()
         {
             PlayHot(0);
             Assert.True(Until(() => Active(R3) != null));
@@ -61,6 +61,17 @@ namespace VrPlayer.Tests
             Assert.True(BaseDevice.GetDevice().IsCollected("1001"));
             Console("click " + R3 + "buttonBar/btnCollect");
             Assert.False(BaseDevice.GetDevice().IsCollected("1001"));
+
+            // Made again and played from the favourites page.
+            const string Entry = "UIRoot/WorldRoot/PanoramaPage(Clone)/PanoramaPage/GridGroup/ChannelItem0";
+            Console("click " + R3 + "buttonBar/btnCollect");
+            Console("click " + R3 + "buttonBar/btnBack");
+            Assert.True(Until(() => Active(Hot + "CollectBtn") != null));
+            Console("click " + Hot + "CollectBtn");
+            EngineLoop.RunSeconds(1f);
+            Console("enter " + Entry);
+            Console("click " + Entry + "/BtnPlay");
+            Assert.True(Until(() => Clip.Contains("v=2001")));
         }
 
         [Fact]
