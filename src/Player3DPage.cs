@@ -725,6 +725,11 @@ public class Player3DPage : BasePlayerUIPage
             return;
         }
 
+        // Each quality is offered only when the video shown now has its link.
+        toggleSd.gameObject.SetActive(!string.IsNullOrEmpty(AppConst.selectedVideoData.sd_url));
+        toggleHd.gameObject.SetActive(!string.IsNullOrEmpty(AppConst.selectedVideoData.hd_url));
+        toggleUhd.gameObject.SetActive(!string.IsNullOrEmpty(AppConst.selectedVideoData.uhd_url));
+
         switch (AppConst.selectedVideoData.definition)
         {
             case Definition.SD:

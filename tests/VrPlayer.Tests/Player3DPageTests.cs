@@ -89,7 +89,7 @@ namespace VrPlayer.Tests
         }
 
         [Fact]
-        public void AQualityWithoutALinkHasNoToggle()
+        public void AQualityWithoutALinkHasNoToggleUntilAVideoWithItPlays()
         {
             VideoData video = Launched();
             video.uhd_url = "";
@@ -99,6 +99,12 @@ namespace VrPlayer.Tests
             Transform popup = Active(P3 + "FunctionPanel").transform.Find("definitionPopPanel");
             Assert.True(popup.Find("toggleSd").gameObject.activeSelf);
             Assert.False(popup.Find("toggleUhd").gameObject.activeSelf);
+
+            // A recommended video with all three links, played in the same page, offers all three.
+            Assert.True(Until(() => Active(R3) != null));
+            Console("click " + R3 + "ContentLayout/RecommendItem0/imgVideoCover");
+            Assert.True(Until(() => Clip.Contains("v=2001")));
+            Assert.True(popup.Find("toggleUhd").gameObject.activeSelf);
         }
 
         [Fact]
