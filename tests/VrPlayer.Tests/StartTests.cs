@@ -25,23 +25,36 @@ namespace VrPlayer.Tests
         }
 
         [Fact]
-        public void ARequestInFlightShowsLoadingUntilItsReplyArrives()
+        public void ARequestInFlightShowsTheLoadingTipsUntilItsReplyArrives()
         {
             Boot();
             NetworkManager network = NetworkManager.Instance;
             EngineLoop.RunSeconds(1f);
             string reply = null;
-            network.Request("https://app.vrvideo.example/v1/recommend/unity-index", null, text => reply = text);
+            System.Environment.SetEnvironmentVariable("VRPLAYER_LATENCY", "1.2");
+            try
+            {
+                network.Request("https://app.vrvideo.example/v1/recommend/unity-index", null, text => reply = text);
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("VRPLAYER_LATENCY", null);
+            }
 
-            bool loadingSeen = false;
+            HashSet<string> tips = new HashSet<string>();
             for (int i = 0; i < 100 && reply == null; i++)
             {
                 EngineLoop.Frame();
-                loadingSeen |= Active("UIRoot/TraceRoot/LoadingPage(Clone)") != null;
+                GameObject tip = Active("UIRoot/TraceRoot/LoadingPage(Clone)/Panel/TxtLoadingTip");
+                if (tip != null)
+                {
+                    tips.Add(tip.GetComponent<Text>().text);
+                }
             }
             EngineLoop.RunSeconds(0.5f);
 
-            Assert.True(loadingSeen);
+            Assert.Contains("玩命加载中，请稍后.", tips);
+            Assert.Contains("玩命加载中，请稍后..", tips);
             Assert.Contains("\"resources\"", reply);
             Assert.Null(Active("UIRoot/TraceRoot/LoadingPage(Clone)"));
         }
