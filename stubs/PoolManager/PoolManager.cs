@@ -1,5 +1,5 @@
-// Stand-in for PathologicalGames' PoolManager: the pools by name. In Unity a pool is a component
-// placed in the scene; here a pool is made on its first lookup.
+// Stand-in for PathologicalGames' PoolManager: the pools by name. A pool is a SpawnPool component
+// placed in a scene or prefab, which registers itself when it wakes.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,21 +14,15 @@ namespace PathologicalGames
     {
         readonly Dictionary<string, SpawnPool> pools = new Dictionary<string, SpawnPool>();
 
-        // The pool of that name. When there is none yet (or its scene was unloaded), a SpawnPool is
-        // added to a new GameObject named after the pool.
+        // A pool registers itself here by its name when it wakes.
+        internal void Add(SpawnPool pool)
+        {
+            pools[pool.poolName] = pool;
+        }
+
         public SpawnPool this[string poolName]
         {
-            get
-            {
-                SpawnPool pool;
-                if (!pools.TryGetValue(poolName, out pool) || pool == null)
-                {
-                    pool = new GameObject(poolName).AddComponent<SpawnPool>();
-                    pool.poolName = poolName;
-                    pools[poolName] = pool;
-                }
-                return pool;
-            }
+            get { return pools[poolName]; }
         }
     }
 }

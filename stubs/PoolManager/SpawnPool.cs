@@ -7,9 +7,14 @@ namespace PathologicalGames
 {
     public class SpawnPool : MonoBehaviour
     {
-        internal string poolName;
+        public string poolName;
 
         readonly List<PrefabPool> prefabPools = new List<PrefabPool>();
+
+        void Awake()
+        {
+            PoolManager.Pools.Add(this);
+        }
 
         // Adds the prefab's pool and makes its preloaded instances, despawned.
         public void CreatePrefabPool(PrefabPool prefabPool)

@@ -100,7 +100,7 @@ namespace VrPlayer.Tests
         }
 
         [Fact]
-        public void TheHallListShowsSixRowsAndScrollingRecyclesThemIntoTheNextOnes()
+        public void TheHallListShowsSixRowsScrollingRecyclesThemAndHidingTheListHidesThem()
         {
             EnterHallOne();
             Console("click " + Axis + "FunctionPanel/btnShowCinemaList");
@@ -117,7 +117,10 @@ namespace VrPlayer.Tests
             Assert.Equal("LiveCinema08", last.name);
             Assert.Equal("影厅 NO.8", last.txtCinemaName.text);
             Assert.Equal(-8 * scroller.CellHeight, last.transform.localPosition.y);
-            Assert.Equal(6, last.transform.parent.childCount);
+            Assert.Same(scroller.Container, last.transform.parent);
+
+            Console("click " + Axis + "FunctionPanel/btnShowCinemaList");
+            Assert.False(last.gameObject.activeInHierarchy);
         }
 
         [Fact]
