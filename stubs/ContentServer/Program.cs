@@ -438,7 +438,17 @@ namespace ContentServer
                 case ".txt": type = "text/plain; charset=utf-8"; break;
                 default: type = "application/octet-stream"; break;
             }
-            Send(ctx, 200, type, File.ReadAllBytes(full));
+            byte[] bytes = File.ReadAllBytes(full);
+            // "Range: bytes=N-" (a resumed download) gets the rest of the file from byte N.
+            string range = ctx.Request.Headers["Range"];
+            if (range != null && range.StartsWith("bytes=") && range.EndsWith("-")
+                && long.TryParse(range.Substring(6, range.Length - 7), out long from) && from < bytes.Length)
+            {
+                ctx.Response.AddHeader("Content-Range", "bytes " + from + "-" + (bytes.Length - 1) + "/" + bytes.Length);
+                Send(ctx, 206, type, bytes.Skip((int)from).ToArray());
+                return;
+            }
+            Send(ctx, 200, type, bytes);
         }
     }
 }

@@ -221,7 +221,7 @@ namespace VrPlayer.Tests
         }
 
         [Fact]
-        public void TheDownloadsTabFollowsProgressPauseResumeAndPlaysAFinishedOne()
+        public void TheDownloadsTabFollowsProgressPauseResumeFromThePausedPartAndPlaysAFinishedOne()
         {
             Environment.SetEnvironmentVariable("VRPLAYER_DOWNLOAD_RATE", "5");
             Boot();
@@ -236,6 +236,7 @@ namespace VrPlayer.Tests
             Click(Cache0 + "BtnDownload");
             EngineLoop.RunSeconds(0.1f);
             Assert.StartsWith("已下载：", Text(Cache0 + "TxtPercent"));
+            int paused = int.Parse(Text(Cache0 + "TxtPercent").Substring("已下载：".Length).TrimEnd('%'));
             Assert.Equal("暂停", Text(Cache0 + "TxtSpeed"));
             Assert.Null(Active(Cache0 + "BtnDownload"));
 
@@ -243,6 +244,8 @@ namespace VrPlayer.Tests
             EngineLoop.RunSeconds(0.1f);
             // Resumed: waiting, or already under way again when the server answered at once.
             Assert.Matches("^(等待下载\\.\\.\\.|[0-9]+%)$", Text(Cache0 + "TxtPercent"));
+            RunUntil(() => Text(Cache0 + "TxtPercent").EndsWith("%"));
+            Assert.True(int.Parse(Text(Cache0 + "TxtPercent").TrimEnd('%')) >= paused);
             RunUntil(() => Active(Cache0 + "BtnPlay") != null);
             Assert.Equal("", Text(Cache0 + "TxtPercent"));
 
