@@ -221,10 +221,9 @@ namespace AndroidApp
             UnityPlayer.UnitySendMessage(Receiver, "OnExitRoom", ChatUser());
         }
 
+        // The room holds only the sender, so nobody receives the message.
         public void sendChatMsg(string roomId, string msg)
         {
-            string chatMsg = JsonSerializer.Serialize(new Dictionary<string, string> { ["senderId"] = ChatUser(), ["message"] = msg }, AppStore.Json);
-            UnityPlayer.UnitySendMessage(Receiver, "OnMsgRecevied", chatMsg);
         }
 
         string ChatUser()

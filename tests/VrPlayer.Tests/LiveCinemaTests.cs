@@ -124,7 +124,7 @@ namespace VrPlayer.Tests
         }
 
         [Fact]
-        public void ChatEventsFromThePhoneAppReachTheHandlerOfTheirNameAndListTheMessages()
+        public void ChatEventsFromThePhoneAppReachTheHandlerOfTheirNameAndNoneEchoesTheSendersMessage()
         {
             Boot();
             MsgRecevier.Instance.Register(OnJoinRoom);
@@ -137,10 +137,11 @@ namespace VrPlayer.Tests
             device.StartTalk();
             EngineLoop.Frame();
 
-            Assert.Equal(new[] { "OnJoinRoom 1111", "OnMsgRecevied 1111 hello", "OnVioceError MSP_ERROR_NO_DATA" }, chat);
+            // The room holds only this user: the message sent comes back to nobody.
+            Assert.Equal(new[] { "OnJoinRoom 1111", "OnVioceError MSP_ERROR_NO_DATA" }, chat);
             Transform item = ShowMsg.Instance.transform.GetChild(0);
             Assert.Equal("1111", item.Find("TxtSender").GetComponent<Text>().text);
-            Assert.Equal("hello", item.Find("TxtMsg").GetComponent<Text>().text);
+            Assert.Equal("加入房间", item.Find("TxtMsg").GetComponent<Text>().text);
             ShowMsg.Instance.ClearItems();
             EngineLoop.Frame();
             Assert.Equal(0, ShowMsg.Instance.transform.childCount);
@@ -149,13 +150,12 @@ namespace VrPlayer.Tests
         void OnJoinRoom(string msg)
         {
             chat.Add("OnJoinRoom " + msg);
+            ShowMsg.Instance.CreateItem(msg, "加入房间");
         }
 
         void OnMsgRecevied(string msg)
         {
-            ChatMsg message = JsonUtility.FromJson<ChatMsg>(msg);
-            chat.Add("OnMsgRecevied " + message.senderId + " " + message.message);
-            ShowMsg.Instance.CreateItem(message.senderId, message.message);
+            chat.Add("OnMsgRecevied " + msg);
         }
 
         void OnVioceError(string msg)
