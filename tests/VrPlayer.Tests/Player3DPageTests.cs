@@ -102,7 +102,7 @@ namespace VrPlayer.Tests
 
             // A recommended video with all three links, played in the same page, offers all three.
             Assert.True(Until(() => Active(R3) != null));
-            Console("click " + R3 + "ContentLayout/RecommendItem0/imgVideoCover");
+            Console("click " + R3 + "ContentLayout/RecommendItem0/imgVideoCover/Image");
             Assert.True(Until(() => Clip.Contains("v=2001")));
             Assert.True(popup.Find("toggleUhd").gameObject.activeSelf);
         }
