@@ -8,7 +8,8 @@ using Galrinex.VrPlayer.Device;
 /// holds that no code creates. Every scene gets its UIRoot; Start plays the video the phone app
 /// launched the player with, if any, and otherwise goes on to MainUI; MainUI gets
 /// the input and log handlers, made once and kept, and its first pages; the player scenes get
-/// their media player managers, and VRPlayer the camera that DragScreenView turns.
+/// their media player managers, and VRPlayer the DragScreenView on the headset rig. The rig faces
+/// forward with its camera unzoomed in each new scene.
 /// </summary>
 public class AppStart : MonoBehaviour
 {
@@ -27,6 +28,9 @@ public class AppStart : MonoBehaviour
     private void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
     {
         new GameObject("UIRoot").AddComponent<UIRoot>();
+        BaseVRModule rig = BaseVRModule.SetupVRModule();
+        rig.transform.rotation = Quaternion.identity;
+        rig.HeadObj.GetComponent<Camera>().fieldOfView = 60f;
         switch (scene.name)
         {
             case "Start":
@@ -58,9 +62,12 @@ public class AppStart : MonoBehaviour
                 UIManager.ShowPage<HomeMenuPage>();
                 break;
             case "VRPlayer":
-                GameObject view = new GameObject("DragScreenView");
-                new GameObject("Main Camera", typeof(Camera)).transform.SetParent(view.transform, false);
-                view.AddComponent<DragScreenView>();
+                DragScreenView view = rig.GetComponent<DragScreenView>();
+                if (view == null)
+                {
+                    view = rig.gameObject.AddComponent<DragScreenView>();
+                }
+                view.Refresh();
                 new GameObject("MediaPlayerManager").AddComponent<MediaPlayerManager>();
                 break;
             case "Cinema":

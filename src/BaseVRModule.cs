@@ -3,7 +3,9 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// The headset camera rig, one for the whole run: a "VRModule" object kept across scenes with a
-/// "Head" child (camera, eye cameras for the stereo view) and the gaze "EventSystem". The head
+/// head child named "Main Camera" (camera, eye cameras for the stereo view) and the gaze
+/// "EventSystem". In VRPlayer the rig also carries DragScreenView, which turns the rig and zooms
+/// that camera. The head
 /// turns with the viewer's head pose while the gyro is on and the view is not locked. The state
 /// outlives a scene: pages turn the gyro back on and unlock the view on their way out, and each
 /// player scene chooses the stereo or the single view.
@@ -51,7 +53,7 @@ public class BaseVRModule : MonoBehaviour
 
     private void Awake()
     {
-        head = new GameObject("Head").transform;
+        head = new GameObject("Main Camera").transform;
         head.SetParent(transform, false);
         headCamera = head.gameObject.AddComponent<Camera>();
 
@@ -127,6 +129,11 @@ public class BaseVRModule : MonoBehaviour
     public void EnableGyro(bool enable)
     {
         isGyroEnabled = enable;
+        DragScreenView drag = GetComponent<DragScreenView>();
+        if (drag != null)
+        {
+            drag.DragEnable = !enable;
+        }
     }
 
     /// <summary>

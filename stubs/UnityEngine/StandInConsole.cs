@@ -1,6 +1,6 @@
 // Stand-in for the player's screen and controller: each line is a command that shows the scene's UI
-// or plays the gaze pointer, the head and the keys (show, click, enter, exit, set, look, gaze, key,
-// wait, quit). The host and the tests call it.
+// or plays the gaze pointer, the head, the phone screen's touches and the keys (show, click, enter,
+// exit, set, look, gaze, drag, pinch, key, wait, quit). The host and the tests call it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,7 +16,7 @@ namespace UnityEngine
 {
     public static class StandInConsole
     {
-        const string Help = "commands: show, click PATH, enter PATH, exit PATH, set PATH VALUE, look PITCH YAW, gaze [PATH X Y], key NAME, wait SECONDS, quit";
+        const string Help = "commands: show, click PATH, enter PATH, exit PATH, set PATH VALUE, look PITCH YAW, gaze [PATH X Y], drag DX DY, pinch D, key NAME, wait SECONDS, quit";
 
         // Reads commands until the input ends or `quit`, printing each answer.
         public static void Run(TextReader input, TextWriter output)
@@ -63,6 +63,10 @@ namespace UnityEngine
                         return Look(rest);
                     case "gaze":
                         return Gaze(rest);
+                    case "drag":
+                        return Drag(rest);
+                    case "pinch":
+                        return Pinch(rest);
                     case "key":
                         return Key(rest);
                     case "wait":
@@ -380,6 +384,71 @@ namespace UnityEngine
             Physics.gazePoint = new Vector3(x, y, 0f);
             EngineLoop.Frame();
             return "gaze meets " + path + " at (" + words[words.Length - 2] + ", " + words[words.Length - 1] + ")";
+        }
+
+        // One finger moving DX, DY pixels over a frame; the engine's Mouse X and Mouse Y axes follow
+        // the first finger, a tenth of its move in pixels.
+        static string Drag(string rest)
+        {
+            string[] d = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (d.Length != 2)
+            {
+                return "usage: drag DX DY";
+            }
+            Vector2 move = new Vector2(float.Parse(d[0], CultureInfo.InvariantCulture), float.Parse(d[1], CultureInfo.InvariantCulture));
+            Input.SetAxis("Mouse X", move.x * 0.1f);
+            Input.SetAxis("Mouse Y", move.y * 0.1f);
+            Touches(new Touch { fingerId = 0, position = ScreenCentre() + move, deltaPosition = move, phase = TouchPhase.Moved });
+            Input.SetAxis("Mouse X", 0f);
+            Input.SetAxis("Mouse Y", 0f);
+            return "dragged: " + View();
+        }
+
+        // Two fingers 400 pixels apart land in one frame and move D pixels further apart in the next
+        // (negative: together, at most until they meet).
+        static string Pinch(string rest)
+        {
+            Vector2 half = new Vector2(200f, 0f);
+            Vector2 move = new Vector2(Math.Max(float.Parse(rest, CultureInfo.InvariantCulture), -400f) / 2f, 0f);
+            Vector2 centre = ScreenCentre();
+            Touches(new Touch { fingerId = 0, position = centre - half, phase = TouchPhase.Moved },
+                new Touch { fingerId = 1, position = centre + half, phase = TouchPhase.Moved });
+            Touches(new Touch { fingerId = 0, position = centre - half - move, deltaPosition = -move, phase = TouchPhase.Moved },
+                new Touch { fingerId = 1, position = centre + half + move, deltaPosition = move, phase = TouchPhase.Moved });
+            return "pinched: " + View();
+        }
+
+        static Vector2 ScreenCentre()
+        {
+            return new Vector2(Screen.width / 2f, Screen.height / 2f);
+        }
+
+        // The touches last one frame.
+        static void Touches(params Touch[] touches)
+        {
+            Input.SetTouches(touches);
+            EngineLoop.Frame();
+            Input.SetTouches();
+        }
+
+        // The pitch (looking down is positive), yaw and field of view of the camera the viewer sees
+        // through: the first enabled one.
+        static string View()
+        {
+            Camera camera = GameObject.SceneObjects().Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.components.OfType<Camera>()).FirstOrDefault(c => c.enabled);
+            if (camera == null)
+            {
+                return "no camera";
+            }
+            Vector3 angles = camera.transform.eulerAngles;
+            return "view pitch " + Number(Mathf.DeltaAngle(0f, angles.x)) + ", yaw " + Number(Mathf.DeltaAngle(0f, angles.y))
+                + ", field of view " + Number(camera.fieldOfView);
+        }
+
+        static string Number(float value)
+        {
+            return (value + 0f).ToString("0.##", CultureInfo.InvariantCulture);
         }
 
         // A key press and release: down in the next frame, up in the one after.

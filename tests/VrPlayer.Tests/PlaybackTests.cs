@@ -194,22 +194,6 @@ namespace VrPlayer.Tests
         }
 
         [Fact]
-        public void PinchingInTheVrPlayerSceneZoomsTheView()
-        {
-            PlayHot(0);
-            Camera camera = GameObject.Find("DragScreenView/Main Camera").GetComponent<Camera>();
-            float before = camera.fieldOfView;
-
-            Input.SetTouches(
-                new Touch { fingerId = 0, position = new Vector2(100f, 300f), deltaPosition = new Vector2(-20f, 0f), phase = TouchPhase.Moved },
-                new Touch { fingerId = 1, position = new Vector2(500f, 300f), deltaPosition = new Vector2(20f, 0f), phase = TouchPhase.Moved });
-            EngineLoop.Frame();
-            Input.SetTouches();
-
-            Assert.True(camera.fieldOfView < before);
-        }
-
-        [Fact]
         public void RecenterInTheCinemaTurnsTheViewBackToTheFront()
         {
             Play(Local("2d"));

@@ -15,10 +15,8 @@ namespace VrPlayer.Tests
         [Fact]
         public void AVideoThePhoneAppLaunchesWithPlaysOnThePhonePageAndBackGoesOnToMainUi()
         {
-            PlayerPrefs.SetInt("2DPlayerFirstUseFlag", 1);
-            Environment.SetEnvironmentVariable("VRPLAYER_PLAY_URL", "http://cdn.media.example/media/sample.mp4?v=launch");
-            Boot();
-            Assert.True(Until(() => Clip.Contains("v=launch")));
+            Launch("http://cdn.media.example/media/sample.mp4?v=launch");
+            Assert.Contains("v=launch", Clip);
             Assert.NotNull(Active(Bar + "BtnPause"));
             Assert.False(BaseVRModule.SetupVRModule().IsVRMode());
 
@@ -31,10 +29,7 @@ namespace VrPlayer.Tests
         [Fact]
         public void ALaunchedLocalFileChangesProjectionAndBacksOutToMainUiAtItsEnd()
         {
-            PlayerPrefs.SetInt("2DPlayerFirstUseFlag", 1);
-            Environment.SetEnvironmentVariable("VRPLAYER_PLAY_URL", "/videos/launch.mp4");
-            Boot();
-            Assert.True(Until(() => Clip != ""));
+            Launch("/videos/launch.mp4");
             Dropdown types = Get<Dropdown>(P2 + "TopBar/Bg/Type/DropdownVideoType");
             Assert.Equal(new[] { "全景", "左右360", "上下360", "左右180", "上下180", "原片" }, types.options.Select(o => o.text));
 
@@ -44,6 +39,59 @@ namespace VrPlayer.Tests
 
             Assert.True(Until(() => SceneManager.GetActiveScene().name == "MainUI"));
             Assert.Null(Active(R2));
+        }
+
+        /// <summary>
+        /// The phone app's launch with a video, the guide already seen.
+        /// </summary>
+        static void Launch(string url)
+        {
+            PlayerPrefs.SetInt("2DPlayerFirstUseFlag", 1);
+            Environment.SetEnvironmentVariable("VRPLAYER_PLAY_URL", url);
+            Boot();
+            Assert.True(Until(() => Clip != ""));
+        }
+
+        [Fact]
+        public void WithTheGyroOffADragTurnsTheViewWithinItsPitchLimitAndWithItOnDoesNothing()
+        {
+            Launch("/videos/launch.mp4");
+            Transform head = BaseVRModule.SetupVRModule().HeadObj;
+            Console("drag 100 0");
+            Assert.Equal(0f, head.eulerAngles.y, 1);
+
+            Console("click " + Bar + "BtnSlide");
+            // A tenth of 100 pixels, times 1134 / 1920 screen pixels, aimed at; 0.4 of it in a frame.
+            Console("drag 100 0");
+            Assert.Equal(-2.36f, Mathf.DeltaAngle(0f, head.eulerAngles.y), 2);
+            for (int i = 0; i < 20; i++)
+            {
+                Console("drag 0 3000");
+            }
+            Assert.InRange(head.eulerAngles.x, 84f, 85.01f);
+
+            Console("click " + Bar + "BtnGyro");
+            Quaternion view = head.rotation;
+            Console("drag 100 0");
+            Assert.Equal(view, head.rotation);
+        }
+
+        [Fact]
+        public void APinchZoomsTheCameraTheViewerSeesThroughBetween25And100Degrees()
+        {
+            Launch("/videos/launch.mp4");
+            Camera camera = BaseVRModule.SetupVRModule().HeadObj.GetComponent<Camera>();
+            Assert.StartsWith("pinched: view pitch 0, yaw 0, field of view 46", Console("pinch 100"));
+            for (int i = 0; i < 20; i++)
+            {
+                Console("pinch 1000");
+            }
+            Assert.InRange(camera.fieldOfView, 25f, 25.1f);
+            for (int i = 0; i < 20; i++)
+            {
+                Console("pinch -400");
+            }
+            Assert.InRange(camera.fieldOfView, 99.9f, 100f);
         }
 
         [Fact]
