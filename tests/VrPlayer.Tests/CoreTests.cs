@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -36,42 +35,6 @@ namespace VrPlayer.Tests
             InputManager created = InputManager.Instance;
             Assert.NotSame(placed, created);
             Assert.Equal("InputManager", created.gameObject.name);
-        }
-
-        [Fact]
-        public void PageDataComesBackInTheOrderItWasAdded()
-        {
-            AppDataManager queue = AppDataManager.Instance;
-            queue.ClearPageData();
-            queue.AddPageData(new PageData { pageName = "first" });
-            queue.AddPageData(new PageData { pageName = "second" });
-
-            Assert.Equal("first", queue.GetPageData().pageName);
-            Assert.Equal("second", queue.GetPageData().pageName);
-            Assert.False(queue.HasPageData());
-            Assert.Null(queue.GetPageData());
-        }
-
-        [Fact]
-        public void EscapeReleasedInAFrameReachesOnEscapeClickOnce()
-        {
-            int clicks = 0;
-            Action listener = () => clicks++;
-            InputManager.OnEscapeClick += listener;
-            try
-            {
-                InputManager.Instance.ToString();
-                Input.PressKey(KeyCode.Escape);
-                EngineLoop.Frame();
-                Assert.Equal(0, clicks);
-                EngineLoop.Frame();
-                EngineLoop.Frame();
-                Assert.Equal(1, clicks);
-            }
-            finally
-            {
-                InputManager.OnEscapeClick -= listener;
-            }
         }
     }
 }

@@ -320,9 +320,12 @@ namespace VrPlayer.Tests
         {
             Boot();
             Click(Hot + "CollectBtn");
+            Assert.Equal("我 的 收 藏", Text(Grid + "Title/Text"));
+            Assert.Null(Active(Hot));
             Assert.Equal("", Text(Grid + "GridGroup/ChannelItem0/TxtName"));
             Click(Grid + "BtnBack");
             Click(Hot + "HistoryBtn");
+            Assert.Equal("观 看 历 史", Text(Grid + "Title/Text"));
             Assert.Equal("", Text(Grid + "GridGroup/ChannelItem0/TxtName"));
             Click(Grid + "BtnBack");
 

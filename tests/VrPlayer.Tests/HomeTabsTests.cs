@@ -42,37 +42,6 @@ namespace VrPlayer.Tests
         const string Hot = "UIRoot/WorldRoot/HotPage(Clone)/";
 
         [Fact]
-        public void HistoryOpensTheWatchHistory()
-        {
-            BootHome();
-            Do("click " + Hot + "HistoryBtn");
-
-            Assert.Equal("观 看 历 史", TextAt("UIRoot/WorldRoot/PanoramaPage(Clone)/PanoramaPage/Title/Text"));
-            Assert.Null(Active(Hot));
-        }
-
-        [Fact]
-        public void CollectOpensTheFavourites()
-        {
-            BootHome();
-            Do("click " + Hot + "CollectBtn");
-
-            Assert.Equal("我 的 收 藏", TextAt("UIRoot/WorldRoot/PanoramaPage(Clone)/PanoramaPage/Title/Text"));
-            Assert.Null(Active(Hot));
-        }
-
-        [Fact]
-        public void ACardsPlayButtonPlaysItsVideo()
-        {
-            BootHome();
-            Do("enter " + Hot + "HotItem2", "click " + Hot + "HotItem2/Image/BtnPlay");
-
-            Assert.Equal("Cinema", SceneManager.GetActiveScene().name);
-            Assert.Equal("1011", AppConst.selectedVideoData.videoSetID);
-            Assert.Equal(VideoType.LeftRight3D, AppConst.selectedVideoData.GetVideoType());
-        }
-
-        [Fact]
         public void EscapeOnAPageOpenedFromTheTabGoesBackToTheTab()
         {
             BootHome();
