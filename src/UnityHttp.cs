@@ -36,12 +36,24 @@ public class UnityHttp : INetwork
         UIRoot.Instance.StartCoroutine(POST(url, data, onRespond));
     }
 
-    /// <summary>
-    /// A GET whose reply is decoded and queued as a POST's (POST with no form).
-    /// </summary>
     public void Request(string url, System.Action<string> onRespond)
     {
-        UIRoot.Instance.StartCoroutine(POST(url, null, onRespond));
+        UIRoot.Instance.StartCoroutine(GetText(url, onRespond));
+    }
+
+    /// <summary>
+    /// A GET of a text reply, queued as the others are.
+    /// </summary>
+    private IEnumerator GetText(string url, System.Action<string> onRespond)
+    {
+        urlQueue.Enqueue(url);
+        WWW www = new WWW(url);
+        yield return www;
+        if (onRespond != null)
+        {
+            onRespond(www.text);
+        }
+        urlQueue.Dequeue();
     }
 
     public void Request(string url, System.Action<Texture2D> onRespond)
@@ -131,11 +143,11 @@ public class UnityHttp : INetwork
     {
         urlQueue.Enqueue(url);
         WWWForm form = new WWWForm();
-        foreach (KeyValuePair<string, string> post_arg in post ?? new Dictionary<string, string>())
+        foreach (KeyValuePair<string, string> post_arg in post)
         {
             form.AddField(post_arg.Key, post_arg.Value);
         }
-        WWW www = post == null ? new WWW(url) : new WWW(url, form);
+        WWW www = new WWW(url, form);
         yield return www;
         if (www.isDone)
         {
