@@ -23,11 +23,6 @@ public class BaseVRModule : MonoBehaviour
     private bool isVRMode = true;
     private bool isGyroEnabled = true;
     private bool isViewLocked;
-    /// <summary>
-    /// True while the cameras clear to a plain colour instead of drawing the skybox behind the
-    /// video; the stand-in draws nothing, so only the flag is kept.
-    /// </summary>
-    private bool isSkyboxCleared;
 
     /// <summary>
     /// Returns the rig, creating it on the first call or after it was destroyed.
@@ -93,9 +88,12 @@ public class BaseVRModule : MonoBehaviour
         gameObject.SetActive(active);
     }
 
+    /// <summary>
+    /// The cameras clear to a plain colour instead of drawing the skybox behind the video; nothing
+    /// is drawn here.
+    /// </summary>
     public void ClearSkybox(bool clear)
     {
-        isSkyboxCleared = clear;
     }
 
     /// <summary>

@@ -81,10 +81,10 @@ public class InterDirector : Singleton<InterDirector>
     {
         if (point.interInfos == null || point.interInfos.Count == 0)
         {
-            LogUtil.LogWarning("InterDirector: event point without choices, skipped:", point.saveKey ?? string.Empty);
+            LogUtil.LogWarning("InterDirector: event point without choices, skipped:", point.saveKey);
             return;
         }
-        LogUtil.Log("InterDirector: event point", point.type, point.saveKey ?? string.Empty);
+        LogUtil.Log("InterDirector: event point", point.type, point.saveKey);
         isWaiting = true;
         MediaPlayerManager.MediaPlayer.Control.Pause();
 

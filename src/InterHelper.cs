@@ -30,10 +30,10 @@ public class InterHelper : Singleton<InterHelper>
     {
         if (string.IsNullOrEmpty(key))
         {
-            LogUtil.LogWarning("InterHelper: no key for state", saveValue ?? string.Empty);
+            LogUtil.LogWarning("InterHelper: no key for state", saveValue);
             return;
         }
-        states[key] = saveValue ?? string.Empty;
+        states[key] = saveValue;
         LogUtil.Log("InterHelper: state", key, states[key]);
     }
 }

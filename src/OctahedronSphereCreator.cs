@@ -50,18 +50,6 @@ public static class OctahedronSphereCreator
     /// </summary>
     static Mesh CreateMesh(int subdivisions, float radius)
     {
-        // Clamped to 0..6: 0 is the plain octahedron, 6 splits each edge into 64.
-        if (subdivisions < 0)
-        {
-            subdivisions = 0;
-            LogUtil.LogWarning("Octahedron sphere subdivisions increased to minimum, which is 0.");
-        }
-        else if (subdivisions > 6)
-        {
-            subdivisions = 6;
-            LogUtil.LogWarning("Octahedron sphere subdivisions decreased to maximum, which is 6.");
-        }
-
         int resolution = 1 << subdivisions;
         List<Vector3> vertices = new List<Vector3>();
         List<int> triangles = new List<int>();

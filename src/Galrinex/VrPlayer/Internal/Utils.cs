@@ -80,7 +80,7 @@ namespace Galrinex.VrPlayer.Internal
         /// </summary>
         public static long GetInt64HashCode(string text)
         {
-            return BitConverter.ToInt64(SHA256.HashData(Encoding.UTF8.GetBytes(text ?? string.Empty)), 0);
+            return BitConverter.ToInt64(SHA256.HashData(Encoding.UTF8.GetBytes(text)), 0);
         }
 
         /// <summary>
