@@ -60,12 +60,12 @@ public static class PhotonNetwork
     {
         if (string.IsNullOrEmpty(roomName))
         {
-            Debug.LogError("JoinOrCreateRoom failed. A roomname is required.");
+            Debug.LogError("Photon stand-in: no room joined, the room has no name");
             return false;
         }
         if (inRoom)
         {
-            Debug.LogError("JoinOrCreateRoom failed. Already in room " + room.Name + ".");
+            Debug.LogError("Photon stand-in: no room joined, this player is still in " + room.Name);
             return false;
         }
         room = new Room(roomName);
