@@ -67,29 +67,14 @@ namespace UnityEngine
             properties[name + "_ST.scale"] = value;
         }
 
-        public Vector2 GetTextureScale(string name)
-        {
-            return properties.TryGetValue(name + "_ST.scale", out object v) ? (Vector2)v : Vector2.one;
-        }
-
         public void SetTextureOffset(string name, Vector2 value)
         {
             properties[name + "_ST.offset"] = value;
         }
 
-        public Vector2 GetTextureOffset(string name)
-        {
-            return properties.TryGetValue(name + "_ST.offset", out object v) ? (Vector2)v : Vector2.zero;
-        }
-
         public void SetVector(string name, Vector4 value)
         {
             properties[name] = value;
-        }
-
-        public Vector4 GetVector(string name)
-        {
-            return properties.TryGetValue(name, out object v) ? (Vector4)v : Vector4.zero;
         }
 
         // A copy holds its own properties.
@@ -192,8 +177,6 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
-        public Vector3 size = Vector3.one;
     }
 
     public class Camera : Behaviour
@@ -213,8 +196,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public float volume = 1f;
-
         public void PlayOneShot(AudioClip clip)
         {
         }

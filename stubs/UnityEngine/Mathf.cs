@@ -12,7 +12,6 @@ namespace UnityEngine
         public static float Sin(float f) { return MathF.Sin(f); }
         public static float Cos(float f) { return MathF.Cos(f); }
         public static float Asin(float f) { return MathF.Asin(f); }
-        public static float Sqrt(float f) { return MathF.Sqrt(f); }
         public static float Abs(float f) { return MathF.Abs(f); }
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 
@@ -32,9 +31,6 @@ namespace UnityEngine
         }
 
         public static int Min(int a, int b) { return a < b ? a : b; }
-        public static float Min(float a, float b) { return a < b ? a : b; }
-        public static int Max(int a, int b) { return a > b ? a : b; }
-        public static float Max(float a, float b) { return a > b ? a : b; }
 
         public static float Clamp(float value, float min, float max)
         {
@@ -67,11 +63,6 @@ namespace UnityEngine
         {
             return (int)MathF.Round(f, MidpointRounding.ToEven);
         }
-
-        public static bool Approximately(float a, float b)
-        {
-            return MathF.Abs(b - a) < MathF.Max(1e-6f * MathF.Max(MathF.Abs(a), MathF.Abs(b)), float.Epsilon * 8f);
-        }
     }
 
     // The engine's random numbers. It starts from a fixed seed so runs repeat.
@@ -89,21 +80,6 @@ namespace UnityEngine
         public static float Range(float min, float max)
         {
             return min + (max - min) * value;
-        }
-
-        // A whole number from min up to but not including max; min when they are equal. When min is
-        // above max the roles swap: from max + 1 up to min.
-        public static int Range(int min, int max)
-        {
-            if (min < max)
-            {
-                return generator.Next(min, max);
-            }
-            if (min == max)
-            {
-                return min;
-            }
-            return generator.Next(max + 1, min + 1);
         }
     }
 }

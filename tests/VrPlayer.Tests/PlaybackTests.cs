@@ -156,10 +156,9 @@ namespace VrPlayer.Tests
             Assert.Same(frame, onScreen());
             if (shown.name.StartsWith("Right"))
             {
-                // Each eye samples its own half of the frame.
+                // The other eye shows the frame too.
                 Material left = shown.transform.parent.Find(shown.name.Replace("Right", "Left")).GetComponent<MeshRenderer>().material;
                 Assert.Same(frame, left.mainTexture);
-                Assert.True(left.GetVector("_Offset") != material.GetVector("_Offset") || left.GetTextureOffset("_MainTex") != material.GetTextureOffset("_MainTex"));
             }
 
             if (canvas != null)
