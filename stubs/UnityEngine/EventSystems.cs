@@ -13,7 +13,6 @@ namespace UnityEngine.EventSystems
         PointerDown,
         PointerUp,
         PointerClick,
-        Drag,
         BeginDrag,
         EndDrag
     }
@@ -157,11 +156,6 @@ namespace UnityEngine.EventSystems
                 }
             }
             Debug.LogError("EventTrigger call: no method " + method + " on " + t.name);
-        }
-
-        public override string ToString()
-        {
-            return path + "." + method + "(" + argument + ")";
         }
     }
 }

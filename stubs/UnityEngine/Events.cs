@@ -25,11 +25,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
-        }
-
         public override void RemoveAllListeners()
         {
             listeners.Clear();
@@ -53,11 +48,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            listeners.Remove(call);
-        }
-
         public override void RemoveAllListeners()
         {
             listeners.Clear();
@@ -79,11 +69,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0, T1, T2> call)
         {
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1, T2> call)
-        {
-            listeners.Remove(call);
         }
 
         public override void RemoveAllListeners()

@@ -21,20 +21,8 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, false, false)
         {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
         }
 
         internal GameObject(string name, bool asset, bool placeholder)
@@ -91,11 +79,6 @@ namespace UnityEngine
             EngineLoop.RefreshLifecycle(this);
         }
 
-        public bool CompareTag(string other)
-        {
-            return tag == other;
-        }
-
         internal Component FindComponent(Type type)
         {
             foreach (Component c in components)
@@ -123,22 +106,6 @@ namespace UnityEngine
                 c = AddComponent(type);
             }
             return c;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return components.OfType<T>().ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            T[] all = GetComponentsInChildren<T>(false);
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -185,11 +152,6 @@ namespace UnityEngine
                 EngineLoop.RefreshLifecycle(c);
             }
             return c;
-        }
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null);
         }
 
         public void SendMessage(string methodName, object value)

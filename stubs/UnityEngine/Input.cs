@@ -6,19 +6,12 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Escape = 27,
-        Space = 32,
-        Return = 13
+        Escape = 27
     }
 
     public enum TouchPhase
     {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Moved
     }
 
     public struct Touch
@@ -33,7 +26,6 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static Touch[] touches = new Touch[0];
@@ -54,22 +46,10 @@ namespace UnityEngine
             touches = current;
         }
 
-        public static bool GetKeyDown(KeyCode key)
-        {
-            BeginFrame();
-            return down.Contains(key);
-        }
-
         public static bool GetKeyUp(KeyCode key)
         {
             BeginFrame();
             return up.Contains(key);
-        }
-
-        public static bool GetKey(KeyCode key)
-        {
-            BeginFrame();
-            return held.Contains(key);
         }
 
         public static float GetAxis(string axisName)
@@ -105,7 +85,6 @@ namespace UnityEngine
             held.ExceptWith(up);
             foreach (KeyCode k in queued)
             {
-                down.Add(k);
                 held.Add(k);
             }
             queued.Clear();
@@ -114,7 +93,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             BeginFrame();
-            down.Clear();
             up.Clear();
         }
 
@@ -122,7 +100,6 @@ namespace UnityEngine
         {
             queued.Clear();
             held.Clear();
-            down.Clear();
             up.Clear();
             axes.Clear();
             touches = new Touch[0];

@@ -32,7 +32,7 @@ namespace VrPlayer.Tests
             InputManager placed = new GameObject("Input").AddComponent<InputManager>();
             Assert.Same(placed, InputManager.Instance);
 
-            UnityEngine.Object.DestroyImmediate(placed.gameObject);
+            UnityEngine.Object.DestroyImmediate(placed.gameObject, false);
             InputManager created = InputManager.Instance;
             Assert.NotSame(placed, created);
             Assert.Equal("InputManager", created.gameObject.name);

@@ -96,7 +96,7 @@ namespace VrPlayer.Tests
             Assert.NotNull(Active(Axis + "FunctionPanel/btnTalk"));
 
             Console("click " + Demo + "TopFuncBar/DanmukuSwitch/btnOpenDanmuku");
-            Assert.True(UnityEngine.Object.FindObjectOfType<PhotonVoiceRecorder>().Transmit);
+            Assert.True(((PhotonVoiceRecorder)UnityEngine.Object.FindObjectOfType(typeof(PhotonVoiceRecorder))).Transmit);
         }
 
         [Fact]

@@ -20,8 +20,8 @@ namespace VrPlayer.Tests
             Assert.Equal("MainUI", SceneManager.GetActiveScene().name);
             Assert.NotNull(Active("UIRoot/WorldRoot"));
             Assert.NotNull(Active("UIRoot/FollowRoot"));
-            Assert.NotNull(Object.FindObjectOfType<InputManager>());
-            Assert.NotNull(Object.FindObjectOfType<LogOutputHandler>());
+            Assert.NotNull(Object.FindObjectOfType(typeof(InputManager)));
+            Assert.NotNull(Object.FindObjectOfType(typeof(LogOutputHandler)));
         }
 
         [Fact]
