@@ -1,5 +1,5 @@
 // Stand-in for PureMVC's Facade (PureMVC.Patterns): one shared instance that keeps mediators by
-// name and hands each notification to the mediators that listed its name.
+// name.
 using System.Collections.Generic;
 using PureMVC.Interfaces;
 
@@ -10,7 +10,6 @@ namespace PureMVC.Patterns
         static IFacade instance;
 
         readonly Dictionary<string, IMediator> mediators = new Dictionary<string, IMediator>();
-        readonly Dictionary<string, List<IMediator>> interests = new Dictionary<string, List<IMediator>>();
 
         protected Facade()
         {
@@ -28,8 +27,8 @@ namespace PureMVC.Patterns
             }
         }
 
-        // Keeps the mediator under its name, records the notifications it listens for, then calls
-        // its OnRegister. A second mediator under a name already taken is ignored.
+        // Keeps the mediator under its name, then calls its OnRegister. A second mediator under a
+        // name already taken is ignored.
         public virtual void RegisterMediator(IMediator mediator)
         {
             if (mediators.ContainsKey(mediator.MediatorName))
@@ -37,19 +36,6 @@ namespace PureMVC.Patterns
                 return;
             }
             mediators[mediator.MediatorName] = mediator;
-            IList<string> names = mediator.ListNotificationInterests();
-            if (names != null)
-            {
-                foreach (string name in names)
-                {
-                    if (!interests.TryGetValue(name, out List<IMediator> listeners))
-                    {
-                        listeners = new List<IMediator>();
-                        interests[name] = listeners;
-                    }
-                    listeners.Add(mediator);
-                }
-            }
             mediator.OnRegister();
         }
 
@@ -66,21 +52,6 @@ namespace PureMVC.Patterns
         public virtual IProxy RetrieveProxy(string proxyName)
         {
             return null;
-        }
-
-        // Calls HandleNotification on each mediator that listed this name, in registration order.
-        public virtual void SendNotification(string notificationName, object body = null, string type = null)
-        {
-            List<IMediator> listeners;
-            if (!interests.TryGetValue(notificationName, out listeners))
-            {
-                return;
-            }
-            INotification note = new Notification(notificationName, body, type);
-            foreach (IMediator mediator in listeners.ToArray())
-            {
-                mediator.HandleNotification(note);
-            }
         }
     }
 }

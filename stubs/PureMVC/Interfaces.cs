@@ -1,6 +1,5 @@
 // Stand-in for PureMVC's interfaces (PureMVC.Interfaces): the facade, mediator, notification and
 // proxy contracts, with only the members the program's mediators use.
-using System.Collections.Generic;
 
 namespace PureMVC.Interfaces
 {
@@ -11,17 +10,11 @@ namespace PureMVC.Interfaces
         IMediator RetrieveMediator(string mediatorName);
 
         IProxy RetrieveProxy(string proxyName);
-
-        void SendNotification(string notificationName, object body = null, string type = null);
     }
 
     public interface IMediator
     {
         string MediatorName { get; }
-
-        IList<string> ListNotificationInterests();
-
-        void HandleNotification(INotification notification);
 
         void OnRegister();
     }
@@ -29,10 +22,6 @@ namespace PureMVC.Interfaces
     public interface INotification
     {
         string Name { get; }
-
-        object Body { get; }
-
-        string Type { get; }
     }
 
     // A data holder a mediator looks up by name. Nothing in the program registers one, so it

@@ -1,5 +1,6 @@
 // Stand-in for PureMVC's Mediator base (PureMVC.Patterns): a name, the view it looks after, the
-// shared facade, and the registration and notification hooks the facade calls.
+// shared facade, the registration hook the facade calls, and the notification hooks the program's
+// mediators override (nothing sends a notification).
 using System.Collections.Generic;
 using PureMVC.Interfaces;
 
