@@ -86,7 +86,8 @@ namespace AndroidApp
             Downloads.Continue(url);
         }
 
-        // Every download in the order started, as CacheModel: {"data":[...]}; "{}" when none.
+        // Every download in the order started, as the CacheModel fields the player reads:
+        // {"data":[...]}; "{}" when none.
         public string getLocalCache()
         {
             AppStore store = AppStore.Current;
@@ -95,31 +96,14 @@ namespace AndroidApp
             {
                 items = store.downloads.Select(d => new Dictionary<string, string>
                 {
-                    ["id"] = Path.GetFileNameWithoutExtension(d.localPath),
-                    ["downloadId"] = Path.GetFileNameWithoutExtension(d.localPath),
                     ["url"] = d.url,
                     ["title"] = d.title,
                     ["image"] = d.image,
-                    ["vid"] = d.vid,
-                    ["qingxidu"] = d.definition.ToString(),
                     ["parameter1"] = d.type,
-                    ["parameter2"] = d.isInteraction ? "true" : "false",
-                    ["parameter3"] = string.Empty,
-                    ["scripts"] = string.Empty,
                     ["state"] = d.state.ToString(),
-                    ["curState"] = d.state.ToString(),
                     ["pecent"] = d.percent.ToString(),
                     ["speed"] = d.speed,
-                    ["current"] = d.current.ToString(),
-                    ["total"] = d.total.ToString(),
-                    ["localurl"] = d.localPath,
-                    ["downloadSuccessed"] = d.state == 3 ? "true" : "false",
-                    ["isDownloading"] = d.state == 1 || d.state == 2 ? "true" : "false",
-                    ["time"] = d.time.ToString(),
-                    ["WAITING"] = "0",
-                    ["DOWNLOADING"] = "2",
-                    ["FINISH"] = "3",
-                    ["PAUSE"] = "4"
+                    ["localurl"] = d.localPath
                 }).ToList();
             }
             return Data(items);
