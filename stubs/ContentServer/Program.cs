@@ -128,8 +128,8 @@ namespace ContentServer
                 {
                     return false;
                 }
-                JsonArray res = new JsonArray(ids.Select((id, i) => (JsonNode)Resource(id.ToString(), i)).Where(r => r != null).ToArray());
-                data = new JsonObject { ["id"] = b, ["name"] = b, ["type"] = "recommend", ["sort"] = 1, ["resources"] = res };
+                JsonArray res = new JsonArray(ids.Select(id => (JsonNode)Resource(id.ToString())).Where(r => r != null).ToArray());
+                data = new JsonObject { ["resources"] = res };
                 total = res.Count;
                 return true;
             }
@@ -161,7 +161,7 @@ namespace ContentServer
             }
             else if (a == "subject" && b == "list" && s.Length >= 4)
             {
-                return Page(Items("subjects").Select((x, i) => Subject(x, i)).ToList(), s[2], s[3], out data, out total);
+                return Page(Items("subjects").Select(x => Subject(x)).ToList(), s[2], s[3], out data, out total);
             }
             else if (a == "subject" && b == "detail" && s.Length >= 3)
             {
@@ -266,7 +266,7 @@ namespace ContentServer
             return ids.Select(x => x.ToString()).Distinct().Where(id => Find("sets", id) != null).ToList();
         }
 
-        // ---- reply models (field names as in src/Galrinex/VrPlayer/Model and VideoData.cs) ----
+        // ---- reply models: the fields the player reads, named as in src/Galrinex/VrPlayer/Model and VideoData.cs ----
 
         static JsonObject Channel(JsonObject c)
         {
@@ -274,8 +274,8 @@ namespace ContentServer
         }
 
         /// <summary>
-        /// DetailModel: the catalogue's set with string fields defaulted to "", tags as {id, title} and
-        /// videos as {id, name, sort}.
+        /// DetailModel: the catalogue's set with string fields defaulted to "", tags as {title} and
+        /// videos as {id}.
         /// </summary>
         static JsonObject SetModel(string id)
         {
@@ -285,24 +285,23 @@ namespace ContentServer
                 return null;
             }
             JsonObject m = src.DeepClone().AsObject();
-            foreach (string key in new[] { "name", "desc", "description", "director", "actors", "video_time", "type", "updated_at", "published_at", "name_en" })
+            foreach (string key in new[] { "name", "desc", "description", "director", "actors", "video_time", "type" })
             {
                 m[key] = Str(src, key);
             }
             m["numbers"] = src["numbers"]?.GetValue<int>() ?? 0;
             m["post_url"] = src["post_url"]?.DeepClone() ?? new JsonArray();
             m["tags"] = new JsonArray((src["tags"] as JsonArray ?? new JsonArray()).Select(t => t is JsonObject
-                ? t.DeepClone() : new JsonObject { ["id"] = t.ToString(), ["title"] = t.ToString() }).ToArray());
+                ? t.DeepClone() : new JsonObject { ["title"] = t.ToString() }).ToArray());
             List<JsonObject> videos = (src["videos"] as JsonArray ?? new JsonArray()).Select(v => Find("videos", v.ToString())).Where(v => v != null).ToList();
-            m["videos"] = new JsonArray(videos.Select((v, i) => (JsonNode)new JsonObject { ["id"] = Str(v, "id"), ["name"] = Str(v, "name"), ["sort"] = i + 1 }).ToArray());
-            m["is_interaction"] = src["is_interaction"]?.GetValue<bool>() ?? videos.Any(v => v["is_interaction"]?.GetValue<bool>() == true);
+            m["videos"] = new JsonArray(videos.Select(v => (JsonNode)new JsonObject { ["id"] = Str(v, "id") }).ToArray());
             return m;
         }
 
         /// <summary>
         /// Resource of a recommendation list: media_id is the set id, media the set's DetailModel.
         /// </summary>
-        static JsonObject Resource(string setId, int index)
+        static JsonObject Resource(string setId)
         {
             JsonObject media = SetModel(setId);
             if (media == null)
@@ -312,9 +311,8 @@ namespace ContentServer
             JsonArray posters = media["post_url"].AsArray();
             return new JsonObject
             {
-                ["id"] = setId, ["media_id"] = setId, ["type"] = Str(media, "type"), ["title"] = Str(media, "name"),
-                ["image"] = posters.Count > 0 ? posters[0].ToString() : "", ["desc"] = Str(media, "desc"),
-                ["rec_url"] = "", ["sort"] = index + 1, ["media"] = media
+                ["id"] = setId, ["media_id"] = setId, ["title"] = Str(media, "name"),
+                ["image"] = posters.Count > 0 ? posters[0].ToString() : "", ["media"] = media
             };
         }
 
@@ -348,25 +346,22 @@ namespace ContentServer
             List<string> ids = SetIds(b);
             return new JsonObject
             {
-                ["id"] = Str(b, "id"), ["title"] = Str(b, "title"), ["image"] = Str(b, "logo"), ["logo"] = Str(b, "logo"),
-                ["logo2"] = Str(b, "logo"), ["desc"] = Str(b, "desc"), ["description"] = Str(b, "desc"), ["status"] = 1,
+                ["id"] = Str(b, "id"), ["title"] = Str(b, "title"), ["logo"] = Str(b, "logo"),
                 ["total"] = ids.Count, ["medias"] = new JsonArray(ids.Select(id => (JsonNode)SetModel(id)).ToArray())
             };
         }
 
-        static JsonNode Subject(JsonObject s, int index)
+        static JsonNode Subject(JsonObject s)
         {
             return new JsonObject
             {
-                ["id"] = Str(s, "id"), ["title"] = Str(s, "title"), ["sub_title"] = Str(s, "sub_title"), ["image"] = Str(s, "image"),
-                ["url"] = "", ["mobile_url"] = "", ["sort"] = index + 1, ["updated_at"] = Str(s, "updated_at"),
-                ["views"] = s["views"] == null ? "0" : Str(s, "views")
+                ["id"] = Str(s, "id"), ["title"] = Str(s, "title"), ["sub_title"] = Str(s, "sub_title"), ["image"] = Str(s, "image")
             };
         }
 
         /// <summary>
-        /// HallModel for the list; SingleHallModel (play_url, rooms, current_room = first open room)
-        /// for one hall. Programme start is sent as a numeric string (seconds after midnight).
+        /// HallModel for the list; SingleHallModel (play_url, current_room = the first open room, else
+        /// the first) for one hall. Programme start is sent as a numeric string (seconds after midnight).
         /// </summary>
         static JsonNode Hall(JsonObject h, bool single)
         {
@@ -384,17 +379,10 @@ namespace ContentServer
             }
             if (single)
             {
-                int.TryParse(Str(h, "id"), out int hallId);
-                JsonArray rooms = new JsonArray((h["rooms"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().Select((r, i) =>
-                {
-                    JsonObject room = r.DeepClone().AsObject();
-                    room["cinema_id"] = hallId;
-                    room["sort"] = i + 1;
-                    return (JsonNode)room;
-                }).ToArray());
+                List<JsonObject> rooms = (h["rooms"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().ToList();
+                JsonObject room = rooms.FirstOrDefault(r => r["status"]?.GetValue<int>() == 1) ?? rooms.FirstOrDefault();
                 m["play_url"] = h["play_url"]?.DeepClone();
-                m["rooms"] = rooms;
-                m["current_room"] = (rooms.FirstOrDefault(r => r["status"]?.GetValue<int>() == 1) ?? rooms.FirstOrDefault())?.DeepClone();
+                m["current_room"] = room == null ? null : new JsonObject { ["id"] = room["id"]?.DeepClone() };
             }
             return m;
         }
