@@ -5,10 +5,9 @@ using UnityEngine.EventSystems;
 /// The headset camera rig, one for the whole run: a "VRModule" object kept across scenes with a
 /// head child named "Main Camera" (camera, eye cameras for the stereo view) and the gaze
 /// "EventSystem". In VRPlayer the rig also carries DragScreenView, which turns the rig and zooms
-/// that camera. The head
-/// turns with the viewer's head pose while the gyro is on and the view is not locked. The state
-/// outlives a scene: pages turn the gyro back on and unlock the view on their way out, and each
-/// player scene chooses the stereo or the single view.
+/// that camera. The head turns with the viewer's head pose while the gyro is on and the view is
+/// not locked. The state outlives a scene: pages turn the gyro back on and unlock the view on
+/// their way out, and each player scene chooses the stereo or the single view.
 /// </summary>
 public class BaseVRModule : MonoBehaviour
 {
