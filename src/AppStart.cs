@@ -4,10 +4,10 @@ using Galrinex.VrPlayer.Internal;
 using Galrinex.VrPlayer.Device;
 
 /// <summary>
-/// The start: made in scene Start and kept across scenes, it creates in each scene what the scene
-/// holds that no code creates. Every scene gets its UIRoot; Start plays the video the phone app
-/// launched the player with, if any, and otherwise goes on to MainUI; MainUI gets
-/// the input and log handlers, made once and kept, and its first pages; the player scenes get
+/// The start: made in scene Start and kept across scenes, it makes the input and log handlers,
+/// kept too, and creates in each scene what the scene holds that no code creates. Every scene gets
+/// its UIRoot; Start plays the video the phone app launched the player with, if any, and otherwise
+/// goes on to MainUI; MainUI gets its first pages; the player scenes get
 /// their media player managers, and VRPlayer the DragScreenView on the headset rig. The rig faces
 /// forward with its camera unzoomed in each new scene.
 /// </summary>
@@ -16,6 +16,8 @@ public class AppStart : MonoBehaviour
     private void Awake()
     {
         DontDestroyOnLoad(gameObject);
+        DontDestroyOnLoad(InputManager.Instance.gameObject);
+        DontDestroyOnLoad(new GameObject("LogOutputHandler").AddComponent<LogOutputHandler>().gameObject);
         SceneManager.sceneLoaded += OnSceneLoaded;
         OnSceneLoaded(SceneManager.GetActiveScene(), LoadSceneMode.Single);
     }
@@ -53,11 +55,6 @@ public class AppStart : MonoBehaviour
                 AppManager.LoadLevel(videoData.GetVideoType());
                 break;
             case "MainUI":
-                if (FindObjectOfType(typeof(InputManager)) == null)
-                {
-                    DontDestroyOnLoad(InputManager.Instance.gameObject);
-                    DontDestroyOnLoad(new GameObject("LogOutputHandler").AddComponent<LogOutputHandler>().gameObject);
-                }
                 UIManager.ShowPage<FollowPage>();
                 UIManager.ShowPage<HomeMenuPage>();
                 break;

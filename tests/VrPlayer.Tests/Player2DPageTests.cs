@@ -27,6 +27,15 @@ namespace VrPlayer.Tests
         }
 
         [Fact]
+        public void TheBackKeyOnALaunchedVideoGoesOnToMainUi()
+        {
+            Launch("http://cdn.media.example/media/sample.mp4?v=launch");
+            Console("key Escape");
+
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "MainUI"));
+        }
+
+        [Fact]
         public void ALaunchedLocalFileChangesProjectionAndBacksOutToMainUiAtItsEnd()
         {
             Launch("/videos/launch.mp4");
