@@ -149,7 +149,7 @@ namespace ContentServer
             else if (a == "channel" && b == "videosets" && s.Length >= 5)
             {
                 JsonObject owner = FindChannel(s[2]) ?? Find("brands", s[2]);
-                if (owner == null || !Page(SetIds(owner).Select(id => (JsonNode)SetModel(id)).ToList(), s[3], s[4], out data, out total))
+                if (owner == null || !Page(SetModels(owner), s[3], s[4], out data, out total))
                 {
                     return false;
                 }
@@ -170,7 +170,7 @@ namespace ContentServer
                 {
                     return false;
                 }
-                JsonArray sets = new JsonArray(SetIds(sub).Select(id => (JsonNode)SetModel(id)).ToArray());
+                JsonArray sets = new JsonArray(SetModels(sub).ToArray());
                 data = new JsonObject { ["videosets"] = sets };
                 total = sets.Count;
                 return true;
@@ -258,12 +258,12 @@ namespace ContentServer
         }
 
         /// <summary>
-        /// The set ids of a channel (with those of its sub-channels), brand or subject, known sets only.
+        /// The sets of a channel (with those of its sub-channels), brand or subject, known sets only.
         /// </summary>
-        static List<string> SetIds(JsonObject owner)
+        static List<JsonNode> SetModels(JsonObject owner)
         {
             IEnumerable<JsonNode> ids = (owner["sets"] as JsonArray ?? new JsonArray()).Concat(Children(owner).SelectMany(c => c["sets"] as JsonArray ?? new JsonArray()));
-            return ids.Select(x => x.ToString()).Distinct().Where(id => Find("sets", id) != null).ToList();
+            return ids.Select(x => x.ToString()).Distinct().Select(id => (JsonNode)SetModel(id)).Where(m => m != null).ToList();
         }
 
         // ---- reply models: the fields the player reads, named as in src/Galrinex/VrPlayer/Model and VideoData.cs ----
@@ -343,11 +343,11 @@ namespace ContentServer
 
         static JsonNode Brand(JsonObject b)
         {
-            List<string> ids = SetIds(b);
+            List<JsonNode> sets = SetModels(b);
             return new JsonObject
             {
                 ["id"] = Str(b, "id"), ["title"] = Str(b, "title"), ["logo"] = Str(b, "logo"),
-                ["total"] = ids.Count, ["medias"] = new JsonArray(ids.Select(id => (JsonNode)SetModel(id)).ToArray())
+                ["total"] = sets.Count, ["medias"] = new JsonArray(sets.ToArray())
             };
         }
 
