@@ -144,7 +144,8 @@ namespace AndroidApp
                         have = 0;
                     }
                     long length = response.Content.Headers.ContentLength ?? -1;
-                    if (!Update(d, run, 1, have, length < 0 ? 0 : have + length, string.Empty))
+                    long total = length < 0 ? 0 : have + length;
+                    if (!Update(d, run, 1, have, total, string.Empty))
                     {
                         return;
                     }
@@ -172,7 +173,7 @@ namespace AndroidApp
                                 string speed = Speed((have - lastBytes) / (clock() - last));
                                 last = clock();
                                 lastBytes = have;
-                                if (!Update(d, run, 2, have, length < 0 ? 0 : d.total, speed))
+                                if (!Update(d, run, 2, have, total, speed))
                                 {
                                     return;
                                 }
