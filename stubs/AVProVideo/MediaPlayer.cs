@@ -132,7 +132,7 @@ namespace RenderHeads.Media.AVProVideo
         readonly List<MediaPlayerEvent.EventType> pending = new List<MediaPlayerEvent.EventType>();
         string path;
         bool open, metaReady, started, playing, finished, muted;
-        float durationMs, timeMs, volume = 1f;
+        float durationMs, timeMs;
         int openedFrame;
         Texture2D frame;
 
@@ -280,7 +280,6 @@ namespace RenderHeads.Media.AVProVideo
 
         public void SetVolume(float value)
         {
-            volume = value;
         }
 
         public void CloseVideo()

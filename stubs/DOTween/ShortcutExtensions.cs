@@ -94,10 +94,6 @@ namespace DG.Tweening
         {
             foreach (Tween tween in tweens.ToArray())
             {
-                if (!tweens.Contains(tween))
-                {
-                    continue;
-                }
                 if (tween.target == null)
                 {
                     tweens.Remove(tween);

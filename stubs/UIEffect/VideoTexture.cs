@@ -9,7 +9,6 @@ namespace Mobcast.Coffee.FX
         public bool _setNativeSize;
         public bool _keepAspectRatio;
         Texture target;
-        bool flipped;
 
         // The texture last set, null before any.
         public Texture mainTexture
@@ -20,7 +19,6 @@ namespace Mobcast.Coffee.FX
         public void SetTargetTexture(Texture texture, bool flip)
         {
             target = texture;
-            flipped = flip;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
             m_Origin = origin;
         }
 
-        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
+        public Vector3 origin { get { return m_Origin; } }
     }
 
     // What a raycast hit: the console's gaze target and the world point on it.
@@ -35,9 +35,9 @@ namespace UnityEngine
             m_Extents = size * 0.5f;
         }
 
-        public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-        public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
-        public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+        public Vector3 size { get { return m_Extents * 2f; } }
+        public Vector3 min { get { return m_Center - m_Extents; } }
+        public Vector3 max { get { return m_Center + m_Extents; } }
 
         public void SetMinMax(Vector3 min, Vector3 max)
         {

@@ -398,7 +398,7 @@ namespace UnityEngine
             Vector2 move = new Vector2(float.Parse(d[0], CultureInfo.InvariantCulture), float.Parse(d[1], CultureInfo.InvariantCulture));
             Input.SetAxis("Mouse X", move.x * 0.1f);
             Input.SetAxis("Mouse Y", move.y * 0.1f);
-            Touches(new Touch { fingerId = 0, position = ScreenCentre() + move, deltaPosition = move, phase = TouchPhase.Moved });
+            Touches(new Touch { position = ScreenCentre() + move, deltaPosition = move, phase = TouchPhase.Moved });
             Input.SetAxis("Mouse X", 0f);
             Input.SetAxis("Mouse Y", 0f);
             return "dragged: " + View();
@@ -411,10 +411,10 @@ namespace UnityEngine
             Vector2 half = new Vector2(200f, 0f);
             Vector2 move = new Vector2(Math.Max(float.Parse(rest, CultureInfo.InvariantCulture), -400f) / 2f, 0f);
             Vector2 centre = ScreenCentre();
-            Touches(new Touch { fingerId = 0, position = centre - half, phase = TouchPhase.Moved },
-                new Touch { fingerId = 1, position = centre + half, phase = TouchPhase.Moved });
-            Touches(new Touch { fingerId = 0, position = centre - half - move, deltaPosition = -move, phase = TouchPhase.Moved },
-                new Touch { fingerId = 1, position = centre + half + move, deltaPosition = move, phase = TouchPhase.Moved });
+            Touches(new Touch { position = centre - half, phase = TouchPhase.Moved },
+                new Touch { position = centre + half, phase = TouchPhase.Moved });
+            Touches(new Touch { position = centre - half - move, deltaPosition = -move, phase = TouchPhase.Moved },
+                new Touch { position = centre + half + move, deltaPosition = move, phase = TouchPhase.Moved });
             return "pinched: " + View();
         }
 
