@@ -23,7 +23,7 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
-        static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
         static readonly System.Collections.Concurrent.ConcurrentQueue<Action> posted = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
         // Seconds each frame advances the clock.
@@ -126,19 +126,18 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name, int args)
         {
-            string key = type.FullName + ":" + name + ":" + args;
-            if (!methodCache.TryGetValue(key, out MethodInfo found))
+            if (!methodCache.TryGetValue((type, name, args), out MethodInfo found))
             {
                 for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
                     found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(m => m.Name == name && (args < 0 ? m.GetParameters().Length <= 1 : m.GetParameters().Length == args));
+                        .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args);
                     if (found != null)
                     {
                         break;
                     }
                 }
-                methodCache[key] = found;
+                methodCache[(type, name, args)] = found;
             }
             return found;
         }
@@ -276,9 +275,9 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, object which)
+        internal static void StopCoroutines(MonoBehaviour owner, Coroutine which)
         {
-            foreach (Coroutine co in coroutines.Where(c => c.owner == owner && (which == null || which == c || which == c.routine)).ToList())
+            foreach (Coroutine co in coroutines.Where(c => c.owner == owner && (which == null || which == c)).ToList())
             {
                 co.Finish();
                 coroutines.Remove(co);
@@ -344,7 +343,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool finished;
         object waitingOn;
@@ -354,7 +352,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.routine = routine;
             stack.Push(routine);
         }
 

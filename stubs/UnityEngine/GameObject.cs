@@ -159,10 +159,10 @@ namespace UnityEngine
             bool received = false;
             foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray())
             {
-                MethodInfo m = EngineLoop.FindMethod(mb.GetType(), methodName, value == null ? -1 : 1);
+                MethodInfo m = EngineLoop.FindMethod(mb.GetType(), methodName, 1);
                 if (m != null)
                 {
-                    m.Invoke(mb, m.GetParameters().Length == 1 ? new[] { value } : null);
+                    m.Invoke(mb, new[] { value });
                     received = true;
                 }
             }
