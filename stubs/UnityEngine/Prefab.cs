@@ -143,43 +143,40 @@ namespace UnityEngine
             {
                 PropertyInfo p = t.GetProperty(key, flags | BindingFlags.DeclaredOnly);
                 FieldInfo f = t.GetField(key, flags | BindingFlags.DeclaredOnly);
-                if ((p != null && p.CanWrite) || f != null)
+                bool viaProperty = p != null && p.CanWrite;
+                if (viaProperty || f != null)
                 {
-                    Type fieldType = p != null && p.CanWrite ? p.PropertyType : f.FieldType;
+                    Type fieldType = viaProperty ? p.PropertyType : f.FieldType;
+                    Action<object> set = v =>
+                    {
+                        if (viaProperty)
+                        {
+                            p.SetValue(c, v);
+                        }
+                        else
+                        {
+                            f.SetValue(c, v);
+                        }
+                    };
                     if (typeof(GameObject).IsAssignableFrom(fieldType) || typeof(Component).IsAssignableFrom(fieldType))
                     {
                         links.Add(() =>
                         {
                             GameObject target = c.transform.Find(value).gameObject;
-                            object linked = fieldType == typeof(GameObject) ? target : (object)target.GetComponent(fieldType);
-                            if (p != null && p.CanWrite)
-                            {
-                                p.SetValue(c, linked);
-                            }
-                            else
-                            {
-                                f.SetValue(c, linked);
-                            }
+                            set(fieldType == typeof(GameObject) ? target : (object)target.GetComponent(fieldType));
                         });
                         return;
                     }
                     object parsed;
                     try
                     {
-                        parsed = ParseValue(value, p != null && p.CanWrite ? p.PropertyType : f.FieldType);
+                        parsed = ParseValue(value, fieldType);
                     }
                     catch (Exception e)
                     {
                         throw new FormatException(where + "cannot read " + key + "=" + value + ": " + e.Message);
                     }
-                    if (p != null && p.CanWrite)
-                    {
-                        p.SetValue(c, parsed);
-                    }
-                    else
-                    {
-                        f.SetValue(c, parsed);
-                    }
+                    set(parsed);
                     return;
                 }
             }

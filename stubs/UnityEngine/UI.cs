@@ -201,13 +201,7 @@ namespace UnityEngine.UI
 
         public void SetAllTogglesOff()
         {
-            foreach (Toggle toggle in toggles.ToArray())
-            {
-                if (toggle != null)
-                {
-                    toggle.isOn = false;
-                }
-            }
+            NotifyToggleOn(null);
         }
     }
 
