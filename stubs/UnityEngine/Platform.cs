@@ -164,8 +164,9 @@ namespace UnityEngine
 
         static void Set(string key, object value)
         {
-            Values[key] = JsonSerializer.SerializeToElement(value);
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
+            Dictionary<string, JsonElement> all = Values;
+            all[key] = JsonSerializer.SerializeToElement(value);
+            File.WriteAllText(loadedFrom, JsonSerializer.Serialize(all));
         }
 
         public static bool HasKey(string key)
