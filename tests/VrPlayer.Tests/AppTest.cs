@@ -20,6 +20,8 @@ namespace VrPlayer.Tests
 
         protected static readonly string RepoRoot = FindRoot();
 
+        protected static readonly string ServerLog = Path.Combine(Path.GetTempPath(), "vrplayer-test-server.log");
+
         protected AppTest()
         {
             if (server == null)
@@ -29,8 +31,7 @@ namespace VrPlayer.Tests
                 int port = ((IPEndPoint)probe.LocalEndpoint).Port;
                 probe.Stop();
                 string catalogue = WriteCatalogue();
-                string log = Path.Combine(Path.GetTempPath(), "vrplayer-test-server.log");
-                new Thread(() => ContentServer.Program.Main(new[] { port.ToString(), catalogue, log })) { IsBackground = true }.Start();
+                new Thread(() => ContentServer.Program.Main(new[] { port.ToString(), catalogue, ServerLog })) { IsBackground = true }.Start();
                 server = "http://127.0.0.1:" + port;
                 Thread.Sleep(300);
             }

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace VrPlayer.Tests
 {
-    public class CinemaTests : AppTest
+    public class CinemaTests : PlaybackTest
     {
         const string Page = "UIRoot/WorldRoot/PlayerCinemaPage(Clone)/";
         const string Panel = Page + "PlayerCinemaPanel/";
@@ -24,11 +24,7 @@ namespace VrPlayer.Tests
         static void PlayConcert(string clipSeconds)
         {
             Environment.SetEnvironmentVariable("VRPLAYER_CLIP_SECONDS", clipSeconds);
-            PlayerPrefs.SetInt("FirstUseFlag", 1);
-            AppConst.homeToggleIndex = 0;
-            Boot();
-            Console("enter UIRoot/WorldRoot/HotPage(Clone)/HotItem2");
-            Assert.StartsWith("clicked", Console("click UIRoot/WorldRoot/HotPage(Clone)/HotItem2/Image/BtnPlay"));
+            PlayHot(2);
             EngineLoop.RunSeconds(2f);
             Assert.Equal("Cinema", SceneManager.GetActiveScene().name);
             Assert.True(Player.Control.IsPlaying());

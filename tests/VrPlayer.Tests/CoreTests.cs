@@ -8,21 +8,13 @@ namespace VrPlayer.Tests
         [Fact]
         public void LogUtilShowsOnlyMessagesAtOrAboveTheGate()
         {
-            LogLvl saved = LogUtil.logLvl;
-            try
-            {
-                LogUtil.logLvl = LogLvl.LVL_1;
-                LogUtil.Log("hidden");
-                LogUtil.LogWarning("shown", 1);
-                LogUtil.logLvl = LogLvl.LVL_2;
-                LogUtil.LogWarning("hidden too");
-                LogUtil.LogError("error");
-                Assert.Equal(new[] { "Warning: shown,1", "Error: error" }, logs);
-            }
-            finally
-            {
-                LogUtil.logLvl = saved;
-            }
+            LogUtil.logLvl = LogLvl.LVL_1;
+            LogUtil.Log("hidden");
+            LogUtil.LogWarning("shown", 1);
+            LogUtil.logLvl = LogLvl.LVL_2;
+            LogUtil.LogWarning("hidden too");
+            LogUtil.LogError("error");
+            Assert.Equal(new[] { "Warning: shown,1", "Error: error" }, logs);
         }
 
         [Fact]

@@ -10,14 +10,9 @@ namespace VrPlayer.Tests
     /// (jump to 6 s, then wait for the 12 s point) and beach (save, jump to 20 s, no point after);
     /// at 12 s a nod (open, 13 s) or a head shake (leave, 24 s).
     /// </summary>
-    public class InteractiveTests : AppTest
+    public class InteractiveTests : PlaybackTest
     {
         const string Choices = "InterTran/CubeBtn(Clone)";
-
-        static float Now
-        {
-            get { return MediaPlayerManager.MediaPlayer.Control.GetCurrentTimeMs(); }
-        }
 
         static bool Paused
         {
@@ -39,11 +34,7 @@ namespace VrPlayer.Tests
         static void PlayUntilTheFirstChoice()
         {
             Environment.SetEnvironmentVariable("VRPLAYER_CLIP_SECONDS", "30");
-            PlayerPrefs.SetInt("FirstUseFlag", 1);
-            AppConst.homeToggleIndex = 0;
-            Boot();
-            Console("enter UIRoot/WorldRoot/HotPage(Clone)/HotItem1");
-            Console("click UIRoot/WorldRoot/HotPage(Clone)/HotItem1/Image/BtnPlay");
+            PlayHot(1);
             EngineLoop.RunSeconds(2f);
             Assert.Equal("VRPlayer", SceneManager.GetActiveScene().name);
             Assert.NotNull(Active("UIRoot/FollowRoot/PlayerInterPage(Clone)/OptionPanel/BtnBack"));

@@ -17,22 +17,12 @@ namespace VrPlayer.Tests
         readonly List<string> chat = new List<string>();
 
         /// <summary>
-        /// The hall tab, chosen here, is the home menu's remembered tab; a new run starts on hot.
-        /// </summary>
-        public override void Dispose()
-        {
-            AppConst.homeToggleIndex = 0;
-            base.Dispose();
-        }
-
-        /// <summary>
         /// Enters Hall One (flat films, voice room 7001) from the home menu's hall tab, with no
         /// video played before in the run.
         /// </summary>
         static void EnterHallOne()
         {
             Environment.SetEnvironmentVariable("VRPLAYER_CLIP_SECONDS", "60");
-            AppConst.selectedVideoData = null;
             PlayerPrefs.SetInt("FirstUseFlag", 1);
             Boot();
             Console("click UIRoot/WorldRoot/HomeMenu(Clone)/GridGroup/HallBtn");

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Galrinex.VrPlayer.Internal;
 using Mobcast.Coffee.FX;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -25,18 +24,8 @@ namespace VrPlayer.Tests
         {
             Environment.SetEnvironmentVariable("VRPLAYER_CLIP_SECONDS", "3");
             Environment.SetEnvironmentVariable("VRPLAYER_PLATFORM", null);
-            AppConst.isAdsFinish = false;
-            AppConst.currentTimeMs = 0;
-            AppConst.statisticsData = null;
             GvrViewer.Instance.SetHeadRotation(Quaternion.identity);
             PlayerPrefs.SetInt("FirstUseFlag", 1);
-        }
-
-        // The pages leave the player's static events, as a scene change makes them do.
-        public override void Dispose()
-        {
-            UIManager.HideAll();
-            base.Dispose();
         }
 
         /// <summary>
@@ -47,7 +36,7 @@ namespace VrPlayer.Tests
             Boot();
             EngineLoop.RunSeconds(1f);
             Console("enter " + Hot + "HotItem" + card);
-            Console("click " + Hot + "HotItem" + card + "/Image/BtnPlay");
+            Assert.StartsWith("clicked", Console("click " + Hot + "HotItem" + card + "/Image/BtnPlay"));
             Assert.True(Until(() => Clip != ""));
         }
 
@@ -179,9 +168,7 @@ namespace VrPlayer.Tests
             PlayHot(0);
             Assert.True(Until(() => Active(R3) != null));
             string record = logs.Single(l => l.StartsWith("Log: Statistics_")).Substring("Log: ".Length);
-            string log = Path.Combine(Path.GetTempPath(), "vrplayer-test-server.log");
-
-            Assert.True(Until(() => File.ReadAllText(log).Contains("Message=" + record)));
+            Assert.True(Until(() => File.ReadAllText(ServerLog).Contains("Message=" + record)));
             Assert.Contains("\"video_id\":\"2001\"", record);
             Assert.Contains("\"play_full\":true", record);
             Assert.Matches("\"fps\":\"[1-9][0-9.]*\"", record);

@@ -78,16 +78,14 @@ namespace VrPlayer.Tests
             Assert.True(PlayerPrefs.HasKey("FirstUseFlag"));
             Assert.True(Active("UIRoot/WorldRoot/HomeMenu(Clone)/GridGroup/HotBtn").GetComponent<Toggle>().isOn);
             Console("enter " + Hot + "HotItem0");
-            Assert.Equal("Alpine Dawn", Active(Hot + "HotItem0/Image/Image (1)/TxtName").GetComponent<Text>().text);
+            Assert.Equal("Alpine Dawn", TextAt(Hot + "HotItem0/Image/Image (1)/TxtName"));
             Assert.Equal(4, Active(Hot + "HotItem0/Img").GetComponent<RawImage>().texture.width);
         }
 
         [Fact]
         public void ASecondStartSkipsTheGuide()
         {
-            PlayerPrefs.SetInt("FirstUseFlag", 1);
-            Boot();
-            EngineLoop.RunSeconds(1f);
+            BootHome();
 
             Assert.Null(Active(Follow + "Guide"));
             Assert.NotNull(Active(Hot + "HotItem6"));
