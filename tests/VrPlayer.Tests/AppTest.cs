@@ -37,6 +37,8 @@ namespace VrPlayer.Tests
             }
             Environment.SetEnvironmentVariable("VRPLAYER_SERVER", server);
             Environment.SetEnvironmentVariable("VRPLAYER_PLAY_URL", null);
+            Environment.SetEnvironmentVariable("VRPLAYER_CLIP_SECONDS", null);
+            GvrViewer.Instance.SetHeadRotation(Quaternion.identity);
         }
 
         /// <summary>

@@ -71,30 +71,23 @@ namespace VrPlayer.Tests
         {
             PlayConcert("30");
             Transform head = BaseVRModule.SetupVRModule().HeadObj;
-            try
-            {
-                GvrViewer.Instance.SetHeadRotation(Quaternion.Euler(0f, 40f, 0f));
-                Console("click " + Panel + "LeftPanel/BtnLockView");
-                EngineLoop.RunSeconds(0.1f);
-                Assert.Equal(0f, head.localEulerAngles.y, 1);
-                Assert.NotNull(Active("UIRoot/WorldRoot/GazePage(Clone)/GazeCircle"));
-                Assert.Null(Active("UIRoot/FollowRoot/FollowPage(Clone)"));
+            GvrViewer.Instance.SetHeadRotation(Quaternion.Euler(0f, 40f, 0f));
+            Console("click " + Panel + "LeftPanel/BtnLockView");
+            EngineLoop.RunSeconds(0.1f);
+            Assert.Equal(0f, head.localEulerAngles.y, 1);
+            Assert.NotNull(Active("UIRoot/WorldRoot/GazePage(Clone)/GazeCircle"));
+            Assert.Null(Active("UIRoot/FollowRoot/FollowPage(Clone)"));
 
-                Console("gaze CompleteCinema/LeftScreen 0 0");
-                Assert.Null(Active("UIRoot/WorldRoot/GazePage(Clone)/GazeCircle"));
-                Console("gaze " + Page + "BtnUnlockView 0 0");
-                EngineLoop.RunSeconds(0.5f);
-                Assert.NotNull(Active(Page + "BtnUnlockView"));
-                EngineLoop.RunSeconds(0.6f);
-                Assert.Null(Active(Page + "BtnUnlockView"));
-                Assert.Null(Active("UIRoot/WorldRoot/GazePage(Clone)"));
-                Assert.NotNull(Active("UIRoot/FollowRoot/FollowPage(Clone)/BtnRecenter"));
-                Assert.Equal(40f, head.localEulerAngles.y, 1);
-            }
-            finally
-            {
-                GvrViewer.Instance.SetHeadRotation(Quaternion.identity);
-            }
+            Console("gaze CompleteCinema/LeftScreen 0 0");
+            Assert.Null(Active("UIRoot/WorldRoot/GazePage(Clone)/GazeCircle"));
+            Console("gaze " + Page + "BtnUnlockView 0 0");
+            EngineLoop.RunSeconds(0.5f);
+            Assert.NotNull(Active(Page + "BtnUnlockView"));
+            EngineLoop.RunSeconds(0.6f);
+            Assert.Null(Active(Page + "BtnUnlockView"));
+            Assert.Null(Active("UIRoot/WorldRoot/GazePage(Clone)"));
+            Assert.NotNull(Active("UIRoot/FollowRoot/FollowPage(Clone)/BtnRecenter"));
+            Assert.Equal(40f, head.localEulerAngles.y, 1);
         }
 
         [Fact]

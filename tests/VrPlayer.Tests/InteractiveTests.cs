@@ -58,12 +58,6 @@ namespace VrPlayer.Tests
             EngineLoop.RunSeconds(0.1f);
         }
 
-        public override void Dispose()
-        {
-            GvrViewer.Instance.SetHeadRotation(Quaternion.identity);
-            base.Dispose();
-        }
-
         [Fact]
         public void TheVideoStopsAtEachPointAndAGazeOrANodJumpsToTheChoiceAndSavesIt()
         {

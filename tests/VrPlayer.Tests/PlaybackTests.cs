@@ -24,7 +24,6 @@ namespace VrPlayer.Tests
         {
             Environment.SetEnvironmentVariable("VRPLAYER_CLIP_SECONDS", "3");
             Environment.SetEnvironmentVariable("VRPLAYER_PLATFORM", null);
-            GvrViewer.Instance.SetHeadRotation(Quaternion.identity);
             PlayerPrefs.SetInt("FirstUseFlag", 1);
         }
 
