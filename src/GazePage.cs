@@ -23,9 +23,10 @@ public class GazePage : UIPage
         gazeObj = go.transform.FindChild("GazeCircle");
 
         Transform worldRoot = Singleton<UIRoot>.Instance.gameObject.transform.FindChild("WorldRoot");
-        // Assumes the cinema page instance already exists under WorldRoot; otherwise this throws
-        // during Awake.
-        btnUnlockView = worldRoot.FindChild("PlayerCinemaPage(Clone)/BtnUnlockView").GetComponent<Button>();
+        // The live hall has no cinema page: there the button stays null until the gaze finds one.
+        Transform unlockView = worldRoot.FindChild("PlayerCinemaPage(Clone)/BtnUnlockView");
+        if (null != unlockView)
+            btnUnlockView = unlockView.GetComponent<Button>();
     }
 
     public override void Refresh()

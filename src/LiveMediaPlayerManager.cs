@@ -279,7 +279,6 @@ public class LiveMediaPlayerManager : MonoBehaviour {
 		}
 
 		playingUrl = url;
-		url = "http://cdn.media.example/import%2F20170120%2Fuhd%2Fsample.mp4";
 		MediaPlayer.OpenVideoFromFile(MediaPlayer.FileLocation.AbsolutePathOrURL, url, true);
 	}
 

@@ -116,7 +116,7 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
         toggleTalk.onValueChanged.AddListener((bool isOn) => { OnToggleChanged(toggleTalk.isOn, TalkPanel); });
         toggleVolume.onValueChanged.AddListener((bool isOn) => { OnToggleChanged(toggleVolume.isOn, VolumePanel); });
         toggleLighting.onValueChanged.AddListener((bool isOn) => { OnToggleChanged(toggleLighting.isOn, LightingPanel); });
-        toggleLock.onValueChanged.AddListener((bool isOn) => { OnToggleChanged(toggleLock.isOn, UnlockPanel); });
+        toggleLock.onValueChanged.AddListener((bool isOn) => { OnToggleChanged(toggleLock.isOn, UnlockPanel, true); });
 
         AddTriggersEvent(CenterAxisPanel, EventTriggerType.PointerEnter, OnEnterFuncPanel);
         AddTriggersEvent(CenterAxisPanel, EventTriggerType.PointerExit, OnExitFuncPanel);
@@ -258,8 +258,7 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
             currentShownObj = currentObj;
             RotateShow(0.3f);
             FunctionPanel.SetActive(false);
-            // The four toggle listeners never pass islock, so this lock path only runs when a
-            // caller passes true.
+            // Only the lock toggle passes islock: its panel holds the unlock button.
             if (islock)
             {
                 OnLockViewClick();
@@ -406,6 +405,7 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
         UIManager.ClosePage<GazePage>();
         UIManager.ShowPage<FollowPage>();
         BaseVRModule.SetupVRModule().LockView(false);
+        isLock = false;
     }
 
     #endregion

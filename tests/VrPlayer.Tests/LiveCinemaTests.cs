@@ -37,6 +37,7 @@ namespace VrPlayer.Tests
         {
             EnterHallOne();
             Assert.True(LiveMediaPlayerManager.MediaPlayer.Control.IsPlaying());
+            Assert.Contains("v=hall1", LiveMediaPlayerManager.MediaPlayer.TextureProducer.GetTexture().name);
             Assert.NotNull(Active("CompleteCinema/TwoDScreen"));
             Assert.Null(Active("CompleteCinema/LeftScreen"));
             Assert.Equal("7001", PhotonNetwork.room.Name);
@@ -81,9 +82,15 @@ namespace VrPlayer.Tests
 
             Console("click " + Axis + "FunctionPanel/btnLock");
             Assert.Null(Active(Axis + "FunctionPanel"));
+            Assert.NotNull(Active("UIRoot/WorldRoot/GazePage(Clone)/GazeCircle"));
+            Assert.Null(Active("UIRoot/FollowRoot/FollowPage(Clone)"));
+            // Locked, leaving the panel starts no timer that would hide the unlock button.
+            Console("exit " + Demo + "CenterAxisPanel");
+            EngineLoop.RunSeconds(3.5f);
             Console("click " + Axis + "UnlockPanel/btnUnlock");
             Assert.Null(Active(Axis + "UnlockPanel"));
             Assert.NotNull(Active(Axis + "FunctionPanel/btnTalk"));
+            Assert.NotNull(Active("UIRoot/FollowRoot/FollowPage(Clone)/BtnRecenter"));
 
             Console("click " + Demo + "TopFuncBar/DanmukuSwitch/btnOpenDanmuku");
             Assert.True(((PhotonVoiceRecorder)UnityEngine.Object.FindObjectOfType(typeof(PhotonVoiceRecorder))).Transmit);
