@@ -100,7 +100,7 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         toggleTalk.onValueChanged.AddListener((bool isOn) => OnToggleChanged(toggleTalk.isOn, TalkPanel));
         toggleVolume.onValueChanged.AddListener((bool isOn) => OnToggleChanged(toggleVolume.isOn, VolumePanel));
         toggleLighting.onValueChanged.AddListener((bool isOn) => OnToggleChanged(toggleLighting.isOn, LightingPanel));
-        toggleLock.onValueChanged.AddListener((bool isOn) => OnToggleChanged(toggleLock.isOn, UnlockPanel));
+        toggleLock.onValueChanged.AddListener((bool isOn) => OnToggleChanged(toggleLock.isOn, UnlockPanel, true));
         // Pointer enter and exit on the whole axis panel drive the auto-hide timer, so moving
         // between sub-panels counts as staying inside.
         AddTriggersEvent(CenterAxisPanel, EventTriggerType.PointerEnter,OnEnterFuncPanel);//添加点击unity3d ui Panel触发事件
@@ -177,7 +177,7 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
             sliderVolBar.value = BaseDevice.GetDevice().GetVolumeNow();
         }
         MediaPlayerManager.SwitchEventSystem(false);
-        // These handlers are added on every Refresh, and Hide here removes none of them.
+        // These handlers are added on every Refresh and removed in Hide.
         InputManager.OnEscapeClick += OnBackClick;
         MediaPlayerManager.OnFinishedPlaying += OnBackClick;
         base.Refresh();
@@ -185,6 +185,8 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
 
     public override void Hide()
     {
+        InputManager.OnEscapeClick -= OnBackClick;
+        MediaPlayerManager.OnFinishedPlaying -= OnBackClick;
         base.Hide();
     }
 
@@ -194,8 +196,7 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         base.OnBackClick();
     }
     /// <summary>
-    /// islock is never passed by the listeners in Awake, so the lock branch is not reached from the
-    /// toggles.
+    /// Only the lock toggle passes islock: its panel holds the unlock button.
     /// </summary>
     private void OnToggleChanged(bool isOn, GameObject currentObj, bool islock = false)
     {
@@ -256,9 +257,9 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
     }
     private void OnVolumeSliderValueChanged(float value)
     {
-        // Mute is set from the slider first, and OnVolSwitch then inverts the current mute state.
-        // A value of 0 therefore ends unmuted, and any other value ends muted.
-        MediaPlayerManager.MediaPlayer.Control.MuteAudio((value == 0) ? true : false);
+        // Mute is set opposite to the slider first, and OnVolSwitch then inverts the current mute
+        // state. A value of 0 therefore ends muted, and any other value ends unmuted.
+        MediaPlayerManager.MediaPlayer.Control.MuteAudio((value != 0) ? true : false);
         OnVolSwitch();
         BaseDevice.GetDevice().SetVolume(value);
     }
@@ -333,6 +334,7 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         UIManager.ClosePage<GazePage>();
         UIManager.ShowPage<FollowPage>();
         BaseVRModule.SetupVRModule().LockView(false);
+        isLock = false;
     }
 
     private IEnumerator PlayVideo()
