@@ -46,9 +46,8 @@ public class LeftRight180Player : BaseMediaPlayer
 			return;
 		}
 
-		// Flips only once; once scale.y is negative, later flip requests do nothing, and it is
-		// never flipped back.
-		if (flip && scale.y > 0f) {
+		// The sign of scale.y follows the flip, so later frames with the same flip do nothing.
+		if (flip != (scale.y < 0f)) {
 			scale.y *= -1f;
 			leftEyeObj.transform.localScale = scale;
 			rightEyeObj.transform.localScale = scale;
@@ -61,8 +60,7 @@ public class LeftRight180Player : BaseMediaPlayer
 	protected override void SetDefaultTex()
 	{
 		if (HasValidMat()) {
-			leftMat.mainTexture = DefaultTex;
-			rightMat.mainTexture = DefaultTex;
+			UpdateTexture(DefaultTex, false);
 		}
 	}
 

@@ -53,8 +53,8 @@ public class LeftRight360Player : BaseMediaPlayer
 			return;
 		}
 
-		// One-way flip: y is negated once and stays negated for later frames.
-		if (flip && scale.y > 0f) {
+		// The sign of scale.y follows the flip, so later frames with the same flip do nothing.
+		if (flip != (scale.y < 0f)) {
 			scale.y *= -1f;
 			leftEyeObj.transform.localScale = scale;
 			rightEyeObj.transform.localScale = scale;
@@ -67,8 +67,7 @@ public class LeftRight360Player : BaseMediaPlayer
 	protected override void SetDefaultTex()
 	{
 		if (HasValidMat()) {
-			leftMat.mainTexture = DefaultTex;
-			rightMat.mainTexture = DefaultTex;
+			UpdateTexture(DefaultTex, false);
 		}
 	}
 

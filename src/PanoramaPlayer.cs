@@ -23,12 +23,12 @@ public class PanoramaPlayer : BaseMediaPlayer
     }
 
     /// <summary>
-    /// The flip is applied once: the check on scale.y &gt; 0 stops it toggling back on later
-    /// frames.
+    /// The sign of scale.y follows the flip: it changes only when the flip asked differs from the
+    /// one shown, so it never toggles on later frames.
     /// </summary>
     public override void UpdateTexture(Texture tex, bool flip)
     {
-        if (flip && scale.y > 0)
+        if (flip != (scale.y < 0))
         {
             scale.y *= -1;
             MediaObject.transform.localScale = scale;
@@ -38,7 +38,7 @@ public class PanoramaPlayer : BaseMediaPlayer
 
     protected override void SetDefaultTex()
     {
-        playerMat.mainTexture = DefaultTex;
+        UpdateTexture(DefaultTex, false);
     }
 
     private Material playerMat;

@@ -40,8 +40,8 @@ public class TopBottom180Player : BaseMediaPlayer
             return;
         }
 
-        // Flip is applied once to both eyes together, guarded by the sign of the stored scale.
-        if (flip && scale.y > 0)
+        // Flip is applied to both eyes together when it differs from the stored scale's sign.
+        if (flip != (scale.y < 0))
         {
             scale.y *= -1;
             leftEyeObj.transform.localScale = scale;
@@ -55,8 +55,7 @@ public class TopBottom180Player : BaseMediaPlayer
     {
         if (HasValidMat())
         {
-            leftMat.mainTexture = DefaultTex;
-            rightMat.mainTexture = DefaultTex;
+            UpdateTexture(DefaultTex, false);
         }
     }
 

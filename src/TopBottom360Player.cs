@@ -48,7 +48,7 @@ public class TopBottom360Player : BaseMediaPlayer
             return;
         }
 
-        if (flip && scale.y > 0)
+        if (flip != (scale.y < 0))
         {
             scale.y *= -1;
             leftEyeObj.transform.localScale = scale;
@@ -62,8 +62,7 @@ public class TopBottom360Player : BaseMediaPlayer
     {
         if (HasValidMat())
         {
-            leftMat.mainTexture = DefaultTex;
-            rightMat.mainTexture = DefaultTex;
+            UpdateTexture(DefaultTex, false);
         }
     }
 

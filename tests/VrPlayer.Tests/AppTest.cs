@@ -38,6 +38,7 @@ namespace VrPlayer.Tests
             Environment.SetEnvironmentVariable("VRPLAYER_SERVER", server);
             Environment.SetEnvironmentVariable("VRPLAYER_PLAY_URL", null);
             Environment.SetEnvironmentVariable("VRPLAYER_CLIP_SECONDS", null);
+            Environment.SetEnvironmentVariable("VRPLAYER_VIDEO_SIZE", null);
             GvrViewer.Instance.SetHeadRotation(Quaternion.identity);
         }
 

@@ -128,6 +128,8 @@ namespace VrPlayer.Tests
         public void EachTypePlaysInItsSceneOnTheScreenItsPlayerBuilds(string type, string scene, string screen, string platform)
         {
             Environment.SetEnvironmentVariable("VRPLAYER_PLATFORM", platform);
+            // Wider than every screen, so each fit changes the screen's scale.
+            Environment.SetEnvironmentVariable("VRPLAYER_VIDEO_SIZE", "3840x1080");
             Play(Local(type));
 
             Assert.Equal(scene, SceneManager.GetActiveScene().name);
@@ -142,6 +144,10 @@ namespace VrPlayer.Tests
             Func<Texture> onScreen = () => canvas != null ? canvas.mainTexture : material.mainTexture;
             Texture frame = MediaPlayerManager.MediaPlayer.TextureProducer.GetTexture();
             Assert.Same(frame, onScreen());
+            // The screen is fitted to the frame once; later frames leave its scale as it is.
+            Vector3 fitted = shown.transform.localScale;
+            EngineLoop.RunSeconds(0.2f);
+            Assert.Equal(fitted, shown.transform.localScale);
             if (shown.name.StartsWith("Right"))
             {
                 // The other eye shows the frame too.
@@ -159,6 +165,39 @@ namespace VrPlayer.Tests
             }
             EngineLoop.Frame();
             Assert.Same(frame, onScreen());
+        }
+
+        /// <summary>
+        /// The panorama sphere, with its scale read and its default texture restored as a closed
+        /// video does.
+        /// </summary>
+        class Sphere : PanoramaPlayer
+        {
+            public float ScaleY
+            {
+                get { return MediaObject.transform.localScale.y; }
+            }
+
+            public void CloseVideo()
+            {
+                SetDefaultTex();
+            }
+        }
+
+        [Fact]
+        public void TheSphereFollowsEachFramesFlipAndShowsItsDefaultTextureUpright()
+        {
+            Sphere sphere = new Sphere();
+            Texture2D frame = new Texture2D(4, 2);
+            sphere.UpdateTexture(frame, true);
+            sphere.UpdateTexture(frame, true);
+            Assert.True(sphere.ScaleY < 0f);
+            sphere.UpdateTexture(frame, false);
+            Assert.True(sphere.ScaleY > 0f);
+
+            sphere.UpdateTexture(frame, true);
+            sphere.CloseVideo();
+            Assert.True(sphere.ScaleY > 0f);
         }
 
         [Fact]
