@@ -134,7 +134,7 @@ public class DragScreenView : MonoBehaviour
 	{
 		// Resyncs the drag angles with the current rotation so the next drag does not jump.
 		mouseX = this.transform.eulerAngles.y;
-		mouseY = this.transform.eulerAngles.x;
+		mouseY = Mathf.DeltaAngle(0f, this.transform.eulerAngles.x);
 	}
 
 	public void LockView()

@@ -468,10 +468,18 @@ public class Player2DPage : BasePlayerUIPage
             case VideoType.Common2D:
                 typeName = "原片";
                 break;
+            case VideoType.LeftRight3D:
+                typeName = "左右3D";
+                break;
+            case VideoType.TopBottom3D:
+                typeName = "上下3D";
+                break;
+            case VideoType.Cinema2D:
+                typeName = "影院2D";
+                break;
             default:
                 break;
         }
-        // Types with no case here, such as 3D and cinema, leave the caption empty.
         dropdownVideoType.captionText.text = typeName;
     }
 
@@ -500,6 +508,8 @@ public class Player2DPage : BasePlayerUIPage
         {
             return;
         }
+        // The chosen projection becomes the video's type, so the checks here and later read it.
+        AppConst.selectedVideoData.type = videoType.ToString();
 
         // Stereo projections cannot be viewed flat, so choosing one sends the user to headset view
         // first.
@@ -746,15 +756,15 @@ public class Player2DPage : BasePlayerUIPage
             return;
         }
 
-        if (!BaseVRModule.SetupVRModule().IsVRMode())
-        {
-            loadingPanel.SetActive(isBuffering);
-        }
         //记录播放过程中的中断次数
         if ((loadingPanel.activeSelf != isBuffering)&& (Singleton<LogFps>.Instance.isCanKeep))
         {
                 AppConst.statisticsData.loading_number++;
 
+        }
+        if (!BaseVRModule.SetupVRModule().IsVRMode())
+        {
+            loadingPanel.SetActive(isBuffering);
         }
 
         Singleton<LogFps>.Instance.KeepTimer(loadingPanel.activeSelf);

@@ -86,6 +86,26 @@ namespace VrPlayer.Tests
         }
 
         [Fact]
+        public void AViewTurnedUpGoesOnFromWhereItIsAfterTheNextVideoLoads()
+        {
+            Launch("/videos/launch.mp4");
+            Transform head = BaseVRModule.SetupVRModule().HeadObj;
+            Console("click " + Bar + "BtnSlide");
+            for (int i = 0; i < 10; i++)
+            {
+                Console("drag 0 -300");
+            }
+            float pitch = Mathf.DeltaAngle(0f, head.eulerAngles.x);
+            Assert.True(pitch < -10f);
+
+            // As each load of the VRPlayer scene does.
+            head.parent.GetComponent<DragScreenView>().Refresh();
+            Console("drag 1 0");
+
+            Assert.Equal(pitch, Mathf.DeltaAngle(0f, head.eulerAngles.x), 0);
+        }
+
+        [Fact]
         public void APinchZoomsTheCameraTheViewerSeesThroughBetween25And100Degrees()
         {
             Launch("/videos/launch.mp4");
@@ -157,6 +177,32 @@ namespace VrPlayer.Tests
             Assert.Null(Active("MediaPlayers/Common2DPlayer"));
             Assert.Same(MediaPlayerManager.MediaPlayer.TextureProducer.GetTexture(), Active("MediaPlayers/PanoramaPlayer").GetComponent<MeshRenderer>().material.mainTexture);
             Assert.NotNull(Active(P2));
+
+            // Back to flat, then a stereo projection, which only the headset shows.
+            Console("set " + P2 + "TopBar/Bg/Type/DropdownVideoType 5");
+            EngineLoop.RunSeconds(0.3f);
+            Assert.NotNull(Active("MediaPlayers/Common2DPlayer"));
+            Console("set " + P2 + "TopBar/Bg/Type/DropdownVideoType 1");
+            EngineLoop.RunSeconds(0.5f);
+
+            Assert.Null(Active(P2));
+            Assert.NotNull(Active(P3));
+            Assert.NotNull(Active("MediaPlayers/LeftRight360Player/RightEye"));
+        }
+
+        [Fact]
+        public void AStallOnThePhonePageCountsAsAnInterruption()
+        {
+            AppConst.statisticsData = new StatisticsModel(Launched());
+            Play(Launched());
+            EngineLoop.RunSeconds(0.5f);
+            int before = AppConst.statisticsData.loading_number;
+            // Reopened without autoplay, the stand-in's clock stands still as a stalled stream's does.
+            MediaPlayerManager.MediaPlayer.OpenVideoFromFile(RenderHeads.Media.AVProVideo.MediaPlayer.FileLocation.AbsolutePathOrURL, AppConst.selectedVideoData.selectedUrl, false);
+            EngineLoop.RunSeconds(0.5f);
+            Assert.NotNull(Active(P2 + "LoadingPanel"));
+
+            Assert.Equal(before + 1, AppConst.statisticsData.loading_number);
         }
 
         [Fact]
