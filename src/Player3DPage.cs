@@ -458,8 +458,8 @@ public class Player3DPage : BasePlayerUIPage
             }
 
             // OnOpenFunctionPanelClick reads this flag to decide whether its next call shows or
-            // hides the function panel.
-            isFuncPanelShow = !flag;
+            // hides the function panel; both branches leave its button on the show look.
+            isFuncPanelShow = false;
         }
     }
 

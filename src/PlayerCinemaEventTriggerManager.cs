@@ -114,6 +114,10 @@ public class PlayerCinemaEventTriggerManager : MonoBehaviour
 
     private void ShowGo(BaseEventData data, GameObject go)
     {
+        if (myTimer != null)
+        {
+            myTimer.Cancel();
+        }
         PanelSwitch(go, true);
     }
 

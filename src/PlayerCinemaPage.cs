@@ -439,8 +439,8 @@ public class PlayerCinemaPage : BasePlayerUIPage
             }
 
             // A duration of 0 means it is not known yet, so it is queried again each frame until
-            // nonzero. This also avoids dividing by zero below. videoDuration is never reset, so a
-            // reload keeps the old duration.
+            // nonzero. This also avoids dividing by zero below. StartCoroutine resets it, so each
+            // Refresh reads the new video's duration.
             if (videoDuration == 0)
             {
                 sliderProgressBar.value = 0;
@@ -468,6 +468,7 @@ public class PlayerCinemaPage : BasePlayerUIPage
     void StartCoroutine()
     {
         coroutineFlag = true;
+        videoDuration = 0;
         Singleton<UIRoot>.Instance.StartCoroutine(RefreshCinemaProgress());
     }
 
