@@ -221,6 +221,8 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
     {
         InputManager.OnEscapeClick -= OnBackClick;
         LiveMediaPlayerManager.OnFinishedPlaying -= OnBackClick;
+        // A lock from the lock toggle does not outlive the page.
+        BaseVRModule.SetupVRModule().LockView(false);
         base.Hide();
     }
 

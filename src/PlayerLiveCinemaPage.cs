@@ -187,6 +187,8 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
     {
         InputManager.OnEscapeClick -= OnBackClick;
         MediaPlayerManager.OnFinishedPlaying -= OnBackClick;
+        // A lock from the lock toggle does not outlive the page.
+        BaseVRModule.SetupVRModule().LockView(false);
         base.Hide();
     }
 

@@ -42,10 +42,14 @@ namespace VrPlayer.Tests
             Assert.Null(Active("CompleteCinema/LeftScreen"));
             Assert.Equal("7001", PhotonNetwork.room.Name);
 
+            // Back while the view is locked leaves the lock in the hall.
+            Console("click " + Axis + "FunctionPanel/btnLock");
             Assert.DoesNotContain("threw", Console("click " + Demo + "TopFuncBar/DanmukuSwitch/btnBack"));
             EngineLoop.RunSeconds(1f);
             Assert.False(PhotonNetwork.inRoom);
             Assert.Equal("MainUI", SceneManager.GetActiveScene().name);
+            Console("look 0 40");
+            Assert.Equal(40f, BaseVRModule.SetupVRModule().HeadObj.localEulerAngles.y, 1);
             Assert.NotNull(Active("UIRoot/WorldRoot/CinemaHallPage(Clone)/MiddlePart/Item0/PlayBtn"));
 
             Assert.DoesNotContain((InputManager.OnEscapeClick ?? delegate { }).GetInvocationList(), handler => handler.Target is PlayerLiveCinemaDemo);
