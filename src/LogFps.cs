@@ -64,9 +64,9 @@ public class LogFps : Singleton<LogFps>
     /// </summary>
     public void KeepTimer(bool isKeep)
     {
-       // Only switches timing on after StartKeepTimer. Once GetTimer clears isCanKeep, it does
-       // nothing until the next StartKeepTimer.
-       if (isKeep&& isCanKeep)
+       // Only switches timing on after StartKeepTimer; once GetTimer clears isCanKeep, it only
+       // switches timing off until the next StartKeepTimer.
+       if (!isKeep || isCanKeep)
         {
             isKeepTime = isKeep;
         }

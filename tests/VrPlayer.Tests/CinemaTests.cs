@@ -128,9 +128,7 @@ namespace VrPlayer.Tests
         public void AStalledClockShowsTheLoadingPanelAndTheEndOfTheVideoLeavesTheScene()
         {
             PlayConcert("4");
-            // The decoder stand-in never stalls by itself: reopened without autoplay, its clock
-            // stands still while it is neither paused nor finished, as a starved stream's does.
-            Player.OpenVideoFromFile(MediaPlayer.FileLocation.AbsolutePathOrURL, AppConst.selectedVideoData.selectedUrl, false);
+            Stall();
             EngineLoop.RunSeconds(0.5f);
             Assert.NotNull(Active(Panel + "LoadingPanel/OneselfLoadingPanel"));
             Player.Play();

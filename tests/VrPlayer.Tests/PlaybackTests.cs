@@ -75,6 +75,15 @@ namespace VrPlayer.Tests
             };
         }
 
+        /// <summary>
+        /// The decoder stand-in never stalls by itself: reopened without autoplay, its clock stands
+        /// still while it is neither paused nor finished, as a starved stream's does.
+        /// </summary>
+        protected static void Stall()
+        {
+            MediaPlayerManager.MediaPlayer.OpenVideoFromFile(RenderHeads.Media.AVProVideo.MediaPlayer.FileLocation.AbsolutePathOrURL, AppConst.selectedVideoData.selectedUrl, false);
+        }
+
         protected static bool Playing()
         {
             return MediaPlayerManager.MediaPlayer != null && MediaPlayerManager.MediaPlayer.Control.IsPlaying();
@@ -204,13 +213,18 @@ namespace VrPlayer.Tests
         public void AfterPlaybackTheStatisticsRecordReachesTheLogService()
         {
             PlayHot(0);
+            EngineLoop.RunSeconds(0.5f);
+            Stall();
+            EngineLoop.RunSeconds(1f);
+            MediaPlayerManager.MediaPlayer.Play();
             Assert.True(Until(() => Active(R3) != null));
             string record = logs.Single(l => l.StartsWith("Log: Statistics_")).Substring("Log: ".Length);
             Assert.True(Until(() => File.ReadAllText(ServerLog).Contains("Message=" + record)));
             Assert.Contains("\"video_id\":\"2001\"", record);
             Assert.Contains("\"play_full\":true", record);
             Assert.Matches("\"fps\":\"[1-9][0-9.]*\"", record);
-            Assert.Matches("\"loading_time\":\"[0-9.]+\"", record);
+            // The time the clip stood still, and only that.
+            Assert.Matches("\"loading_time\":\"(0\\.[5-9]|1\\.[0-4])[0-9]*\"", record);
 
             // The countdown plays the first related video, whose own record follows.
             Assert.True(Until(() => logs.Count(l => l.StartsWith("Log: Statistics_")) == 2, 25f));
