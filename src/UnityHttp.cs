@@ -128,11 +128,17 @@ public class UnityHttp : INetwork
         yield return www;
         if (www.isDone)
         {
+            // Dequeued before the callback, so a callback that throws leaves no request behind.
+            urlQueue.Dequeue();
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                LogUtil.LogError("Request is fail : " + www.error);
+                yield break;
+            }
             if (onRespond != null)
             {
                 onRespond(www.texture);
             }
-            urlQueue.Dequeue();
         }
     }
 
@@ -151,6 +157,13 @@ public class UnityHttp : INetwork
         yield return www;
         if (www.isDone)
         {
+            // Dequeued before the callback, so a callback that throws leaves no request behind.
+            urlQueue.Dequeue();
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                LogUtil.LogError("Request is fail : " + www.error);
+                yield break;
+            }
             string serverData = www.text;
             LogUtil.Log("WWW Ok!: " + serverData);
             // Any reply not wrapped in braces is treated as reversed Base64 text and restored
@@ -166,7 +179,6 @@ public class UnityHttp : INetwork
             {
                 onRespond(serverData);
             }
-            urlQueue.Dequeue();
         }
     }
 

@@ -229,6 +229,11 @@ namespace UnityEngine
             get { return fetch.text; }
         }
 
+        public string error
+        {
+            get { return fetch.error; }
+        }
+
         // A new texture on each access, as in the engine.
         public Texture2D texture
         {

@@ -21,6 +21,10 @@ namespace VrPlayer.Tests
             Assert.False(BaseVRModule.SetupVRModule().IsVRMode());
 
             Assert.True(Until(() => Active(R2) != null));
+            // A launched video has no set, so its related list is not found: no list, no loading left.
+            EngineLoop.RunSeconds(1f);
+            Assert.Null(Active("UIRoot/TraceRoot/LoadingPage(Clone)"));
+            Assert.DoesNotContain(logs, l => l.StartsWith("Exception"));
             Console("click " + R2 + "buttonBar/btnBack");
 
             Assert.True(Until(() => SceneManager.GetActiveScene().name == "MainUI"));
@@ -197,8 +201,7 @@ namespace VrPlayer.Tests
             Play(Launched());
             EngineLoop.RunSeconds(0.5f);
             int before = AppConst.statisticsData.loading_number;
-            // Reopened without autoplay, the stand-in's clock stands still as a stalled stream's does.
-            MediaPlayerManager.MediaPlayer.OpenVideoFromFile(RenderHeads.Media.AVProVideo.MediaPlayer.FileLocation.AbsolutePathOrURL, AppConst.selectedVideoData.selectedUrl, false);
+            Stall();
             EngineLoop.RunSeconds(0.5f);
             Assert.NotNull(Active(P2 + "LoadingPanel"));
 
