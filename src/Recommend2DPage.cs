@@ -62,6 +62,8 @@ public class Recommend2DPage : UIPage
         timer = 10;
         BaseVRModule.SetupVRModule().EnableGyro(true);
         toggleCollect.isOn = IsCollect();
+        // The countdown waits for this showing's first card, not one loaded before.
+        ItemList[0].loadFinished = false;
         RequestRecommend2D();
         // The coroutine runs on the shared UIRoot; Hide stops only this countdown there.
         countdown = Singleton<UIRoot>.Instance.StartCoroutine(CountdownTimer2D());

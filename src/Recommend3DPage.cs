@@ -62,6 +62,8 @@ public class Recommend3DPage : UIPage
         toggleCollect.isOn = IsCollect();
         MediaPlayerManager.SwitchEventSystem(false);
         BaseVRModule.SetupVRModule().EnableGyro(true);
+        // The countdown waits for this showing's first card, not one loaded before.
+        ItemList[0].loadFinished = false;
         RequestRecommend3D();
         countdown = Singleton<UIRoot>.Instance.StartCoroutine(CountdownTimer3D());
     }
