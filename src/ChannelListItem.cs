@@ -72,9 +72,13 @@ public class ChannelListItem
         // here.
         string imgURL = url.Length < 2 ? url[0].ToString () : url[1].ToString();
         Singleton<NetworkManager>.Instance.Request(imgURL, delegate(Texture2D tex) {
-            // A late response for an earlier binding can land after a rebind, so the previous
-            // downloaded texture is destroyed before replacing it, keeping only one live copy per
-            // card.
+            // A poster that comes after the card was cleared or bound again is not shown.
+            if (ItemData != data)
+            {
+                return;
+            }
+            // The previous downloaded texture is destroyed before replacing it, keeping only one
+            // live copy per card.
             if (image.texture != DefaultImage)
             {
                 GameObject.DestroyImmediate(image.texture, true);
@@ -176,9 +180,10 @@ public class ChannelListItem
             return;
         }
         txtName.text = ItemData.name;
-        // Reached only when TxtName exists, yet TxtInfo is not checked, so a prefab with a name
-        // but no info text throws here.
-        txtInfo.text = ItemData.desc;
+        if (null != txtInfo)
+        {
+            txtInfo.text = ItemData.desc;
+        }
     }
 
     Transform tra;

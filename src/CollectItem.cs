@@ -66,6 +66,11 @@ public class CollectItem
 
         Singleton<NetworkManager>.Instance.Request(ItemData.imagePath, delegate(Texture2D tex)
         {
+            // A poster that comes after the card was cleared or bound again is not shown.
+            if (ItemData != data)
+            {
+                return;
+            }
             // Frees the previous download so rebinding the pooled card does not leak textures.
             if (image.texture != DefaultImage)
             {
@@ -91,9 +96,10 @@ public class CollectItem
         {
             txtInfo.text = null;
         }
-        // Unlike txtInfo, txtName is assumed present here although SetVideoName allows it to be
-        // missing.
-        txtName.text = null;
+        if (txtName != null)
+        {
+            txtName.text = null;
+        }
         image.texture = DefaultImage;
     }
     #endregion
@@ -150,7 +156,10 @@ public class CollectItem
             return;
         }
         txtName.text = ItemData.videoName;
-        txtInfo.text = ItemData.description;
+        if (null != txtInfo)
+        {
+            txtInfo.text = ItemData.description;
+        }
     }
 
     Definition selectedDefinition;

@@ -97,6 +97,7 @@ public class HallItem
             itemList.Add(obj.transform.FindChild("PlayList/List/Item" + i).gameObject);
         }
         filmPoster = obj.transform.FindChild("PlayList/Poster").GetComponent<RawImage>();
+        defaultPoster = filmPoster.texture;
         ChangeBtn = obj.transform.FindChild("ChangeBtn").GetComponent<Button>();
         // Listeners are added once here since the card's buttons persist across InitItem calls.
         ChangeBtn.onClick.AddListener(OnClickChange);
@@ -108,9 +109,9 @@ public class HallItem
     {
         Singleton<NetworkManager>.Instance.Request(itemData.images.heng, delegate (Texture2D tex)
         {
-            // The old poster is destroyed unless the same texture comes back; on the first load
-            // this also destroys the prefab's own poster.
-            if (tex != filmPoster.texture)
+            // The old poster is destroyed unless the same texture comes back or it is the prefab's
+            // own poster.
+            if (tex != filmPoster.texture && filmPoster.texture != defaultPoster)
             {
                 GameObject.DestroyImmediate(filmPoster.texture, true);
             }
@@ -166,6 +167,7 @@ public class HallItem
     private Text TilteNum;
     private List<GameObject> itemList = new List<GameObject>();
     private RawImage filmPoster;
+    private Texture defaultPoster;
     private Button ChangeBtn;
     private Button PlayBtn;
 

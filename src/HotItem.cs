@@ -47,11 +47,17 @@ public class HotItem
         imgCover.SetActive(false);
         Singleton<NetworkManager>.Instance.Request(data.image, delegate(Texture2D tex)
         {
+            // A poster that comes after the card was cleared or bound again is not shown.
+            if (ItemData != data)
+            {
+                return;
+            }
             if (image.texture != DefaultImage)
             {
                 GameObject.DestroyImmediate(image.texture, true);
             }
 
+            CacheImage = tex;
             image.texture = tex;
         });
 

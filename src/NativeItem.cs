@@ -63,6 +63,11 @@ public class NativeItem
         // The coroutine runs on the UIRoot singleton because this class is not a MonoBehaviour and
         // cannot start one itself.
         Singleton<UIRoot>.Instance.StartCoroutine(LoadLocalImage("file://" + data.imagePath, delegate (Texture2D tex) {
+            // A poster that comes after the card was cleared or bound again is not shown.
+            if (ItemData != data)
+            {
+                return;
+            }
             if (image.texture != DefaultImage)
             {
                 GameObject.DestroyImmediate(image.texture, true);
@@ -78,7 +83,8 @@ public class NativeItem
     {
         WWW www = new WWW(url);
         yield return www;
-        if (onRespond != null)
+        // A poster that cannot be read leaves the card's own image.
+        if (onRespond != null && string.IsNullOrEmpty(www.error))
         {
             onRespond(www.texture);
         }

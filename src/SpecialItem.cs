@@ -71,6 +71,11 @@ public class SpecialItem
         title = ItemData.title;
         NetworkManager.Instance.Request(data.logo, delegate (Texture2D tex)
         {
+            // A poster that comes after the card was cleared or bound again is not shown.
+            if (ItemData != data)
+            {
+                return;
+            }
             if (image.texture != DefaultImage)
             {
                 UnityEngine.Object.DestroyImmediate(image.texture, true);
@@ -84,6 +89,10 @@ public class SpecialItem
         string tmpstr = tmpcover.Length < 2 ? tmpcover[0] : tmpcover[1];
         NetworkManager.Instance.Request(tmpstr, delegate (Texture2D tex)
         {
+            if (ItemData != data)
+            {
+                return;
+            }
             if (imageSpe.texture != DefaultImage)
             {
                 UnityEngine.Object.DestroyImmediate(imageSpe.texture, true);

@@ -69,6 +69,11 @@ public class SubjectItem
         title = ItemData.title;
         NetworkManager.Instance.Request(ItemData.image, delegate (Texture2D tex)
         {
+            // A poster that comes after the card was cleared or bound again is not shown.
+            if (ItemData != data)
+            {
+                return;
+            }
             if (image.texture != DefaultImage)
             {
                 UnityEngine.Object.DestroyImmediate(image.texture, true);

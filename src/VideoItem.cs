@@ -68,10 +68,14 @@ public class VideoItem
         {
             return;
         }
-        // Whenever this callback arrives, it destroys the texture being shown (unless that is the
-        // placeholder) and puts tex in its place.
+        // The callback destroys the texture being shown (unless that is the placeholder) and puts
+        // tex in its place, unless the item was cleared or bound to another image meanwhile.
         NetworkManager.Instance.Request(imgUrl, (Texture2D tex) =>
         {
+            if (null == ItemData || ItemData.image != imgUrl)
+            {
+                return;
+            }
             if (imgVideo.texture != defaultImage)
             {
                 Object.DestroyImmediate(imgVideo.texture, true);

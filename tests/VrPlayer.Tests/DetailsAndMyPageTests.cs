@@ -156,6 +156,9 @@ namespace VrPlayer.Tests
             Click(Grid + "PageGroup1/TogglePageBtn1");
             Assert.Equal("Jungle Rain", Text(Grid + "GridGroup/ChannelItem0/TxtName"));
             Assert.Equal("", Text(Grid + "GridGroup/ChannelItem1/TxtName"));
+            // Page 1's posters, still on their way, stay off the cards page 2 cleared.
+            EngineLoop.RunSeconds(0.5f);
+            Assert.Null(Active(Grid + "GridGroup/ChannelItem1/ImgChannel").GetComponent<RawImage>().texture);
 
             OpenDetails(Grid + "GridGroup/ChannelItem0");
             Assert.Equal("Jungle Rain", Text(Details + "Details/TxtTitle"));

@@ -103,10 +103,13 @@ namespace VrPlayer.Tests
             Do("click " + Page + "Toggle3DGroup/Toggle2", "click " + Page + "PageGroup1/TogglePageBtn1");
             Assert.Equal("Archive 9", TextAt(Page + "GridGroup/ChannelItem0/TxtName"));
 
+            // Page 10's posters come after page 11, of five sets, has cleared the last three cards.
+            Console("click " + Page + "PageGroup1/TogglePageBtn9");
             Do("click " + Page + "PageGroup1/BtnRight/Btn");
             Assert.Equal("11", TextAt(Page + "PageGroup1/TogglePageBtn0/Text"));
             Assert.Equal("Archive 81", TextAt(Page + "GridGroup/ChannelItem0/TxtName"));
             Assert.Null(Active(Page + "GridGroup/ChannelItem5/BtnEntry"));
+            Assert.Null(Active(Page + "GridGroup/ChannelItem5/ImgChannel").GetComponent<RawImage>().texture);
 
             Do("click " + Page + "PageGroup1/BtnLeft/Btn", "click " + Page + "PageGroup1/TogglePageBtn0");
             Assert.Equal("Archive 1", TextAt(Page + "GridGroup/ChannelItem0/TxtName"));
@@ -225,8 +228,11 @@ namespace VrPlayer.Tests
         public void TopicsArePagedAndATopicShowsItsVideosPaged()
         {
             BootHome();
-            Do("click UIRoot/WorldRoot/HomeMenu(Clone)/GridGroup/SubjectBtn", "click " + Topics + "PageGroup1/TogglePageBtn1");
+            // Page 1's covers, still on their way, stay off the cards page 2 cleared.
+            Console("click UIRoot/WorldRoot/HomeMenu(Clone)/GridGroup/SubjectBtn");
+            Do("click " + Topics + "PageGroup1/TogglePageBtn1");
             Assert.Equal("Rainy Days", TextAt(Topics + "GridGroup/SubjectItem0/TitleTxt"));
+            Assert.Null(Active(Topics + "GridGroup/SubjectItem1/Img").GetComponent<RawImage>().texture);
 
             Do("click " + Topics + "PageGroup1/TogglePageBtn0", "enter " + Topics + "GridGroup/SubjectItem0");
             Do("click " + Topics + "GridGroup/SubjectItem0/BtnEntry");
