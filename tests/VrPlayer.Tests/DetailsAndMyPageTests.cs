@@ -288,10 +288,19 @@ namespace VrPlayer.Tests
             File.Copy(Path.Combine(media, "sample.mp4"), Path.Combine(folder, "movie.mp4"));
             File.Copy(Path.Combine(media, "poster.png"), Path.Combine(folder, "movie.png"));
             File.Copy(Path.Combine(media, "sample.mp4"), Path.Combine(folder, "clip.mkv"));
+            for (int i = 0; i < 7; i++)
+            {
+                File.Copy(Path.Combine(media, "sample.mp4"), Path.Combine(folder, "z" + i + ".mp4"));
+            }
             Environment.SetEnvironmentVariable("VRPLAYER_LOCAL_VIDEOS", folder);
             Boot();
             OpenMyPage();
             Click(My + "TitleBtns/NativeTitleBtn");
+            // The poster of page 1's movie, still on its way, stays off the card page 2 cleared.
+            Click(My + "NativePage/Page/PageGroup1/TogglePageBtn1");
+            EngineLoop.RunSeconds(0.5f);
+            Assert.Null(Active(My + "NativePage/Page/GridGroup/CacheItem1/BtnGroup").GetComponent<RawImage>().texture);
+            Click(My + "NativePage/Page/PageGroup1/TogglePageBtn0");
             EngineLoop.RunSeconds(0.5f);
 
             string item = My + "NativePage/Page/GridGroup/CacheItem1";
