@@ -418,7 +418,8 @@ public class ThreeDPage : UIPage {
                 pageNumber = 1;
                 pageListNumber = 1;
 
-                if (!isFirst)
+                // Only the remembered channel keeps its stored page; another channel starts at 1.
+                if (!isFirst || !channelListData.data[i].id.ToString().Equals(AppConst.threeID))
                 {
                     AppConst.threePageNumber = 1;
                     AppConst.threePageListNumber = 1;

@@ -128,6 +128,10 @@ namespace VrPlayer.Tests
 
             Assert.True(Active(Page + "PageGroup1/TogglePageBtn1").GetComponent<Toggle>().isOn);
             Assert.Equal("Harbour Sunset", TextAt(Page + "GridGroup/ChannelItem0/TxtName"));
+
+            // Another channel then starts at its first page.
+            Do("click " + Page + "Toggle3DGroup/Toggle2");
+            Assert.Equal("Archive 1", TextAt(Page + "GridGroup/ChannelItem0/TxtName"));
         }
     }
 
