@@ -31,13 +31,14 @@ public class GazePage : UIPage
 
     public override void Refresh()
     {
-        // Every Refresh starts another coroutine; Hide stops all of them through the shared flag.
-        Singleton<UIRoot>.Instance.StartCoroutine(TriggerButton());
+        // Every Refresh starts the loop again; Hide stops it, so only one loop runs at a time.
+        trigger = Singleton<UIRoot>.Instance.StartCoroutine(TriggerButton());
     }
 
     public override void Hide()
     {
         flag = false;
+        Singleton<UIRoot>.Instance.StopCoroutine(trigger);
         base.Hide();
     }
     
@@ -52,6 +53,7 @@ public class GazePage : UIPage
     private float fadeTime = 15f;
 
     private bool flag;
+    private Coroutine trigger;
     private System.Collections.IEnumerator TriggerButton()
     {
         flag = true;

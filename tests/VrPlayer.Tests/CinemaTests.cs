@@ -72,6 +72,8 @@ namespace VrPlayer.Tests
             PlayConcert("30");
             Transform head = BaseVRModule.SetupVRModule().HeadObj;
             GvrViewer.Instance.SetHeadRotation(Quaternion.Euler(0f, 40f, 0f));
+            // A second press shows the gaze page again: still one second of gaze to unlock.
+            Console("click " + Panel + "LeftPanel/BtnLockView");
             Console("click " + Panel + "LeftPanel/BtnLockView");
             EngineLoop.RunSeconds(0.1f);
             Assert.Equal(0f, head.localEulerAngles.y, 1);
