@@ -137,7 +137,9 @@ public class DetailsPage : UIPage
       this.vid = this.htdData.videoId;
       this.vsid = this.htdData.vSetId;
       // Play and download are greyed out here and re-enabled only in GetVideoData once play data
-      // exists.
+      // exists; the favourite buttons are hidden until CheckCache shows one then.
+      this.collectBtn.gameObject.SetActive(false);
+      this.collectClerarBtn.gameObject.SetActive(false);
       this.play.enabled = false;
       this.play.gameObject.GetComponent<Image>().color = Color.grey;
       this.btnCacheObj.GetComponent<Button>().enabled = false;

@@ -44,8 +44,8 @@ public class FollowPage : UIPage
             Guide.SetActive(!PlayerPrefs.HasKey("FirstUseFlag"));
             if (!PlayerPrefs.HasKey("FirstUseFlag"))
             {
-                // Before the guide is finished, Back returns to the Start scene. Repeated
-                // refreshes add the handler again each time.
+                // Before the guide is finished, Back returns to the Start scene. Hide removes
+                // the handler again.
                 InputManager.OnEscapeClick += OnClickBack;
             }
         }
@@ -70,6 +70,7 @@ public class FollowPage : UIPage
     }
     public override void Hide()
     {
+        InputManager.OnEscapeClick -= OnClickBack;
         base.Hide();
     }
     private void OnClickBtnRecenter()

@@ -124,7 +124,9 @@ public class HomeMenuPage : UIPage
         MenuBig();
         // Restores the last chosen tab from homeToggleIndex: 0 hot, 1 channel, 2 latest 3D, 3
         // specials, 4 subjects, 5 personal, 6 cinema hall. Setting isOn fires the matching
-        // handler, which opens that page. Any other value selects nothing.
+        // handler, which opens that page; the tabs are turned off first so a tab still on from
+        // an earlier showing fires too. Any other value selects nothing.
+        toogleGroupBig.GetComponent<ToggleGroup>().SetAllTogglesOff();
         switch (AppConst.homeToggleIndex)
         {
             case 0:
