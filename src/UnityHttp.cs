@@ -49,11 +49,16 @@ public class UnityHttp : INetwork
         urlQueue.Enqueue(url);
         WWW www = new WWW(url);
         yield return www;
+        urlQueue.Dequeue();
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            LogUtil.LogError("Request is fail : " + www.error);
+            yield break;
+        }
         if (onRespond != null)
         {
             onRespond(www.text);
         }
-        urlQueue.Dequeue();
     }
 
     public void Request(string url, System.Action<Texture2D> onRespond)
