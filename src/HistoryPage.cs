@@ -124,7 +124,7 @@ public class HistoryPage : UIPage
         {
             channelItemList[i].Clear();
         }
-        string Collectdata = BaseDevice.GetDevice().GetWitchHistory();
+        string Collectdata = BaseDevice.GetDevice().GetWatchHistory();
         // With no history the grid stays cleared and the pager is not updated.
         if (Collectdata.Length > 0)
         {

@@ -124,7 +124,7 @@ public class StatisticsModel
     {
         device_id = SystemInfo.deviceUniqueIdentifier;
         session_id = BaseDevice.GetDevice().GetSystemSession();
-        platform = BaseDevice.GetDevice().GetPlateform();
+        platform = BaseDevice.GetDevice().GetPlatform();
         version = BaseDevice.GetDevice().GetAppVersion();
         os_type = BaseDevice.GetDevice().GetSystemVersion();
         if(AppConst.statisticsData != null)

@@ -30,7 +30,7 @@ public class UnityHttp : INetwork
         {
             data = new Dictionary<string, string>();
         }
-        data.Add("platform", BaseDevice.GetDevice().GetPlateform());
+        data.Add("platform", BaseDevice.GetDevice().GetPlatform());
         data.Add("version", BaseDevice.GetDevice().GetAppVersion());
         data.Add("token", Utils.EncryptToken());
         UIRoot.Instance.StartCoroutine(POST(url, data, onRespond));

@@ -66,7 +66,7 @@ namespace Galrinex.Record.Vr {
             activity.Call("addWatchHistory", vid, name, url, desc, videoId);
         }
 
-        public override string GetWitchHistory() {
+        public override string GetWatchHistory() {
             return activity.Call<string>("getWatchHistory");
         }
 
@@ -94,7 +94,7 @@ namespace Galrinex.Record.Vr {
             return activity.Call<string>("getSystemVersion");
         }
 
-        public override string GetPlateform() {
+        public override string GetPlatform() {
             return activity.Call<string>("getPlatform");
         }
 

@@ -59,7 +59,7 @@ namespace Galrinex.VrPlayer.Device {
 
         public virtual void AddWatchHistory(string vid, string name, string url, string desc, string videoId) { }
 
-        public virtual string GetWitchHistory() {
+        public virtual string GetWatchHistory() {
             return string.Empty;
         }
 
@@ -113,7 +113,7 @@ namespace Galrinex.VrPlayer.Device {
             return string.Empty;
         }
 
-        public virtual string GetPlateform() {
+        public virtual string GetPlatform() {
             return "android";
         }
 
