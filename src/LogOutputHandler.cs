@@ -10,10 +10,6 @@ public class LogOutputHandler : MonoBehaviour
     private string logstore = "other-log";
     private string serviceAddr = "cn-beijing.log.aliyuncs.com";
 
-    public LogOutputHandler()
-    {
-    }
-
     public void OnEnable()
     {
         // Subscribe and unsubscribe are paired so a disabled handler no longer receives log
@@ -27,9 +23,8 @@ public class LogOutputHandler : MonoBehaviour
 
     public void HandleLog(string logString, string stackTrace, LogType type)
     {
-        // Only messages starting with "Statistics_" (11 chars) are sent. The length test keeps
-        // Substring from throwing on short messages.
-        if (logString.Length < 11 || logString.Substring(0, 11) != "Statistics_")
+        // Only messages starting with "Statistics_" are sent.
+        if (!logString.StartsWith("Statistics_", System.StringComparison.Ordinal))
         {
             return;
         }

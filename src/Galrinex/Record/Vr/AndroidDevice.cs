@@ -10,9 +10,6 @@ namespace Galrinex.Record.Vr {
     public class AndroidDevice : BaseDevice {
         private AndroidJavaObject activity;
 
-        public AndroidDevice() {
-        }
-
         /// <summary>
         /// Runs from the BaseDevice constructor, so the handle is set before any query.
         /// </summary>
