@@ -37,7 +37,7 @@ public static class LogUtil
 
     static string AppendMsg(params System.Object[] msg)
     {
-        System.Text.StringBuilder sb = new System.Text.StringBuilder();
+        StringBuilder sb = new StringBuilder();
 
         for (int i = 0; i < msg.Length; ++i)
         {

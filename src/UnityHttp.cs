@@ -85,7 +85,7 @@ public class UnityHttp : INetwork
         }
     }
 
-    private IEnumerator GetText(string url, Dictionary<string, string> post, System.Action<string> onRespond)
+    private IEnumerator PostText(string url, Dictionary<string, string> post, System.Action<string> onRespond)
     {
         WWWForm form = new WWWForm();
 
@@ -190,30 +190,23 @@ public class UnityHttp : INetwork
     // 检测缓存中是否存在该资源的缓存文件，将url改为file://FilePath
     bool HasCachedTexture(ref string url)
     {
-        bool suc = false;
-
         string filePath = Application.temporaryCachePath;
         filePath += "/" + Utils.GetInt64HashCode(url);
-        string loadPath = filePath;
 
-        bool fileExist = false;
-        fileExist = File.Exists(filePath) && !CheckFileOutOfDate(filePath);
+        bool fileExist = File.Exists(filePath) && !CheckFileOutOfDate(filePath);
         if (fileExist)
         {
-            url = "file://" + loadPath;
-            suc = true;
+            url = "file://" + filePath;
         }
-        return suc;
+        return fileExist;
     }
 
     // 检查缓存文件是否过期
     bool CheckFileOutOfDate(string filePath)
     {
         System.DateTime last = File.GetLastWriteTimeUtc(filePath);
-        System.DateTime now = System.DateTime.UtcNow;
-        double interval = now.Subtract(last).TotalHours;
-        bool outOfDate = interval > 24 * CacheData.cacheDays;
-        return outOfDate;
+        double interval = System.DateTime.UtcNow.Subtract(last).TotalHours;
+        return interval > 24 * CacheData.cacheDays;
     }
 
     // 缓存资源
