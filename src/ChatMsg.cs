@@ -10,6 +10,4 @@ public class ChatMsg {
     /// </summary>
     public string senderId;
     public string message;
-
-    public ChatMsg() {}
 }

@@ -87,8 +87,8 @@ public class ChatRoom : Singleton<ChatRoom>
 	{
 		txtRoomState.text = msg;
 		// msg must be JSON shaped like ChatMsg, with senderId and message fields.
-		ChatMsg obj = JsonUtility.FromJson<ChatMsg>(msg);
-		ReceiveMsg(obj.senderId, obj.message);
+		ChatMsg chatMsg = JsonUtility.FromJson<ChatMsg>(msg);
+		ReceiveMsg(chatMsg.senderId, chatMsg.message);
 	}
 
 	private void OnStartTalking(string msg)
@@ -118,7 +118,7 @@ public class ChatRoom : Singleton<ChatRoom>
 	private void ReceiveMsg(string sender, string msg)
 	{
 		Debug.Log("ReceiveMsg------------------------" + msg);
-		GameObject obj = ShowMsg.Instance.CreateItem(sender, msg);
+		ShowMsg.Instance.CreateItem(sender, msg);
 		// Zero scrolls the list to the bottom so the newest message is visible.
 		sr.verticalNormalizedPosition = 0;
 	}
