@@ -45,14 +45,14 @@ public class PlayerCinemaPage : BasePlayerUIPage
     /// <summary>
     /// 0:play, 1:pause, 2:showscene, 3:hidescene, 4:volon, 5:voloff
     /// </summary>
-    private Sprite[] BtnSpriteTemp;
+    private Sprite[] btnSprites;
     /// <summary>
     /// Each pair holds a button's normal and alternate look. The single visible button swaps
     /// between them instead of showing the hidden twin.
     /// </summary>
     private SpriteState playBtnSprState, pauseBtnSprState, showBtnSprState, hideBtnSprState, volBtnOnSprState, volBtnOffSprState;
 
-    public PlayerCinemaPage() : base(UIType.Root3D, Galrinex.VrPlayer.Internal.UIMode.DoNothing)
+    public PlayerCinemaPage() : base(UIType.Root3D, UIMode.DoNothing)
     {
         uiPath = "UIPrefabs/PlayerCinemaPage";
     }
@@ -69,9 +69,9 @@ public class PlayerCinemaPage : BasePlayerUIPage
         btnPause = go.transform.FindChild("PlayerCinemaPanel/BottomPanel/tempbtnPause").GetComponent<Button>();
         btnPause.gameObject.SetActive(false);
 
-        BtnSpriteTemp = new Sprite[6];
-        BtnSpriteTemp[0] = btnPlay.image.sprite;
-        BtnSpriteTemp[1] = btnPause.image.sprite;
+        btnSprites = new Sprite[6];
+        btnSprites[0] = btnPlay.image.sprite;
+        btnSprites[1] = btnPause.image.sprite;
         playBtnSprState = btnPlay.spriteState;
         pauseBtnSprState = btnPause.spriteState;
 
@@ -85,11 +85,11 @@ public class PlayerCinemaPage : BasePlayerUIPage
         btnVolOff = go.transform.FindChild("PlayerCinemaPanel/RightPanel/tempbtnVolOff").GetComponent<Button>();
         btnVolOff.gameObject.SetActive(false);
 
-        BtnSpriteTemp[4] = btnVolOn.image.sprite;
-        BtnSpriteTemp[5] = btnVolOff.image.sprite;
+        btnSprites[4] = btnVolOn.image.sprite;
+        btnSprites[5] = btnVolOff.image.sprite;
         volBtnOnSprState = btnVolOn.spriteState;
         volBtnOffSprState = btnVolOff.spriteState;
-        btnVolOn.image.sprite = BtnSpriteTemp[4];
+        btnVolOn.image.sprite = btnSprites[4];
         btnVolOn.spriteState = volBtnOnSprState;
         // Playback always starts unmuted, which matches the volume-on icon set just above.
         MediaPlayerManager.MediaPlayer.Control.MuteAudio(false);
@@ -103,13 +103,13 @@ public class PlayerCinemaPage : BasePlayerUIPage
         btnHideScene = go.transform.FindChild("PlayerCinemaPanel/RightPanel/tempbtnHideScene").GetComponent<Button>();
         btnHideScene.gameObject.SetActive(false);
 
-        BtnSpriteTemp[2] = btnShowScene.image.sprite;
-        BtnSpriteTemp[3] = btnHideScene.image.sprite;
+        btnSprites[2] = btnShowScene.image.sprite;
+        btnSprites[3] = btnHideScene.image.sprite;
         showBtnSprState = btnShowScene.spriteState;
         hideBtnSprState = btnHideScene.spriteState;
         // The show-scene button starts with the hide look while isCinemaShow starts false.
         // OnOpenCinemaSceneClick flips both together, so they must stay in step.
-        btnShowScene.image.sprite = BtnSpriteTemp[3];
+        btnShowScene.image.sprite = btnSprites[3];
         btnShowScene.spriteState = hideBtnSprState;
 
         // Local videos have no quality choices, so the toggle fields stay null on this path. Any
@@ -141,7 +141,7 @@ public class PlayerCinemaPage : BasePlayerUIPage
             // This must run after the listeners are attached. The isOn set in
             // RefreshDefinitionShow then reaches OnDefinitionChanged, which returns because the
             // quality is unchanged.
-            InitDefinionToggle();
+            InitDefinitionToggle();
         }
 
         btnBack = go.transform.FindChild("PlayerCinemaPanel/LeftPanel/btnBack").GetComponent<Button>();
@@ -199,7 +199,7 @@ public class PlayerCinemaPage : BasePlayerUIPage
     /// <summary>
     /// 初始化清晰度开关机图
     /// </summary>
-    private void InitDefinionToggle()
+    private void InitDefinitionToggle()
     {
         //本地视频【界面显示】隐藏【清晰度切换按钮】
         if (AppConst.selectedVideoData.isLocal)
@@ -317,7 +317,7 @@ public class PlayerCinemaPage : BasePlayerUIPage
         // while volume changes.
         if (MediaPlayerManager.MediaPlayer.Control.IsMuted())
         {
-            btnVolOn.image.sprite = BtnSpriteTemp[4];
+            btnVolOn.image.sprite = btnSprites[4];
             btnVolOn.spriteState = volBtnOnSprState;
             MediaPlayerManager.MediaPlayer.Control.MuteAudio(false);
         }
@@ -358,13 +358,13 @@ public class PlayerCinemaPage : BasePlayerUIPage
         {
             // The button shows the action just taken: the pause look after pausing and the play
             // look after resuming.
-            btnPlay.image.sprite = BtnSpriteTemp[1];
+            btnPlay.image.sprite = btnSprites[1];
             btnPlay.spriteState = pauseBtnSprState;
             MediaPlayerManager.MediaPlayer.Pause();
         }
         else if (MediaPlayerManager.MediaPlayer.Control.IsPaused())
         {
-            btnPlay.image.sprite = BtnSpriteTemp[0];
+            btnPlay.image.sprite = btnSprites[0];
             btnPlay.spriteState = playBtnSprState;
             MediaPlayerManager.MediaPlayer.Play();
         }
@@ -377,13 +377,13 @@ public class PlayerCinemaPage : BasePlayerUIPage
     {
         if (MediaPlayerManager.MediaPlayer.Control.IsMuted())
         {
-            btnVolOn.image.sprite = BtnSpriteTemp[4];
+            btnVolOn.image.sprite = btnSprites[4];
             btnVolOn.spriteState = volBtnOnSprState;
             MediaPlayerManager.MediaPlayer.Control.MuteAudio(false);
         }
         else
         {
-            btnVolOn.image.sprite = BtnSpriteTemp[5];
+            btnVolOn.image.sprite = btnSprites[5];
             btnVolOn.spriteState = volBtnOffSprState; 
             MediaPlayerManager.MediaPlayer.Control.MuteAudio(true);
         }
@@ -408,12 +408,12 @@ public class PlayerCinemaPage : BasePlayerUIPage
         // only then does isCinemaShow become true.
         if (isCinemaShow)
         {
-            btnShowScene.image.sprite = BtnSpriteTemp[2];
+            btnShowScene.image.sprite = btnSprites[2];
             btnShowScene.spriteState = showBtnSprState;
         }
         else
         {
-            btnShowScene.image.sprite = BtnSpriteTemp[3];
+            btnShowScene.image.sprite = btnSprites[3];
             btnShowScene.spriteState = hideBtnSprState;
         }
         MediaPlayerManager.ActiveCinemaModel(isCinemaShow);
