@@ -35,7 +35,7 @@ public class PlayerCinemaEventTriggerManager : MonoBehaviour
     private float videoPlayingCourse;
     private float curSliderValue;
     private bool isTrigger;
-    private bool isDraging;
+    private bool isDragging;
     private Ray ray;
     private RaycastHit hitInfo;
     private Timer myTimer;
@@ -144,17 +144,17 @@ public class PlayerCinemaEventTriggerManager : MonoBehaviour
         {
             // Falls back to a fresh CanvasGroup for an unknown panel name, so the fade below acts
             // on a detached component instead of failing.
-            CanvasGroup tempCanvasGroup = new CanvasGroup();
+            CanvasGroup panelCanvasGroup = new CanvasGroup();
             switch (panel.name)
             {
                 case "LeftPanel":
-                    tempCanvasGroup = leftCanvasGroup;
+                    panelCanvasGroup = leftCanvasGroup;
                     break;
                 case "RightPanel":
-                    tempCanvasGroup = rightCanvasGroup;
+                    panelCanvasGroup = rightCanvasGroup;
                     break;
                 case "BottomPanel":
-                    tempCanvasGroup = bottomCanvasGroup;
+                    panelCanvasGroup = bottomCanvasGroup;
                     break;
                 default:
                     LogUtil.Log("no compare gameobject");
@@ -163,8 +163,8 @@ public class PlayerCinemaEventTriggerManager : MonoBehaviour
 
              // Raycasts are blocked only while shown, so a hidden, faded panel does not catch gaze
              // or clicks.
-             tempCanvasGroup.blocksRaycasts = isOn;
-             tempCanvasGroup.DOFade(1, 1f);
+             panelCanvasGroup.blocksRaycasts = isOn;
+             panelCanvasGroup.DOFade(1, 1f);
         }
         else {
             // Hiding is always global: every panel stops blocking raycasts and fades over one
@@ -184,8 +184,8 @@ public class PlayerCinemaEventTriggerManager : MonoBehaviour
     private void OnVideoSliderChanged(float value)
     {
         // Seeks only during a drag; RefreshProgressValue and OnPointerClick set the slider value
-        // in code, and without the isDraging check that change would fire a second seek.
-        if (MediaPlayerManager.MediaPlayer && sliderProgressBar&&isDraging)
+        // in code, and without the isDragging check that change would fire a second seek.
+        if (MediaPlayerManager.MediaPlayer && sliderProgressBar&&isDragging)
         {
             // videoDuration must be set from outside before seeking; while it is 0 every seek goes
             // to the start.
@@ -227,7 +227,7 @@ public class PlayerCinemaEventTriggerManager : MonoBehaviour
     {
         // Remembers whether playback was already paused so OnVideoEndDrag resumes only what the
         // drag itself paused.
-        isDraging = true;
+        isDragging = true;
         if (MediaPlayerManager.MediaPlayer)
         {
             if (MediaPlayerManager.MediaPlayer.Control.IsPlaying())
@@ -245,7 +245,7 @@ public class PlayerCinemaEventTriggerManager : MonoBehaviour
     private void OnVideoEndDrag(BaseEventData data)
     {
         
-        isDraging = false;
+        isDragging = false;
         if (MediaPlayerManager.MediaPlayer)
         {
             // Resumes only when the pause came from OnVideoBeginDrag; a video the viewer had
@@ -330,10 +330,9 @@ public class PlayerCinemaEventTriggerManager : MonoBehaviour
         {
             trigger.triggers = new List<EventTrigger.Entry>();
         }
-        UnityAction<BaseEventData> callback = new UnityAction<BaseEventData>(action);
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.eventID = eventID;
-        entry.callback.AddListener(callback);
+        entry.callback.AddListener(action);
         trigger.triggers.Add(entry);
     }
 
