@@ -79,16 +79,16 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
     /// Slot pairs, normal then alternate: 0/1 volume on/off, 2/3 scenery on/off, 4/5 show/hide
     /// cinema list, 6/7 realtime voice open/closed.
     /// </summary>
-    Sprite[] btnSpriteTemp;
+    Sprite[] btnSprites;
 
-    public PlayerLiveCinemaDemo() : base(Galrinex.VrPlayer.Internal.UIType.Root3D, Galrinex.VrPlayer.Internal.UIMode.DoNothing)
+    public PlayerLiveCinemaDemo() : base(UIType.Root3D, UIMode.DoNothing)
     {
         uiPath = "UIPrefabs/PlayerLiveCinemaDemo";
     }
 
     public override void Awake(GameObject go)
     {
-        btnSpriteTemp = new Sprite[8];
+        btnSprites = new Sprite[8];
         CenterAxisPanel = go.transform.FindChild("CenterAxisPanel").gameObject;
         FunctionPanel = go.transform.FindChild("CenterAxisPanel/FunctionPanel").gameObject;
         FunctionPanel.SetActive(true);
@@ -129,8 +129,8 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
         // button can swap between two looks.
         tempBtnHideCinemaList.gameObject.SetActive(false);
 
-        btnSpriteTemp[4] = btnShowCinemaList.image.sprite;
-        btnSpriteTemp[5] = tempBtnHideCinemaList.image.sprite;
+        btnSprites[4] = btnShowCinemaList.image.sprite;
+        btnSprites[5] = tempBtnHideCinemaList.image.sprite;
         btnShowCinemaListSprState = btnShowCinemaList.spriteState;
         btnHideCinemaListSprState = tempBtnHideCinemaList.spriteState;
 
@@ -140,7 +140,7 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
         btnRecordMsg = TalkPanel.transform.FindChild("btnRecordBg/btnRecord").GetComponent<Button>();
         btnRecordMsg.onClick.AddListener(OnRecordMsgClick);
         btnSentMsg = TalkPanel.transform.FindChild("btnSentBg/btnSent").GetComponent<Button>();
-        btnSentMsg.onClick.AddListener(OnSentMsgCLick);
+        btnSentMsg.onClick.AddListener(OnSentMsgClick);
 
         btnVolumeBack = VolumePanel.transform.FindChild("btnBackBg/btnVolumeBack").GetComponent<Button>();
         btnVolumeBack.onClick.AddListener(() => { RotateHide(0.3f); });
@@ -150,8 +150,8 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
         btnVolOff = VolumePanel.transform.FindChild("imgBg/tempbtnVolOff").GetComponent<Button>();
         btnVolOff.gameObject.SetActive(false);
 
-        btnSpriteTemp[0] = btnVolOn.image.sprite;
-        btnSpriteTemp[1] = btnVolOff.image.sprite;
+        btnSprites[0] = btnVolOn.image.sprite;
+        btnSprites[1] = btnVolOff.image.sprite;
         btnVolOnSprState = btnVolOn.spriteState;
         btnVolOffSprState = btnVolOff.spriteState;
 
@@ -166,8 +166,8 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
         btnLightingOff = LightingPanel.transform.FindChild("imgBg/tempBtnLightingOff").GetComponent<Button>();
         btnLightingOff.gameObject.SetActive(false);
 
-        btnSpriteTemp[2] = btnLightingOn.image.sprite;
-        btnSpriteTemp[3] = btnLightingOff.image.sprite;
+        btnSprites[2] = btnLightingOn.image.sprite;
+        btnSprites[3] = btnLightingOff.image.sprite;
         btnLightingOnSprState = btnLightingOn.spriteState;
         btnLightingOffSprState = btnLightingOff.spriteState;
 
@@ -181,8 +181,8 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
         btnOpenRealtimeVoice = TopFuncBar.transform.FindChild("DanmukuSwitch/btnOpenDanmuku").GetComponent<Button>();
         tempBtnCloseRealtimeVoice = TopFuncBar.transform.FindChild("DanmukuSwitch/tempBtnCloseDanmuku").GetComponent<Button>();
 
-        btnSpriteTemp[6] = btnOpenRealtimeVoice.image.sprite;
-        btnSpriteTemp[7] = tempBtnCloseRealtimeVoice.image.sprite;
+        btnSprites[6] = btnOpenRealtimeVoice.image.sprite;
+        btnSprites[7] = tempBtnCloseRealtimeVoice.image.sprite;
         btnOpenRealtimeTalkSprState = btnOpenRealtimeVoice.spriteState;
         btnCloseRealtimeTalkSprState = tempBtnCloseRealtimeVoice.spriteState;
 
@@ -190,7 +190,7 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
         tempBtnCloseRealtimeVoice.gameObject.SetActive(false);
         // Voice starts off, so the open button first shows the closed look from slot 7;
         // RealtimeTalkSwitch flips it from there.
-        btnOpenRealtimeVoice.image.sprite = btnSpriteTemp[7];
+        btnOpenRealtimeVoice.image.sprite = btnSprites[7];
         btnOpenRealtimeVoice.spriteState = btnCloseRealtimeTalkSprState;
         btnBack = TopFuncBar.transform.FindChild("DanmukuSwitch/btnBack").GetComponent<Button>();
         btnBack.onClick.AddListener(OnBackClick);
@@ -337,13 +337,13 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
     {
         if (LiveMediaPlayerManager.MediaPlayer.Control.IsMuted())
         {
-            btnVolOn.image.sprite = btnSpriteTemp[0];
+            btnVolOn.image.sprite = btnSprites[0];
             btnVolOn.spriteState = btnVolOnSprState;
             LiveMediaPlayerManager.MediaPlayer.Control.MuteAudio(false);
         }
         else
         {
-            btnVolOn.image.sprite = btnSpriteTemp[1];
+            btnVolOn.image.sprite = btnSprites[1];
             btnVolOn.spriteState = btnVolOffSprState;
             LiveMediaPlayerManager.MediaPlayer.Control.MuteAudio(true);
         }
@@ -374,12 +374,12 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
     {
         if (isCinemaShow)
         {
-            btnLightingOn.image.sprite = btnSpriteTemp[2];
+            btnLightingOn.image.sprite = btnSprites[2];
             btnLightingOn.spriteState = btnLightingOnSprState;
         }
         else
         {
-            btnLightingOn.image.sprite = btnSpriteTemp[3];
+            btnLightingOn.image.sprite = btnSprites[3];
             btnLightingOn.spriteState = btnLightingOffSprState;
         }
         LiveMediaPlayerManager.ActiveCinemaModel(isCinemaShow);
@@ -434,12 +434,12 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
         CinemaListPanel.SetActive(!isCinemaListShow);
         if (isCinemaListShow)
         {
-            btnShowCinemaList.image.sprite = btnSpriteTemp[4];
+            btnShowCinemaList.image.sprite = btnSprites[4];
             btnShowCinemaList.spriteState = btnShowCinemaListSprState;
         }
         else
         {
-            btnShowCinemaList.image.sprite = btnSpriteTemp[5];
+            btnShowCinemaList.image.sprite = btnSprites[5];
             btnShowCinemaList.spriteState = btnHideCinemaListSprState;
         }
 
@@ -454,7 +454,7 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
         Debug.Log("Begin to Record your Voiec!");
     }
 
-    void OnSentMsgCLick()
+    void OnSentMsgClick()
     {
         Debug.Log("Sent your Msg Successful!");
     }
@@ -463,7 +463,7 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
     {
         if (isRealtimeTalk)
         {
-            btnOpenRealtimeVoice.image.sprite = btnSpriteTemp[7];
+            btnOpenRealtimeVoice.image.sprite = btnSprites[7];
             btnOpenRealtimeVoice.spriteState = btnCloseRealtimeTalkSprState;
             LogUtil.Log("关闭实时语音");
             Singleton<PhotonManager>.Instance.ToggleRecorder(false);
@@ -473,7 +473,7 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
         }
         else
         {
-            btnOpenRealtimeVoice.image.sprite = btnSpriteTemp[6];
+            btnOpenRealtimeVoice.image.sprite = btnSprites[6];
             btnOpenRealtimeVoice.spriteState = btnOpenRealtimeTalkSprState;
             LogUtil.Log("打开实时语音");
             Singleton<PhotonManager>.Instance.ToggleRecorder(true);
@@ -487,26 +487,25 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
     #region EventTrigger注册功能
     public void AddTriggersEvent(GameObject obj, EventTriggerType eventID, UnityAction<BaseEventData> action)
     {
-        EventTrigger et;
+        EventTrigger trigger;
         if (obj.GetComponent<EventTrigger>() != null)
         {
-            et = obj.GetComponent<EventTrigger>();
+            trigger = obj.GetComponent<EventTrigger>();
         }
         else
         {
-            et = obj.AddComponent<EventTrigger>();
+            trigger = obj.AddComponent<EventTrigger>();
         }
         // Replaces the list only when it is empty; filled lists are added to, so each call adds a
         // new entry and duplicate calls fire twice.
-        if (et.triggers.Count == 0)
+        if (trigger.triggers.Count == 0)
         {
-            et.triggers = new List<EventTrigger.Entry>();
+            trigger.triggers = new List<EventTrigger.Entry>();
         }
-        UnityAction<BaseEventData> _Action = new UnityAction<BaseEventData>(action);
-        EventTrigger.Entry myClick = new EventTrigger.Entry();
-        myClick.eventID = eventID;
-        myClick.callback.AddListener(_Action);
-        et.triggers.Add(myClick);
+        EventTrigger.Entry entry = new EventTrigger.Entry();
+        entry.eventID = eventID;
+        entry.callback.AddListener(action);
+        trigger.triggers.Add(entry);
     }
     #endregion
 

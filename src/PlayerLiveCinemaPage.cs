@@ -60,7 +60,7 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
     /// Saved button sprites by index: 0/1 volume on/off, 2/3 scene on/off, 4/5 list shown/hidden;
     /// each pair is read from a visible button and a hidden "temp" twin in Awake.
     /// </summary>
-    private Sprite[] btnSpriteTemp;
+    private Sprite[] btnSprites;
 
     public PlayerLiveCinemaPage() : base(UIType.Root3D, UIMode.DoNothing)
     {
@@ -70,7 +70,7 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
     public override void Awake(GameObject go)
     {
         // Six slots, one for each sprite saved from the button pairs below.
-        btnSpriteTemp = new Sprite[6];
+        btnSprites = new Sprite[6];
 
 //------------------------getComponent-------------------------
         CenterAxisPanel = go.transform.FindChild("CenterAxisPanel").gameObject;
@@ -112,8 +112,8 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         // The hide button is never shown; it only supplies the sprite and sprite state that the
         // show button swaps to.
         tempBtnHideCinemaList.gameObject.SetActive(false);
-        btnSpriteTemp[4] = btnShowCinemaList.image.sprite;
-        btnSpriteTemp[5] = tempBtnHideCinemaList.image.sprite;
+        btnSprites[4] = btnShowCinemaList.image.sprite;
+        btnSprites[5] = tempBtnHideCinemaList.image.sprite;
         btnShowCinemaListSprState = btnShowCinemaList.spriteState;
         btnHideCinemaListSprState = tempBtnHideCinemaList.spriteState;
 
@@ -123,7 +123,7 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         btnRecordMsg = TalkPanel.transform.FindChild("btnRecordBg/btnRecord").GetComponent<Button>();
         btnRecordMsg.onClick.AddListener(OnRecordMsgClick);
         btnSentMsg = TalkPanel.transform.FindChild("btnSentBg/btnSent").GetComponent<Button>();
-        btnSentMsg.onClick.AddListener(OnSentMsgCLick);
+        btnSentMsg.onClick.AddListener(OnSentMsgClick);
 
 
 
@@ -135,8 +135,8 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         btnVolOn.onClick.AddListener(OnVolSwitch);
         btnVolOff = VolumePanel.transform.FindChild("imgBg/tempbtnVolOff").GetComponent<Button>();
         btnVolOff.gameObject.SetActive(false);
-        btnSpriteTemp[0] = btnVolOn.image.sprite;
-        btnSpriteTemp[1] = btnVolOff.image.sprite;
+        btnSprites[0] = btnVolOn.image.sprite;
+        btnSprites[1] = btnVolOff.image.sprite;
         btnVolOnSprState = btnVolOn.spriteState;
         // SpriteState is a struct, so these fields keep their own values even after
         // btnVolOn.spriteState is reassigned later.
@@ -153,8 +153,8 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         btnLightingOn.onClick.AddListener(OnSceneSwitch);
         btnLightingOff = LightingPanel.transform.FindChild("imgBg/tempBtnLightingOff").GetComponent<Button>();
         btnLightingOff.gameObject.SetActive(false);
-        btnSpriteTemp[2] = btnLightingOn.image.sprite;
-        btnSpriteTemp[3] = btnLightingOff.image.sprite;
+        btnSprites[2] = btnLightingOn.image.sprite;
+        btnSprites[3] = btnLightingOff.image.sprite;
         btnLightingOnSprState = btnLightingOn.spriteState;
         btnLightingOffSprState = btnLightingOff.spriteState;
         sliderLightingBar = LightingPanel.transform.FindChild("imgBg/sliderLighting").GetComponent<Slider>();
@@ -261,7 +261,7 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
     {
         // Mute is set opposite to the slider first, and OnVolSwitch then inverts the current mute
         // state. A value of 0 therefore ends muted, and any other value ends unmuted.
-        MediaPlayerManager.MediaPlayer.Control.MuteAudio((value != 0) ? true : false);
+        MediaPlayerManager.MediaPlayer.Control.MuteAudio(value != 0);
         OnVolSwitch();
         BaseDevice.GetDevice().SetVolume(value);
     }
@@ -271,13 +271,13 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         // before the flip.
         if (MediaPlayerManager.MediaPlayer.Control.IsMuted())
         {
-            btnVolOn.image.sprite = btnSpriteTemp[0];
+            btnVolOn.image.sprite = btnSprites[0];
             btnVolOn.spriteState = btnVolOnSprState;
             MediaPlayerManager.MediaPlayer.Control.MuteAudio(false);
         }
         else
         {
-            btnVolOn.image.sprite = btnSpriteTemp[1];
+            btnVolOn.image.sprite = btnSprites[1];
             btnVolOn.spriteState = btnVolOffSprState;
             MediaPlayerManager.MediaPlayer.Control.MuteAudio(true);
         }
@@ -306,12 +306,12 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
     {
         if (isCinemaShow)
         {
-            btnLightingOn.image.sprite = btnSpriteTemp[2];
+            btnLightingOn.image.sprite = btnSprites[2];
             btnLightingOn.spriteState = btnLightingOnSprState;
         }
         else
         {
-            btnLightingOn.image.sprite = btnSpriteTemp[3];
+            btnLightingOn.image.sprite = btnSprites[3];
             btnLightingOn.spriteState = btnLightingOffSprState;
         }
 
@@ -355,12 +355,12 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         CinemaListPanel.SetActive(!isCinemaListShow);
         if (isCinemaListShow)
         {
-            btnShowCinemaList.image.sprite = btnSpriteTemp[4];
+            btnShowCinemaList.image.sprite = btnSprites[4];
             btnShowCinemaList.spriteState = btnShowCinemaListSprState;
         }
         else
         {
-            btnShowCinemaList.image.sprite = btnSpriteTemp[5];
+            btnShowCinemaList.image.sprite = btnSprites[5];
             btnShowCinemaList.spriteState = btnHideCinemaListSprState;
         }
         isCinemaListShow = !isCinemaListShow;
@@ -371,7 +371,7 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         Debug.Log("Begin to Record your Voiec!");
     }
 
-    private void OnSentMsgCLick()
+    private void OnSentMsgClick()
     {
         Debug.Log("Sent your Msg Successful!");
     }
