@@ -235,10 +235,10 @@ public class LiveMediaPlayerManager : MonoBehaviour {
 		// Short delay before the VR module and pages are shown.
 		yield return new WaitForSeconds(0.1f);
 
-		Galrinex.VrPlayer.Internal.UIRoot.MaxYaw = 70f;
+		UIRoot.MaxYaw = 70f;
 		BaseVRModule.SetupVRModule().EnableVR(true);
-		Galrinex.VrPlayer.Internal.UIManager.ShowPage<FollowPage>();
-		Galrinex.VrPlayer.Internal.UIManager.ShowPage<PlayerLiveCinemaDemo>();
+		UIManager.ShowPage<FollowPage>();
+		UIManager.ShowPage<PlayerLiveCinemaDemo>();
 		yield return new WaitForEndOfFrame();
 	}
 
