@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 
 public class GazeAction : BaseAction
 {
-    private GameObject uiTran;
+    private GameObject uiRoot;
     List<GameObject> btnList = new List<GameObject>();
    public GazeAction(List<InterInfo> info):base(info)
     {
@@ -30,37 +30,37 @@ public class GazeAction : BaseAction
         HeadGestureDetect.Detect(false);
         // UIRoot is looked up once and cached. It stays hidden while the buttons are live and is
         // shown again on a pick.
-        if (uiTran==null)
-        uiTran = GameObject.Find("UIRoot");
+        if (uiRoot==null)
+        uiRoot = GameObject.Find("UIRoot");
        
-        if (uiTran.activeInHierarchy)
-        uiTran.SetActive(false);
-        var effect = Object.Instantiate(Resources.Load("CubeBtn") as GameObject) as GameObject;
+        if (uiRoot.activeInHierarchy)
+        uiRoot.SetActive(false);
+        var cubeBtn = Object.Instantiate(Resources.Load("CubeBtn") as GameObject);
 
-        btnList.Add(effect);
+        btnList.Add(cubeBtn);
       
         // The cube is visible only in the Windows editor. On a device the gaze target is
         // invisible.
         if (Application.platform != RuntimePlatform.WindowsEditor)
         {
-            effect.GetComponent<MeshRenderer>().enabled = false;
+            cubeBtn.GetComponent<MeshRenderer>().enabled = false;
         }
-        effect.transform.parent = GameObject.Find("InterTran").transform;
-        effect.transform.localPosition = btnInfo.transformInfo.position;
-        effect.transform.localScale = btnInfo.transformInfo.scale;
-        effect.transform.LookAt(GameObject.Find("Cardboard").transform.position);
+        cubeBtn.transform.parent = GameObject.Find("InterTran").transform;
+        cubeBtn.transform.localPosition = btnInfo.transformInfo.position;
+        cubeBtn.transform.localScale = btnInfo.transformInfo.scale;
+        cubeBtn.transform.LookAt(GameObject.Find("Cardboard").transform.position);
 
         // The jump time and the saved value are computed once here and captured by the handler.
         var timePoint = Singleton<InterDirector>.Instance.ConversionTimeFrame(btnInfo.skipPoint);
 
         var stateInfo = btnInfo.saveValue;
 
-        EventTrigger trigger = effect.gameObject.AddComponent<EventTrigger>();
-        EventTrigger.Entry tEntry = new EventTrigger.Entry();
-        tEntry.eventID = EventTriggerType.PointerDown;
+        EventTrigger trigger = cubeBtn.gameObject.AddComponent<EventTrigger>();
+        EventTrigger.Entry entry = new EventTrigger.Entry();
+        entry.eventID = EventTriggerType.PointerDown;
 
-        tEntry.callback = new EventTrigger.TriggerEvent();
-        UnityEngine.Events.UnityAction<BaseEventData> _on_event = (BaseEventData data) =>
+        entry.callback = new EventTrigger.TriggerEvent();
+        UnityEngine.Events.UnityAction<BaseEventData> onPointerDown = (BaseEventData data) =>
         {
             // Both branches do the same steps. PlayPoint jumps before saving; any other result
             // saves before jumping.
@@ -72,8 +72,8 @@ public class GazeAction : BaseAction
                 // Cleared so the next event starts with an empty list.
                 btnList.Clear();
                 Singleton<InterDirector>.Instance.PlayByTimePoint(timePoint, btnInfo.willIndex);
-                if (!uiTran.activeInHierarchy)
-                    uiTran.SetActive(true);
+                if (!uiRoot.activeInHierarchy)
+                    uiRoot.SetActive(true);
                 Singleton<InterHelper>.Instance.SaveState(key, stateInfo);
             }
             else
@@ -81,12 +81,12 @@ public class GazeAction : BaseAction
                 Singleton<InterHelper>.Instance.HideBtn(btnList);
                 btnList.Clear();
                 Singleton<InterHelper>.Instance.SaveState(key, stateInfo);
-                if (!uiTran.activeInHierarchy)
-                    uiTran.SetActive(true);
+                if (!uiRoot.activeInHierarchy)
+                    uiRoot.SetActive(true);
                 Singleton<InterDirector>.Instance.PlayByTimePoint(timePoint, btnInfo.willIndex);
             }
         };
-        tEntry.callback.AddListener(_on_event);
-        trigger.triggers.Add(tEntry);
+        entry.callback.AddListener(onPointerDown);
+        trigger.triggers.Add(entry);
     }
 }
