@@ -15,12 +15,6 @@ public abstract class BaseMediaPlayer
 
     protected abstract void SetDefaultTex();
 
-    /// <summary>
-    /// This is private so every subclass must pass a VideoType.
-    /// </summary>
-    private BaseMediaPlayer()
-    { }
-
     public BaseMediaPlayer(VideoType type)
     {
         Type = type;

@@ -35,10 +35,10 @@ public class Cinema2DPlayer : BaseMediaPlayer
         {
             hasRatio = true;
 
-            Vector2 ratio1 = CalculateRatio(new Vector2(tex.width, tex.height),
-                                            screenSize);
-            scale.x *= ratio1.x;
-            scale.y *= ratio1.y;
+            Vector2 ratio = CalculateRatio(new Vector2(tex.width, tex.height),
+                                           screenSize);
+            scale.x *= ratio.x;
+            scale.y *= ratio.y;
             // A negative y scale mirrors the screen vertically, which flips the picture.
             scale.y = flip ? -scale.y : scale.y;
 

@@ -85,10 +85,10 @@ public class Common2DPlayer : BaseMediaPlayer
 			UpdateAndroidTexture(tex, flip);
 			return;
 		}
-		var pt = vt.mainTexture;
+		var shownTex = vt.mainTexture;
 		// Skips the call when the producer hands back the same texture, so the target is only
 		// reset on a change.
-		if (null != tex && pt != tex) {
+		if (null != tex && shownTex != tex) {
 			vt.SetTargetTexture(tex, flip);
 		}
 	}
