@@ -62,22 +62,22 @@ public class DomeCreator : MonoBehaviour
     {
         List<Vector3> dots = new List<Vector3>();
         
-        // Rows run from the top pole (angle1 = PI/2) down to the bottom pole. GenerateUV depends
+        // Rows run from the top pole (latAngle = PI/2) down to the bottom pole. GenerateUV depends
         // on this order.
         for (int lat = 0; lat <= resolution; lat++)
         {
-            float angle1 = Mathf.PI / 2 - lat * Mathf.PI / resolution;
-            float y = radius * Mathf.Sin(angle1);
-            float radius1 = -radius * Mathf.Cos(angle1);
+            float latAngle = Mathf.PI / 2 - lat * Mathf.PI / resolution;
+            float y = radius * Mathf.Sin(latAngle);
+            float ringRadius = -radius * Mathf.Cos(latAngle);
 
             // Each row has resolution+1 vertices. The last one repeats the seam position so its UV
             // can reach u = 1.
             for (int lon = 0; lon <= resolution; lon++)
             {
-                // angle2 spans PI/2 to 3PI/2, only 180 degrees, so the mesh is a half sphere.
-                float angle2 = (lon * 2 * Mathf.PI / resolution + Mathf.PI) * 0.5f;
-                float x = radius1 * Mathf.Sin(angle2) + radius;
-                float z = radius1 * Mathf.Cos(angle2);
+                // lonAngle spans PI/2 to 3PI/2, only 180 degrees, so the mesh is a half sphere.
+                float lonAngle = (lon * 2 * Mathf.PI / resolution + Mathf.PI) * 0.5f;
+                float x = ringRadius * Mathf.Sin(lonAngle) + radius;
+                float z = ringRadius * Mathf.Cos(lonAngle);
                 Vector3 dot = new Vector3(x - radius, y, z);
                 dots.Add(dot);
             }
@@ -93,17 +93,17 @@ public class DomeCreator : MonoBehaviour
         {
             // Row starts are spaced resolution+1 apart to match the vertex grid. Each cell gives
             // two triangles.
-            int index1 = lat * (resolution + 1);
-            int index2 = (lat + 1) * (resolution + 1);
+            int rowStart = lat * (resolution + 1);
+            int nextRowStart = (lat + 1) * (resolution + 1);
 
             for (int lon = 0; lon < resolution; lon++)
             {
-                triangles.Add(index1 + lon + 1);
-                triangles.Add(index2 + lon);
-                triangles.Add(index1 + lon);
-                triangles.Add(index2 + lon + 1);
-                triangles.Add(index2 + lon);
-                triangles.Add(index1 + lon + 1);
+                triangles.Add(rowStart + lon + 1);
+                triangles.Add(nextRowStart + lon);
+                triangles.Add(rowStart + lon);
+                triangles.Add(nextRowStart + lon + 1);
+                triangles.Add(nextRowStart + lon);
+                triangles.Add(rowStart + lon + 1);
             }
         }
 

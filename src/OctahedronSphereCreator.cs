@@ -98,18 +98,18 @@ public static class OctahedronSphereCreator
         for (int i = 0; i < resolution; i++)
         {
             // Row i starts at i*(i+1)/2 in the face's vertices.
-            int index1 = start + i * (i + 1) / 2;
-            int index2 = start + (i + 1) * (i + 2) / 2;
+            int rowStart = start + i * (i + 1) / 2;
+            int nextRowStart = start + (i + 1) * (i + 2) / 2;
             for (int j = 0; j <= i; j++)
             {
-                triangles.Add(index1 + j);
-                triangles.Add(index2 + j);
-                triangles.Add(index2 + j + 1);
+                triangles.Add(rowStart + j);
+                triangles.Add(nextRowStart + j);
+                triangles.Add(nextRowStart + j + 1);
                 if (j < i)
                 {
-                    triangles.Add(index1 + j);
-                    triangles.Add(index2 + j + 1);
-                    triangles.Add(index1 + j + 1);
+                    triangles.Add(rowStart + j);
+                    triangles.Add(nextRowStart + j + 1);
+                    triangles.Add(rowStart + j + 1);
                 }
             }
         }
