@@ -22,7 +22,7 @@ public class DragScreenView : MonoBehaviour
 
 	private bool dragEnable;
 
-	private float distance;
+	private float targetFieldOfView;
 
 	private Vector2 oldPosition1;
 
@@ -103,7 +103,7 @@ public class DragScreenView : MonoBehaviour
 			return;
 		}
 
-		distance = camera.fieldOfView;
+		targetFieldOfView = camera.fieldOfView;
 
 		Touch t1 = Input.GetTouch(0);
 		Touch t2 = Input.GetTouch(1);
@@ -112,14 +112,14 @@ public class DragScreenView : MonoBehaviour
 		// Fingers moving together widen the field of view (zoom out), apart narrow it; range is
 		// 25° to 100°.
 		if (curDist < lastDist) {
-			distance += Vector2.Distance(t1.deltaPosition, t2.deltaPosition) * pinchSpeed;
-			if (distance > 100f) {
-				distance = 100f;
+			targetFieldOfView += Vector2.Distance(t1.deltaPosition, t2.deltaPosition) * pinchSpeed;
+			if (targetFieldOfView > 100f) {
+				targetFieldOfView = 100f;
 			}
 		} else {
-			distance -= Vector2.Distance(t1.deltaPosition, t2.deltaPosition) * pinchSpeed;
-			if (distance < 25f) {
-				distance = 25f;
+			targetFieldOfView -= Vector2.Distance(t1.deltaPosition, t2.deltaPosition) * pinchSpeed;
+			if (targetFieldOfView < 25f) {
+				targetFieldOfView = 25f;
 			}
 		}
 
@@ -127,7 +127,7 @@ public class DragScreenView : MonoBehaviour
 		// from any earlier pinch.
 		lastDist = curDist;
 
-		camera.fieldOfView = Mathf.Lerp(camera.fieldOfView, distance, 0.4f);
+		camera.fieldOfView = Mathf.Lerp(camera.fieldOfView, targetFieldOfView, 0.4f);
 	}
 
 	public void Refresh()
