@@ -148,7 +148,7 @@ public class StatisticsModel
     {
         if (AppConst.statisticsData != null)
         {
-            AppConst.statisticsData.play_full = true; ;
+            AppConst.statisticsData.play_full = true;
         }
     }
 
