@@ -31,14 +31,14 @@ public class HomeMenuPage : UIPage
     /// The lists hold the big and small toggles in the same tab order, so index i names the same
     /// tab in both.
     /// </summary>
-    public List<Toggle> toogleListBig = new List<Toggle>();
-    public List<Toggle> toogleListSmall = new List<Toggle>();
+    public List<Toggle> toggleListBig = new List<Toggle>();
+    public List<Toggle> toggleListSmall = new List<Toggle>();
     /// <summary>
     /// Static so MenuSwitch, MenuBig and MenuSmall can run without an instance; they need Awake to
     /// have run first or they throw on null.
     /// </summary>
-    public static GameObject toogleGroupBig;
-    public static GameObject toogleGroupSmall;
+    public static GameObject toggleGroupBig;
+    public static GameObject toggleGroupSmall;
 
     /// <summary>
     /// DoNothing mode leaves other pages open, so the menu stays visible over whichever tab page it
@@ -52,38 +52,38 @@ public class HomeMenuPage : UIPage
 
     public override void Awake(GameObject go)
     {
-        toogleGroupBig = transform.Find("GridGroup").gameObject;
-        toogleGroupSmall = transform.Find("GridGroupSmall").gameObject;
+        toggleGroupBig = transform.Find("GridGroup").gameObject;
+        toggleGroupSmall = transform.Find("GridGroupSmall").gameObject;
 
         toggleHot = transform.Find("GridGroup/HotBtn").GetComponent<Toggle>();
-        toogleListBig.Add(toggleHot);
+        toggleListBig.Add(toggleHot);
         toggleThreeD = transform.Find("GridGroup/LatestBtn").GetComponent<Toggle>();
-        toogleListBig.Add(toggleThreeD);
+        toggleListBig.Add(toggleThreeD);
         toggleSpe = transform.Find("GridGroup/SpecialBtn").GetComponent<Toggle>();
-        toogleListBig.Add(toggleSpe);
+        toggleListBig.Add(toggleSpe);
         toggleChannel = transform.Find("GridGroup/ChannelBtn").GetComponent<Toggle>();
-        toogleListBig.Add(toggleChannel);
+        toggleListBig.Add(toggleChannel);
         toggleMy = transform.Find("GridGroup/MyBtn").GetComponent<Toggle>();
-        toogleListBig.Add(toggleMy);
+        toggleListBig.Add(toggleMy);
         toggleSub = transform.Find("GridGroup/SubjectBtn").GetComponent<Toggle>();
-        toogleListBig.Add(toggleSub);
+        toggleListBig.Add(toggleSub);
         toggleHall = transform.Find("GridGroup/HallBtn").GetComponent<Toggle>();
-        toogleListBig.Add(toggleHall);
+        toggleListBig.Add(toggleHall);
 
         toggleHotSmall = transform.Find("GridGroupSmall/HotBtn").GetComponent<Toggle>();
-        toogleListSmall.Add(toggleHotSmall);
+        toggleListSmall.Add(toggleHotSmall);
         toggleThreeDSmall = transform.Find("GridGroupSmall/LatestBtn").GetComponent<Toggle>();
-        toogleListSmall.Add(toggleThreeDSmall);
+        toggleListSmall.Add(toggleThreeDSmall);
         toggleSpeSmall = transform.Find("GridGroupSmall/SpecialBtn").GetComponent<Toggle>();
-        toogleListSmall.Add(toggleSpeSmall);
+        toggleListSmall.Add(toggleSpeSmall);
         toggleChannelSmall = transform.Find("GridGroupSmall/ChannelBtn").GetComponent<Toggle>();
-        toogleListSmall.Add(toggleChannelSmall);
+        toggleListSmall.Add(toggleChannelSmall);
         toggleMySmall = transform.Find("GridGroupSmall/MyBtn").GetComponent<Toggle>();
-        toogleListSmall.Add(toggleMySmall);
+        toggleListSmall.Add(toggleMySmall);
         toggleSubSmall = transform.Find("GridGroupSmall/SubjectBtn").GetComponent<Toggle>();
-        toogleListSmall.Add(toggleSubSmall);
+        toggleListSmall.Add(toggleSubSmall);
         toggleHallSmall = transform.Find("GridGroupSmall/HallBtn").GetComponent<Toggle>();
-        toogleListSmall.Add(toggleHallSmall);
+        toggleListSmall.Add(toggleHallSmall);
 
         toggleHot.onValueChanged.AddListener(OnClickHotBtn);
         toggleThreeD.onValueChanged.AddListener(OnClickThreeDBtn);
@@ -126,7 +126,7 @@ public class HomeMenuPage : UIPage
         // specials, 4 subjects, 5 personal, 6 cinema hall. Setting isOn fires the matching
         // handler, which opens that page; the tabs are turned off first so a tab still on from
         // an earlier showing fires too. Any other value selects nothing.
-        toogleGroupBig.GetComponent<ToggleGroup>().SetAllTogglesOff();
+        toggleGroupBig.GetComponent<ToggleGroup>().SetAllTogglesOff();
         switch (AppConst.homeToggleIndex)
         {
             case 0:
@@ -176,8 +176,8 @@ public class HomeMenuPage : UIPage
         // small toggle reaches this handler again only to set the same values.
         if (!toggle)
             return;
-        toogleGroupBig.SetActive(true);
-        toogleGroupSmall.SetActive(true);
+        toggleGroupBig.SetActive(true);
+        toggleGroupSmall.SetActive(true);
         toggleHot.isOn = true;
         toggleHotSmall.isOn = true;
 
@@ -197,8 +197,8 @@ public class HomeMenuPage : UIPage
     {
         if (!toggle)
             return;
-        toogleGroupBig.SetActive(true);
-        toogleGroupSmall.SetActive(true);
+        toggleGroupBig.SetActive(true);
+        toggleGroupSmall.SetActive(true);
         toggleSpe.isOn = true;
         toggleSpeSmall.isOn = true;
 
@@ -215,14 +215,14 @@ public class HomeMenuPage : UIPage
         if (!toggle)
             return;
         // If the 3D page is already active, nothing is reopened or reset.
-        var v = GameObject.Find("UIRoot/WorldRoot/ThreeDPage");
-        if (v != null)
+        var threeDPage = GameObject.Find("UIRoot/WorldRoot/ThreeDPage");
+        if (threeDPage != null)
         {
-            if (v.activeSelf == true)
+            if (threeDPage.activeSelf == true)
                 return;
         }
-        toogleGroupBig.SetActive(true);
-        toogleGroupSmall.SetActive(true);
+        toggleGroupBig.SetActive(true);
+        toggleGroupSmall.SetActive(true);
         toggleThreeD.isOn = true;
         toggleThreeDSmall.isOn = true;
 
@@ -239,8 +239,8 @@ public class HomeMenuPage : UIPage
     {
         if (!toggle)
             return;
-        toogleGroupBig.SetActive(true);
-        toogleGroupSmall.SetActive(true);
+        toggleGroupBig.SetActive(true);
+        toggleGroupSmall.SetActive(true);
         toggleSub.isOn = true;
         toggleSubSmall.isOn = true;
 
@@ -259,14 +259,14 @@ public class HomeMenuPage : UIPage
             return;
         // The object name is spelled "PanormaPage" in the scene lookup; when it is active the tab
         // click changes nothing.
-        var v = GameObject.Find("UIRoot/WorldRoot/PanormaPage");
-        if (v != null)
+        var panoramaPage = GameObject.Find("UIRoot/WorldRoot/PanormaPage");
+        if (panoramaPage != null)
         {
-            if (v.activeSelf == true)
+            if (panoramaPage.activeSelf == true)
                 return;
         }
-        toogleGroupBig.SetActive(true);
-        toogleGroupSmall.SetActive(true);
+        toggleGroupBig.SetActive(true);
+        toggleGroupSmall.SetActive(true);
         toggleChannel.isOn = true;
         toggleChannelSmall.isOn = true;
         // Only the 3D selection is cleared here; panoID, panoChildID and isFirst stay so the
@@ -281,8 +281,8 @@ public class HomeMenuPage : UIPage
     {
         if (!toggle)
             return;
-        toogleGroupBig.SetActive(true);
-        toogleGroupSmall.SetActive(true);
+        toggleGroupBig.SetActive(true);
+        toggleGroupSmall.SetActive(true);
         toggleMy.isOn = true;
         toggleMySmall.isOn = true;
 
@@ -298,8 +298,8 @@ public class HomeMenuPage : UIPage
     {
         if (!toggle)
             return;
-        toogleGroupBig.SetActive(true);
-        toogleGroupSmall.SetActive(true);
+        toggleGroupBig.SetActive(true);
+        toggleGroupSmall.SetActive(true);
         toggleHall.isOn = true;
         toggleHallSmall.isOn = true;
         MenuBig();
@@ -313,7 +313,7 @@ public class HomeMenuPage : UIPage
 
     private void OnClickBack()
     {
-        System.GC.Collect();
+        GC.Collect();
         SceneController.LoadScene("Start");
     }
 
@@ -321,20 +321,20 @@ public class HomeMenuPage : UIPage
     /// Turns off every toggle of whichever group is hidden, so a group shown again starts with
     /// nothing selected.
     /// </summary>
-    void ToggleSetactiv()
+    void TurnOffHiddenToggles()
     {
-        if (toogleGroupBig.activeSelf == false)
+        if (toggleGroupBig.activeSelf == false)
         {
-            for (int i = 0; i < toogleListBig.Count; i++)
+            for (int i = 0; i < toggleListBig.Count; i++)
             {
-                toogleListBig[i].isOn = false;
+                toggleListBig[i].isOn = false;
             }
         }
-        if (toogleGroupSmall.activeSelf == false)
+        if (toggleGroupSmall.activeSelf == false)
         {
-            for (int i = 0; i < toogleListSmall.Count; i++)
+            for (int i = 0; i < toggleListSmall.Count; i++)
             {
-                toogleListSmall[i].isOn = false;
+                toggleListSmall[i].isOn = false;
             }
         }
     }
@@ -344,13 +344,13 @@ public class HomeMenuPage : UIPage
     /// </summary>
     public static void MenuSwitch()
     {
-        var v = GameObject.Find("UIRoot/WorldRoot/DetailsPage(Clone)");
-        if (v == null)
+        var detailsPage = GameObject.Find("UIRoot/WorldRoot/DetailsPage(Clone)");
+        if (detailsPage == null)
         {
             MenuSmall();
             return;
         }
-        if (v.activeSelf == false)
+        if (detailsPage.activeSelf == false)
         {
             MenuSmall();
         }
@@ -364,14 +364,14 @@ public class HomeMenuPage : UIPage
     /// </summary>
     public static void MenuBig()
     {
-        toogleGroupSmall.SetActive(false);
-        toogleGroupBig.SetActive(true);
+        toggleGroupSmall.SetActive(false);
+        toggleGroupBig.SetActive(true);
       
     }
     public static void MenuSmall()
     {
-        toogleGroupSmall.SetActive(true);
-        toogleGroupBig.SetActive(false);
+        toggleGroupSmall.SetActive(true);
+        toggleGroupBig.SetActive(false);
       
     }
 }
