@@ -59,7 +59,7 @@ public class HotPage : UIPage
 
     private void RequestHotRecommend()
     {
-        NetworkManager.Instance.Request("https://app.vrvideo.example/v1/recommend/unity-index", (Dictionary<string, string>)null, OnRespond);
+        NetworkManager.Instance.Request("https://app.vrvideo.example/v1/recommend/unity-index", null, OnRespond);
     }
 
     private void OnRespond(string data)
@@ -72,9 +72,9 @@ public class HotPage : UIPage
             hotItemList[i].Clear();
         }
 
-        RecommandData ReData = JsonUtility.FromJson<RecommandData>(data);
-        HotModel rData = ReData.data;
-        Resource[] resources = rData.resources;
+        RecommandData hotWebData = JsonUtility.FromJson<RecommandData>(data);
+        HotModel hotData = hotWebData.data;
+        Resource[] resources = hotData.resources;
 
         // Fills the smaller of slot count and result count, e.g. 5 slots with 8 results shows the
         // first 5.
@@ -114,7 +114,7 @@ public class HotPage : UIPage
             hotItemList[i].Clear();
         }
         UIManager.ClosePage<HotPage>();
-        System.GC.Collect();
+        GC.Collect();
         SceneController.LoadScene("Start");
     }
 }
