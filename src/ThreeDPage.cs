@@ -168,7 +168,7 @@ public class ThreeDPage : UIPage {
         btnBack.onClick.AddListener(OnClickBtnBack);
         btnBack.gameObject.SetActive(false);
 
-        CurvedUI.CurvedUISettings curved = GameObject.Find("UIRoot/WorldRoot").GetComponent<CurvedUI.CurvedUISettings>();
+        CurvedUISettings curved = GameObject.Find("UIRoot/WorldRoot").GetComponent<CurvedUISettings>();
         if (curved != null)
         {
             curved.AddEffectToChildren();
@@ -212,7 +212,7 @@ public class ThreeDPage : UIPage {
         , GetChannelHotData);
     }
 
-    void Request3DTitlelList()
+    void Request3DTitleList()
     {
 
         // In the channel view escape returns to the featured view instead of leaving the scene;
@@ -286,7 +286,7 @@ public class ThreeDPage : UIPage {
         PanoramaData pano = JsonUtility.FromJson<PanoramaData>(data);
         DetailModel[] channelWebData = pano.data;
         // Total pages from the item count, e.g. 20 items gives ceil(20 / 8) = 3.
-        page = (int)Math.Ceiling(int.Parse(pano.total.ToString()) / 8.0);
+        page = (int)Math.Ceiling(pano.total / 8.0);
 
         pageListSize = (int)Math.Ceiling(page / 10.0);
 
@@ -348,14 +348,14 @@ public class ThreeDPage : UIPage {
                 toggleChannel[i].gameObject.transform.FindChild("Text").GetComponent<Text>().text = name;
 
                 // Slot of the stored page within its group, e.g. page 13 in group 2 gives 13 - 10
-                // - 1 = 2. This local hides the field of the same name.
-                int page = AppConst.threePageNumber - 10 * (AppConst.threePageListNumber-1) -1;
+                // - 1 = 2.
+                int toggleNum = AppConst.threePageNumber - 10 * (AppConst.threePageListNumber-1) -1;
 
                 pageNumber = AppConst.threePageNumber;
                 pageListNumber = AppConst.threePageListNumber;
-                togglePageBtnList[page].isOn = true;
+                togglePageBtnList[toggleNum].isOn = true;
 
-                if(page != 0)
+                if(toggleNum != 0)
                 {
                     togglePageBtnList[0].isOn = false;
                 }
@@ -593,7 +593,7 @@ public class ThreeDPage : UIPage {
     void OnClickAll()
     {
         HomeMenuPage.MenuSwitch();
-        Request3DTitlelList();
+        Request3DTitleList();
     }
 
     void OnClickCollect()
@@ -603,7 +603,7 @@ public class ThreeDPage : UIPage {
         UIManager.ShowPage<Collectpage>();
     }
 
-    void DotweenStar(GameObject obj)
+    void DotweenStart(GameObject obj)
     {
         obj.SetActive(true);
     }
