@@ -69,12 +69,12 @@ public class PanoramaPage : UIPage
         }
         for (int i = 0; i < pageSize; i++)
         {
-            GameObject temp = transform.Find("PanoramaPage/GridGroup/ChannelItem" + i).gameObject;
-            if (temp == null)
+            GameObject itemObj = transform.Find("PanoramaPage/GridGroup/ChannelItem" + i).gameObject;
+            if (itemObj == null)
             {
                 continue;
             }
-            ChannelListItem item = new ChannelListItem(temp);
+            ChannelListItem item = new ChannelListItem(itemObj);
             channelItemList.Add(item);
         }
 
@@ -87,12 +87,12 @@ public class PanoramaPage : UIPage
         }
         for (int i = 0; i < 7; i++)
         {
-            GameObject temp = transform.Find("PanoramaPage/PanHotGroup/PanHotItem" + i).gameObject;
-            if (temp == null)
+            GameObject itemObj = transform.Find("PanoramaPage/PanHotGroup/PanHotItem" + i).gameObject;
+            if (itemObj == null)
             {
                 continue;
             }
-            HotItem item = new HotItem(temp);
+            HotItem item = new HotItem(itemObj);
             hotItemList.Add(item);
         }
 
@@ -163,13 +163,13 @@ public class PanoramaPage : UIPage
         base.Hide();
     }
 
-    private void Request3DTitlelList()
+    private void Request3DTitleList()
     {
         NetworkManager.Instance.Request("https://app.panorama.example" + "/v1/channel/vrchannel",
             null, Get3DTitleData);
     }
 
-    private void RequestChildTitlelList(string id)
+    private void RequestChildTitleList(string id)
     {
         NetworkManager.Instance.Request("https://app.panorama.example" + "/v1" + "/channel/child/" + id
             , null, GetChildTitleData);
@@ -185,7 +185,7 @@ public class PanoramaPage : UIPage
         if (channelId.Length < 0)
         {
 
-            Request3DTitlelList();
+            Request3DTitleList();
             return;
         }
         // The request reads the saved page rather than the local fields. Callers must store
@@ -221,13 +221,13 @@ public class PanoramaPage : UIPage
         DetailModel[] models = urlData.data;
 
         //计算总页码
-        page = (int)(System.Math.Ceiling(int.Parse(urlData.total.ToString()) / 8.0));
+        page = (int)System.Math.Ceiling(urlData.total / 8.0);
         // Page buttons come in groups of ten, so 3 pages make 1 group and 23 pages make 3 groups.
         // Each group is one pageListNumber.
-        pageListSize = (int)(System.Math.Ceiling(page / 10.0));
+        pageListSize = (int)System.Math.Ceiling(page / 10.0);
         PageManage();
 
-        int sizeRefreshCounnt = pageSize;
+        int sizeRefreshCount = pageSize;
 
         // Slots beyond the returned models are cleared so that no earlier page's items are left
         // showing. InitItem below assumes models.Length is at most channelItemList.Count.
@@ -268,10 +268,10 @@ public class PanoramaPage : UIPage
                 {
                     toggleChannel[i].gameObject.SetActive(false);
 
-                    string str = urlData.data[i].id.ToString();
-                    string str1 = urlData.data[i].name.ToString();
-                    str1 = str1.Insert(1, string.Empty);
-                    toggleChannel[toggleChannel.Count - 1].gameObject.transform.FindChild("Text").GetComponent<Text>().text = str1;
+                    string id = urlData.data[i].id.ToString();
+                    string name = urlData.data[i].name.ToString();
+                    name = name.Insert(1, string.Empty);
+                    toggleChannel[toggleChannel.Count - 1].gameObject.transform.FindChild("Text").GetComponent<Text>().text = name;
                     // Restoring a saved channel: when its toggle is already on, setting isOn would
                     // raise no change event, so the subcategories are requested directly.
                     // Otherwise the toggle is turned on and its listener makes the request.
@@ -279,7 +279,7 @@ public class PanoramaPage : UIPage
                     {
                         if (toggleChannel[toggleChannel.Count - 1].isOn)
                         {
-                            RequestChildTitlelList(AppConst.panoID);
+                            RequestChildTitleList(AppConst.panoID);
                         }
                         else
                         {
@@ -289,16 +289,16 @@ public class PanoramaPage : UIPage
                 }
                 else
                 {
-                    string str = urlData.data[i].id.ToString();
-                    string str1 = urlData.data[i].name.ToString();
-                    str1 = str1.Insert(1, string.Empty);
-                    toggleChannel[i].gameObject.transform.FindChild("Text").GetComponent<Text>().text = str1;
+                    string id = urlData.data[i].id.ToString();
+                    string name = urlData.data[i].name.ToString();
+                    name = name.Insert(1, string.Empty);
+                    toggleChannel[i].gameObject.transform.FindChild("Text").GetComponent<Text>().text = name;
                     if (AppConst.panoID!=null && urlData.data[i].id.ToString().Equals(AppConst.panoID))
                     {
                         // When the toggle is already on, no change event will fire, so the request
                         // is made here.
                         if (toggleChannel[i].isOn){
-                            RequestChildTitlelList(AppConst.panoID);
+                            RequestChildTitleList(AppConst.panoID);
                         }else{
                             toggleChannel[i].isOn=!toggleChannel[i].isOn;
                         }
@@ -321,7 +321,7 @@ public class PanoramaPage : UIPage
         }
         if (AppConst.panoChildID != null)
         {
-            RequestChildTitlelList(AppConst.panoID);
+            RequestChildTitleList(AppConst.panoID);
         }
 
     }
@@ -354,20 +354,20 @@ public class PanoramaPage : UIPage
                 {
                     toggleChildList[i].gameObject.SetActive(false);
                     toggleChildList[toggleChildList.Count - 1].gameObject.SetActive(true);
-                    string str = childListData.data[i].id.ToString();
-                    string str1 = childListData.data[i].name.ToString();
-                    toggleChildList[toggleChildList.Count - 1].gameObject.transform.FindChild("Text").GetComponent<Text>().text = str1;
+                    string id = childListData.data[i].id.ToString();
+                    string name = childListData.data[i].name.ToString();
+                    toggleChildList[toggleChildList.Count - 1].gameObject.transform.FindChild("Text").GetComponent<Text>().text = name;
                     if (AppConst.panoChildID != null && childListData.data[i].id.ToString().Equals(AppConst.panoChildID))
                     {
                         // This maps the saved absolute page onto a button in its group of ten:
                         // page 13 in group 2 gives index 2. The saved page and group must agree,
                         // or the index falls outside 0..9.
-                        int num=AppConst.panoPageNumber-10*(AppConst.panoPageListNumber-1)-1;
+                        int toggleNum=AppConst.panoPageNumber-10*(AppConst.panoPageListNumber-1)-1;
                         pageNumber = AppConst.panoPageNumber;
                         pageListNumber = AppConst.panoPageListNumber;
                         // This selects the saved page's button first and then clears button 0.
                         // Button 0 may have been switched on by a child toggle earlier.
-                        togglePageBtnList[num].isOn = !togglePageBtnList[num].isOn;
+                        togglePageBtnList[toggleNum].isOn = !togglePageBtnList[toggleNum].isOn;
                         togglePageBtnList[0].isOn = false;
                         // If the toggle is already on, no event will fire, so the saved page is
                         // requested directly. Otherwise turning it on runs OnClickToggleChild.
@@ -384,15 +384,15 @@ public class PanoramaPage : UIPage
                 }
                 else
                 {
-                    string str = childListData.data[i].id.ToString();
-                    string str1 = childListData.data[i].name.ToString();
-                    toggleChildList[i].gameObject.transform.FindChild("Text").GetComponent<Text>().text = str1;
+                    string id = childListData.data[i].id.ToString();
+                    string name = childListData.data[i].name.ToString();
+                    toggleChildList[i].gameObject.transform.FindChild("Text").GetComponent<Text>().text = name;
                     if (AppConst.panoChildID != null && childListData.data[i].id.ToString().Equals(AppConst.panoChildID))
                     {
-                        int num=AppConst.panoPageNumber-10*(AppConst.panoPageListNumber-1)-1;
+                        int toggleNum=AppConst.panoPageNumber-10*(AppConst.panoPageListNumber-1)-1;
                         pageNumber = AppConst.panoPageNumber;
                         pageListNumber = AppConst.panoPageListNumber;
-                        togglePageBtnList[num].isOn = !togglePageBtnList[num].isOn;
+                        togglePageBtnList[toggleNum].isOn = !togglePageBtnList[toggleNum].isOn;
                         togglePageBtnList[0].isOn = false;
                         if (toggleChildList[i].isOn)
                         {
@@ -444,12 +444,12 @@ public class PanoramaPage : UIPage
         btnBack.gameObject.SetActive(false);
         toggleGroupChild.gameObject.SetActive(false);
 
-        int num;
+        int fillCount;
         // Only as many hot items are filled as both the list and the data allow. The slots are
         // cleared first only when the data could leave some of them unused.
         if (hotItemList.Count >= resource.Length)
         {
-            num = resource.Length;
+            fillCount = resource.Length;
             for (int i = 0; i < hotItemList.Count; i++)
             {
                 hotItemList[i].Clear();
@@ -457,9 +457,9 @@ public class PanoramaPage : UIPage
 
         }
         else {
-            num = hotItemList.Count;
+            fillCount = hotItemList.Count;
         }
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < fillCount; i++)
         {
             hotItemList[i].InitItem(resource[i]);
 
@@ -484,7 +484,6 @@ public class PanoramaPage : UIPage
                 {
                     AppConst.panoChildID = null;
                 }
-                int num = i;
                 pageNumber = 1;
                 pageListNumber = 1;
                 // On the first load after Refresh the saved page is kept, so a restored selection
@@ -494,21 +493,21 @@ public class PanoramaPage : UIPage
                     AppConst.panoPageListNumber = 1;
                     AppConst.panoPageNumber = 1;
                 }
-                if (num == toggleChannel.Count - 1)
+                if (i == toggleChannel.Count - 1)
                 {
 
-                    LogUtil.Log(new object[] { num });
+                    LogUtil.Log(i);
                     // The final toggle always maps to the last channel in the data, whatever its
                     // position. This matches how Get3DTitleData placed it.
                     caId = channelListData.data[channelListData.data.Length - 1].id.ToString();
-                    RequestChildTitlelList(caId);
+                    RequestChildTitleList(caId);
                     AppConst.panoID=caId;
                 }
                 else
                 {
-                    caId = channelListData.data[num].id.ToString();
-                    LogUtil.Log(new object[] { caId });
-                    RequestChildTitlelList(caId);
+                    caId = channelListData.data[i].id.ToString();
+                    LogUtil.Log(caId);
+                    RequestChildTitleList(caId);
                     AppConst.panoID=caId;
                 }
             }
@@ -529,7 +528,6 @@ public class PanoramaPage : UIPage
             if (pageGroup.transform.GetChild(i).GetComponent<Toggle>().isOn)
             {
                 
-                int num = i;
                 // Page number is the button index plus ten per earlier group. Leaving early when
                 // it has not changed stops a second request for the page already on screen.
                 if (pageNumber == i + (pageListNumber - 1) * 10)
@@ -556,7 +554,6 @@ public class PanoramaPage : UIPage
             if (toggleGroupChild.transform.GetChild(i).GetComponent<Toggle>().isOn)
             {
 
-                int num = i;
                 pageNumber = 1;
                 pageListNumber = 1;
                 if (!isFirstPlay)
@@ -576,10 +573,10 @@ public class PanoramaPage : UIPage
                         togglePageBtnList[j].isOn = true;
                     }
                 }
-                if (num == toggleChildList.Count - 1)
+                if (i == toggleChildList.Count - 1)
                 {
 
-                    LogUtil.Log(new object[] { num });
+                    LogUtil.Log(i);
                     // This matches how GetChildTitleData puts the last subcategory on the final
                     // child toggle.
                     caId = childListData.data[childListData.data.Length - 1].id.ToString();
@@ -590,9 +587,9 @@ public class PanoramaPage : UIPage
                 }
                 else
                 {
-                    LogUtil.Log(new object[] { "++++++to" + num });
-                    caId = childListData.data[num].id.ToString();
-                    LogUtil.Log(new object[] { caId });
+                    LogUtil.Log("++++++to" + i);
+                    caId = childListData.data[i].id.ToString();
+                    LogUtil.Log(caId);
                     AppConst.panoChildID = caId;
                     RequestChannelList(caId);
                     togglePageBtnList[0].isOn = true;
@@ -621,8 +618,8 @@ public class PanoramaPage : UIPage
 
 
         }
-        LogUtil.Log(new object[] { "+++++page" + page });
-        LogUtil.Log(new object[] { "+++++pageListNumber" + pageListNumber });
+        LogUtil.Log("+++++page" + page);
+        LogUtil.Log("+++++pageListNumber" + pageListNumber);
         PageManage();
 
         // Flipping button 0 after a group change marks the first button of the new group for
@@ -640,7 +637,7 @@ public class PanoramaPage : UIPage
         {
             this.btnPrePage.enabled = false;
         }
-        LogUtil.Log(new object[] { "+++++++pageListNumber" + pageListNumber });
+        LogUtil.Log("+++++++pageListNumber" + pageListNumber);
         for (int i = 0; i < 10; i++)
         {
             // A button is shown only while its absolute index stays below the page count.
@@ -684,8 +681,8 @@ public class PanoramaPage : UIPage
     {
 
         pageListNumber++;
-        LogUtil.Log(new object[] { "+++++page" + page });
-        LogUtil.Log(new object[] { "+++++pageListNumber" + pageListNumber });
+        LogUtil.Log("+++++page" + page);
+        LogUtil.Log("+++++pageListNumber" + pageListNumber);
         PageManage();
 
         togglePageBtnList[0].isOn = !togglePageBtnList[0].isOn;
@@ -720,7 +717,7 @@ public class PanoramaPage : UIPage
     {
 
         HomeMenuPage.MenuSwitch();
-        Request3DTitlelList();
+        Request3DTitleList();
 
     }
 
