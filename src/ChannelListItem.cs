@@ -25,7 +25,7 @@ public class ChannelListItem
     public ChannelListItem(GameObject obj)
     {
         ItemObj = obj;
-        ant = obj.GetComponent<Animator>();
+        animator = obj.GetComponent<Animator>();
         tra = ItemObj.transform;
         image = obj.transform.FindChild("ImgChannel").GetComponent<RawImage>();
         // The prefab's own texture is remembered so it is never destroyed and can be put back on
@@ -118,9 +118,9 @@ public class ChannelListItem
             txtName.text = null;
         }
 
-        if (ant != null)
+        if (animator != null)
         {
-            ant.SetTrigger("Normal");
+            animator.SetTrigger("Normal");
         }
 
         if (imgCover != null)
@@ -193,7 +193,7 @@ public class ChannelListItem
     Button btnEntry;
     Button btnPlay;
     Transform imgCover;
-    Animator ant;
+    Animator animator;
 
     protected void Play()
     {

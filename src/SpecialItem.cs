@@ -19,7 +19,7 @@ public class SpecialItem
         tra = obj.transform;
         imgCover = obj.transform.FindChild("Image").gameObject;
         speNameTxt = obj.transform.FindChild("TxtSpeName").GetComponent<Text>();
-        txtSort = obj.transform.FindChild("TxtSpeNum").GetComponent<Text>();
+        txtCount = obj.transform.FindChild("TxtSpeNum").GetComponent<Text>();
         image = obj.transform.FindChild("Img").GetComponent<RawImage>();
         btnEntry = obj.transform.FindChild("BtnEntry").GetComponent<Button>();
         // Both images compare against this one default, so imageSpe is only protected from
@@ -27,10 +27,10 @@ public class SpecialItem
         DefaultImage = image.texture;
 
         imageSpe = obj.transform.FindChild("SpecialListItem/ImgChannel").GetComponent<RawImage>();
-        Transform temp = obj.transform.FindChild("SpecialListItem/TxtName");
-        if (null != temp)
+        Transform nameChild = obj.transform.FindChild("SpecialListItem/TxtName");
+        if (null != nameChild)
         {
-            txtName = temp.GetComponent<Text>();
+            txtName = nameChild.GetComponent<Text>();
         }
         btnEntrySpe = obj.transform.FindChild("SpecialListItem/BtnEntry").GetComponent<Button>();
     }
@@ -78,16 +78,16 @@ public class SpecialItem
             }
             if (image.texture != DefaultImage)
             {
-                UnityEngine.Object.DestroyImmediate(image.texture, true);
+                Object.DestroyImmediate(image.texture, true);
             }
             image.texture = tex;
         });
 
-        string[] tmpcover = SpeItemData.post_url;
+        string[] covers = SpeItemData.post_url;
         // Uses the second cover when there is one, else the first; for example, two URLs give
         // index 1.
-        string tmpstr = tmpcover.Length < 2 ? tmpcover[0] : tmpcover[1];
-        NetworkManager.Instance.Request(tmpstr, delegate (Texture2D tex)
+        string coverURL = covers.Length < 2 ? covers[0] : covers[1];
+        NetworkManager.Instance.Request(coverURL, delegate (Texture2D tex)
         {
             if (ItemData != data)
             {
@@ -95,7 +95,7 @@ public class SpecialItem
             }
             if (imageSpe.texture != DefaultImage)
             {
-                UnityEngine.Object.DestroyImmediate(imageSpe.texture, true);
+                Object.DestroyImmediate(imageSpe.texture, true);
             }
             imageSpe.texture = tex;
         });
@@ -120,7 +120,7 @@ public class SpecialItem
     {
         ItemData = null;
         SpeItemData = null;
-        txtSort.text = null;
+        txtCount.text = null;
         if (txtName != null)
         {
             txtName.text = null;
@@ -134,13 +134,13 @@ public class SpecialItem
         // covers in memory.
         if (image.texture != DefaultImage)
         {
-            UnityEngine.Object.DestroyImmediate(image.texture, true);
+            Object.DestroyImmediate(image.texture, true);
         }
         image.texture = DefaultImage;
 
         if (imageSpe.texture != DefaultImage)
         {
-            UnityEngine.Object.DestroyImmediate(imageSpe.texture, true);
+            Object.DestroyImmediate(imageSpe.texture, true);
         }
         imageSpe.texture = DefaultImage;
     }
@@ -149,7 +149,7 @@ public class SpecialItem
     {
         speNameTxt.text = title;
         // Shows the count followed by the Chinese word for videos, e.g. total 12 gives "12个视频".
-        txtSort.text = ItemData.total + "个视频";
+        txtCount.text = ItemData.total + "个视频";
 
         if (null == txtName)
         {
@@ -173,7 +173,7 @@ public class SpecialItem
     RawImage imageSpe;
     Text txtName;
     Button btnEntrySpe;
-    Text txtSort;
+    Text txtCount;
     GameObject imgCover;
     Transform tra;
 }
