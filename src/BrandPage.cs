@@ -106,8 +106,8 @@ public class BrandPage : UIPage
                 continue;
             }
 
-            SpecialItem temp = new SpecialItem(specialItem);
-            speItemList.Add(temp);
+            SpecialItem item = new SpecialItem(specialItem);
+            speItemList.Add(item);
         }
 
         // Indexes specialItemList directly, so all eight SpecialItem children must exist or the
@@ -120,8 +120,8 @@ public class BrandPage : UIPage
             {
                 continue;
             }
-            ChannelListItem temp = new ChannelListItem(spec);
-            itemList.Add(temp);
+            ChannelListItem item = new ChannelListItem(spec);
+            itemList.Add(item);
         }
 
         for (int i = 0; i < 8; i++)
@@ -293,13 +293,13 @@ public class BrandPage : UIPage
         int speLeft = 0;
         // Items left from the start of the current page; more than 8 means a full page, otherwise
         // the surplus cells are cleared and disabled.
-        if ((brandModels.Length) - (pageNumber -1) * 8 > 8)
+        if (brandModels.Length - (pageNumber -1) * 8 > 8)
         {
             speLeft = 8;
         }
         else
         {
-            speLeft = (brandModels.Length) - (pageNumber-1) * 8;
+            speLeft = brandModels.Length - (pageNumber-1) * 8;
             for (int i = 0; i < 8; i++)
             {
                 if (i < speLeft)
@@ -355,7 +355,7 @@ public class BrandPage : UIPage
 
 
     //播动画
-    private void DotweenStar(GameObject obj)
+    private void DotweenStart(GameObject obj)
     {
         obj.SetActive(true);
     }

@@ -150,7 +150,7 @@ public class SpecialPage : UIPage {
 		PanoramaData panoramaData = JsonUtility.FromJson<PanoramaData> (data);
 		DetailModel[] models = panoramaData.data;
 		// Total items over eight per page, rounded up: 17 items give 3 pages.
-		page = (int)Math.Ceiling (int.Parse(panoramaData.total.ToString ()) / (double)pageSize);
+		page = (int)Math.Ceiling (panoramaData.total / (double)pageSize);
 		// Groups of ten page buttons, rounded up: 23 pages give 3 groups.
 		pageListSize = (int)Math.Ceiling(page/10.0);
 		PageManage ();
