@@ -17,7 +17,7 @@ public class BasePlayerUIPage : UIPage
     {
         // targetSceneID 1, or no video played yet (a live hall), goes back to MainUI with a fade
         // through the SceneController instance. Any other value loads Start directly.
-        if (AppConst.selectedVideoData == null || AppConst.selectedVideoData.targetSceneID == 1)
+        if (AppConst.selectedVideoData == null || AppConst.selectedVideoData.targetSceneID == (int)Scene.Start)
         {
             LogUtil.Log(new object[]
             {
@@ -55,17 +55,16 @@ public class BasePlayerUIPage : UIPage
             eventTrigger.triggers = new System.Collections.Generic.List<EventTrigger.Entry>();
         }
         // Every call adds a new entry, so registering the same event twice runs the handler twice.
-        UnityAction<BaseEventData> call = new UnityAction<BaseEventData>(action);
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.eventID = eventID;
-        entry.callback.AddListener(call);
+        entry.callback.AddListener(action);
         eventTrigger.triggers.Add(entry);
     }
 
     /// <summary>
     /// 开始一个定时器
     /// </summary>
-    public void StartTiemr(float duration, Action onComplete)
+    public void StartTimer(float duration, Action onComplete)
     {
         // Only one timer runs per page. Starting again cancels the pending one instead of stacking
         // callbacks.

@@ -255,7 +255,7 @@ public class PlayerLiveCinemaPage : BasePlayerUIPage
         }
         // Three seconds after the pointer leaves, the open sub-panel closes and the function bar
         // returns.
-        StartTiemr(3,()=>RotateHide(0.2f));
+        StartTimer(3,()=>RotateHide(0.2f));
     }
     private void OnVolumeSliderValueChanged(float value)
     {
