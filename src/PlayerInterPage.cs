@@ -8,9 +8,9 @@ using Text = UnityEngine.UI.Text;
 /// </summary>
 public class PlayerInterPage : UIPage
 {
-    private bool hasChangeState;
+    private bool isLoading;
 
-    public PlayerInterPage() : base(UIType.Follow3D, Galrinex.VrPlayer.Internal.UIMode.DoNothing)
+    public PlayerInterPage() : base(UIType.Follow3D, UIMode.DoNothing)
     {
         uiPath = "UIPrefabs/PlayerInterPage";
     }
@@ -51,7 +51,7 @@ public class PlayerInterPage : UIPage
 
         UIManager.ClosePage<PlayerInterPage>();
         // targetSceneID 1 returns to MainUI with a fade, and any other value loads Start directly.
-        if (AppConst.selectedVideoData.targetSceneID == 1)
+        if (AppConst.selectedVideoData.targetSceneID == (int)Scene.Start)
         {
             Singleton<SceneController>.Instance.LoadSceneFadeInOut("MainUI");
         }
@@ -65,11 +65,11 @@ public class PlayerInterPage : UIPage
     {
         // Repeated events with the same state are dropped, so LoadingPage is shown or closed once
         // per change.
-        if(isBuffering == hasChangeState)
+        if(isBuffering == isLoading)
         {
             return;
         }
-        hasChangeState = isBuffering;
+        isLoading = isBuffering;
 
         if (isBuffering)
         {        
