@@ -34,8 +34,8 @@ public class Player3DPage : BasePlayerUIPage
     private Slider sliderVolBar;
     private Slider sliderProgressBar;
 
-    private Text textPastime;
-    private Text textTotaltime;
+    private Text textPastTime;
+    private Text textTotalTime;
     private Text textTargetSeekTime;
 
     private GameObject functionPanel;
@@ -59,13 +59,13 @@ public class Player3DPage : BasePlayerUIPage
     private bool isPausedBeforeSeek;
 
     // 是否正在拖拽视频的进度条
-    private bool isDraging;
+    private bool isDragging;
 
-    private bool coroutineFlag = false;
+    private bool isRefreshingProgress = false;
 
     private bool isFuncPanelShow = false;
 
-    private Sprite[] BtnSpriteTemp;
+    private Sprite[] btnSprites;
     private SpriteState playBtnSprState;       // 播放按钮状态数组(两个状态)
     private SpriteState pauseBtnSprState;      // 暂停按钮状态数组
     private SpriteState showBtnSprState;       // 显示按钮状态数组
@@ -94,9 +94,9 @@ public class Player3DPage : BasePlayerUIPage
 
         // Slots 0 and 1 hold the play and pause sprites, 2 and 3 the show and hide sprites, and 4
         // and 5 the volume on and off sprites.
-        BtnSpriteTemp = new Sprite[6];
-        BtnSpriteTemp[0] = btnPlay.image.sprite;
-        BtnSpriteTemp[1] = btnPause.image.sprite;
+        btnSprites = new Sprite[6];
+        btnSprites[0] = btnPlay.image.sprite;
+        btnSprites[1] = btnPause.image.sprite;
         playBtnSprState = btnPlay.spriteState;
         pauseBtnSprState = btnPause.spriteState;
 
@@ -111,8 +111,8 @@ public class Player3DPage : BasePlayerUIPage
         textTargetSeekTime.gameObject.SetActive(false);
 
         // 初始化时间文本
-        textPastime = go.transform.FindChild("FunctionPanel/textPasttime").GetComponent<Text>();
-		textTotaltime = go.transform.FindChild("FunctionPanel/textTotaltime").GetComponent<Text>();
+        textPastTime = go.transform.FindChild("FunctionPanel/textPasttime").GetComponent<Text>();
+		textTotalTime = go.transform.FindChild("FunctionPanel/textTotaltime").GetComponent<Text>();
         // 初始化音量按钮
         btnVolOn = go.transform.FindChild("FunctionPanel/btnVolOn").GetComponent<Button>();
         btnVolOn.onClick.AddListener(OnVolOn);
@@ -120,8 +120,8 @@ public class Player3DPage : BasePlayerUIPage
         btnVolOff = go.transform.FindChild("FunctionPanel/btnVolOff").GetComponent<Button>();
         btnVolOff.gameObject.SetActive(false);
 
-        BtnSpriteTemp[4] = btnVolOn.image.sprite;
-        BtnSpriteTemp[5] = btnVolOff.image.sprite;
+        btnSprites[4] = btnVolOn.image.sprite;
+        btnSprites[5] = btnVolOff.image.sprite;
         volBtnOnSprState = btnVolOn.spriteState;
         volBtnOffSprState = btnVolOff.spriteState;
         
@@ -168,7 +168,7 @@ public class Player3DPage : BasePlayerUIPage
             });
 
             //默认初始化
-            InitDefinionToggle();
+            InitDefinitionToggle();
         }
 
         // 初始化返回按钮
@@ -182,8 +182,8 @@ public class Player3DPage : BasePlayerUIPage
         btnHidePanel = go.transform.FindChild("OptionPanel/btnHidePanel").GetComponent<Button>();
 		btnHidePanel.gameObject.SetActive(false);
 
-        BtnSpriteTemp[2] = btnShowPanel.image.sprite;
-        BtnSpriteTemp[3] = btnHidePanel.image.sprite;
+        btnSprites[2] = btnShowPanel.image.sprite;
+        btnSprites[3] = btnHidePanel.image.sprite;
         showBtnSprState = btnShowPanel.spriteState;
         hideBtnSprState = btnHidePanel.spriteState;
 
@@ -276,8 +276,8 @@ public class Player3DPage : BasePlayerUIPage
         // The resume position is cleared so the next video starts from the beginning.
         AppConst.currentTimeMs = 0;
 
-        textPastime.text = Utils.ConvertTimeIntToStr(0);
-        textTotaltime.text = Utils.ConvertTimeIntToStr(videoDuration);
+        textPastTime.text = Utils.ConvertTimeIntToStr(0);
+        textTotalTime.text = Utils.ConvertTimeIntToStr(videoDuration);
         
 		// These unsubscriptions must mirror what was subscribed. The main-video handlers exist
 		// only once the ad has finished or was skipped; before that, only the ad handler is
@@ -333,12 +333,12 @@ public class Player3DPage : BasePlayerUIPage
         // 初始化播放按钮
         if (MediaPlayerManager.MediaPlayer.Control.IsPaused())
         {
-            btnPlay.image.sprite = BtnSpriteTemp[0];
+            btnPlay.image.sprite = btnSprites[0];
             btnPlay.spriteState = playBtnSprState;
         }
         else
         {
-            btnPlay.image.sprite = BtnSpriteTemp[1];
+            btnPlay.image.sprite = btnSprites[1];
             btnPlay.spriteState = pauseBtnSprState;
         }
 
@@ -409,7 +409,7 @@ public class Player3DPage : BasePlayerUIPage
         
         if (isFuncPanelShow)
         {
-            btnShowPanel.image.sprite = BtnSpriteTemp[2];
+            btnShowPanel.image.sprite = btnSprites[2];
             btnShowPanel.spriteState = showBtnSprState;
             functionPanelGroup.DOFade(0,0.5f);
             functionPanelGroup.blocksRaycasts = false;
@@ -420,7 +420,7 @@ public class Player3DPage : BasePlayerUIPage
         }
         else
         {
-            btnShowPanel.image.sprite = BtnSpriteTemp[3];
+            btnShowPanel.image.sprite = btnSprites[3];
             btnShowPanel.spriteState = hideBtnSprState;
             functionPanelGroup.DOFade(1,0.5f);
             functionPanelGroup.blocksRaycasts = true;
@@ -429,13 +429,13 @@ public class Player3DPage : BasePlayerUIPage
         }
     }
 
-    private void OptionPanelSwitch(bool flag)
+    private void OptionPanelSwitch(bool isShown)
     {
         if (functionPanelGroup && optionPanelGroup)
         {
-            if (flag)
+            if (isShown)
             {
-                btnShowPanel.image.sprite = BtnSpriteTemp[2];
+                btnShowPanel.image.sprite = btnSprites[2];
                 btnShowPanel.spriteState = showBtnSprState;
                 // When shown via the trigger angle, the option panel fades in over 1 second and
                 // the view is recentred. When hidden, both panels fade out and the seek collider
@@ -447,7 +447,7 @@ public class Player3DPage : BasePlayerUIPage
             }
             else
             {
-                btnShowPanel.image.sprite = BtnSpriteTemp[2];
+                btnShowPanel.image.sprite = btnSprites[2];
                 btnShowPanel.spriteState = showBtnSprState;
                 functionPanelGroup.DOFade(0, 1);
                 functionPanelGroup.blocksRaycasts = false;
@@ -501,7 +501,7 @@ public class Player3DPage : BasePlayerUIPage
     /// </summary>
     void OnVideoBeginDrag(BaseEventData data)
     {
-        isDraging = true;
+        isDragging = true;
         // 记录拖拽进度条之前的状态
         if(MediaPlayerManager.MediaPlayer)
         {
@@ -525,7 +525,7 @@ public class Player3DPage : BasePlayerUIPage
     /// </summary>
     void OnVideoEndDrag(BaseEventData data)
     {
-        isDraging = false;
+        isDragging = false;
         // 恢复拖拽之前的状态，避免视频结束时进度条拖动到末尾后不会自动播放
         if (MediaPlayerManager.MediaPlayer && MediaPlayerManager.MediaPlayer.Control.IsPaused() && !isPausedBeforeSeek)
         {
@@ -540,7 +540,7 @@ public class Player3DPage : BasePlayerUIPage
     {
         // A seek happens only while the user is dragging. The progress coroutine also sets
         // slider.value every frame, and that must not trigger a seek.
-        if (MediaPlayerManager.MediaPlayer && sliderProgressBar && isDraging)
+        if (MediaPlayerManager.MediaPlayer && sliderProgressBar && isDragging)
         {
             // 设置视频帧的当前播放时间
             MediaPlayerManager.MediaPlayer.Control.Seek(sliderProgressBar.value * videoDuration);
@@ -615,14 +615,14 @@ public class Player3DPage : BasePlayerUIPage
         // In a state that is neither playing nor paused, a click does nothing.
         if (MediaPlayerManager.MediaPlayer.Control.IsPlaying())
         {
-            btnPlay.image.sprite = BtnSpriteTemp[0];
+            btnPlay.image.sprite = btnSprites[0];
             btnPlay.spriteState = playBtnSprState;
             MediaPlayerManager.MediaPlayer.Pause();
              
         }
         else if(MediaPlayerManager.MediaPlayer.Control.IsPaused())
         {
-            btnPlay.image.sprite = BtnSpriteTemp[1];
+            btnPlay.image.sprite = btnSprites[1];
             btnPlay.spriteState = pauseBtnSprState;
             MediaPlayerManager.MediaPlayer.Play();
         }
@@ -636,13 +636,13 @@ public class Player3DPage : BasePlayerUIPage
         // 开关音量
         if (MediaPlayerManager.MediaPlayer.Control.IsMuted())
         {
-            btnVolOn.image.sprite = BtnSpriteTemp[4];
+            btnVolOn.image.sprite = btnSprites[4];
             btnVolOn.spriteState = volBtnOnSprState;
             MediaPlayerManager.MediaPlayer.Control.MuteAudio(false);
         }
         else
         {
-            btnVolOn.image.sprite = BtnSpriteTemp[5];
+            btnVolOn.image.sprite = btnSprites[5];
             btnVolOn.spriteState = volBtnOffSprState;
             MediaPlayerManager.MediaPlayer.Control.MuteAudio(true);
         }
@@ -710,7 +710,7 @@ public class Player3DPage : BasePlayerUIPage
     }
 
 
-    void InitDefinionToggle()
+    void InitDefinitionToggle()
     {
         RefreshDefinitionEnabled();
         RefreshDefinitionShow();
@@ -736,7 +736,7 @@ public class Player3DPage : BasePlayerUIPage
                 toggleSd.isOn = true;
                 toggleHd.isOn = false;
                 toggleUhd.isOn = false;
-                imgDefinition.GetComponent<Image>().sprite = toggleSd.GetComponent<Image>().sprite;
+                imgDefinition.sprite = toggleSd.GetComponent<Image>().sprite;
                 // The selected toggle's image is made clear while the others stay white. The
                 // chosen quality's sprite is copied into imgDefinition.
                 toggleSd.GetComponent<Image>().color = Color.clear;
@@ -749,7 +749,7 @@ public class Player3DPage : BasePlayerUIPage
                 toggleSd.isOn = false;
                 toggleHd.isOn = true;
                 toggleUhd.isOn = false;
-                imgDefinition.GetComponent<Image>().sprite = toggleHd.GetComponent<Image>().sprite;
+                imgDefinition.sprite = toggleHd.GetComponent<Image>().sprite;
                 toggleSd.GetComponent<Image>().color = Color.white;
                 toggleHd.GetComponent<Image>().color = Color.clear;
                 toggleUhd.GetComponent<Image>().color = Color.white;
@@ -760,7 +760,7 @@ public class Player3DPage : BasePlayerUIPage
                 toggleSd.isOn = false;
                 toggleHd.isOn = false;
                 toggleUhd.isOn = true;
-                imgDefinition.GetComponent<Image>().sprite = toggleUhd.GetComponent<Image>().sprite;
+                imgDefinition.sprite = toggleUhd.GetComponent<Image>().sprite;
                 toggleSd.GetComponent<Image>().color = Color.white;
                 toggleHd.GetComponent<Image>().color = Color.white;
                 toggleUhd.GetComponent<Image>().color = Color.clear;
@@ -772,7 +772,7 @@ public class Player3DPage : BasePlayerUIPage
                 toggleSd.isOn = false;
                 toggleHd.isOn = true;
                 toggleUhd.isOn = false;
-                imgDefinition.GetComponent<Image>().sprite = toggleHd.GetComponent<Image>().sprite;
+                imgDefinition.sprite = toggleHd.GetComponent<Image>().sprite;
                 toggleSd.GetComponent<Image>().color = Color.white;
                 toggleHd.GetComponent<Image>().color = Color.clear;
                 toggleUhd.GetComponent<Image>().color = Color.white;
@@ -877,9 +877,9 @@ public class Player3DPage : BasePlayerUIPage
     /// </summary>
     private System.Collections.IEnumerator Refresh3DProgress()
     {
-        // The loop runs until coroutineFlag is cleared. StopCoroutine only clears the flag, so the
-        // loop exits on its next pass.
-        while (coroutineFlag)
+        // The loop runs until isRefreshingProgress is cleared. StopCoroutine only clears the flag,
+        // so the loop exits on its next pass.
+        while (isRefreshingProgress)
         {
 			// The loop waits frame by frame until a player and its control exist, instead of
 			// stopping.
@@ -897,10 +897,10 @@ public class Player3DPage : BasePlayerUIPage
 				// 获取视频时间
                 
 				videoDuration = MediaPlayerManager.MediaPlayer.Info.GetDurationMs();
-				textTotaltime.text = Utils.ConvertTimeIntToStr(videoDuration);
+				textTotalTime.text = Utils.ConvertTimeIntToStr(videoDuration);
 
 				float playingTime = MediaPlayerManager.MediaPlayer.Control.GetCurrentTimeMs();
-				textPastime.text = Utils.ConvertTimeIntToStr(playingTime);
+				textPastTime.text = Utils.ConvertTimeIntToStr(playingTime);
 
 				// 设置当前滑动条的值
 				if (videoDuration != 0)
@@ -927,14 +927,14 @@ public class Player3DPage : BasePlayerUIPage
     // 播放计时器启动
     private void StartCoroutine()
     {
-       coroutineFlag = true;
+       isRefreshingProgress = true;
        UIRoot.Instance.StartCoroutine(Refresh3DProgress());
     }
 
     // 播放计时器终止
     private void StopCoroutine()
     {
-       coroutineFlag = false;
+       isRefreshingProgress = false;
     }
 
     /// <summary>
