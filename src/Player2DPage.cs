@@ -16,7 +16,7 @@ using UnityEngine.UI;
 public class Player2DPage : BasePlayerUIPage
 {
     //进度百分比
-    float videoPlayingCourse;
+    float videoPlayingPercent;
     float videoDuration;
     RectTransform rectPage1;
     RectTransform rectPage2;
@@ -58,9 +58,9 @@ public class Player2DPage : BasePlayerUIPage
     private CanvasGroup bottomBarCanGroup;
 
     private bool is2dBarShow;
-    private bool isScreenDraging;
-    private bool isSliderDraging;
-    private bool coroutineFlag;
+    private bool isScreenDragging;
+    private bool isSliderDragging;
+    private bool isRefreshingProgress;
     
     private Timer myTimer;
 
@@ -523,10 +523,10 @@ public class Player2DPage : BasePlayerUIPage
 
     IEnumerator Refresh2DProgress()
     {
-        while (coroutineFlag)
+        while (isRefreshingProgress)
         {
             // The loop waits a frame while no player or control exists, and stops once Hide clears
-            // coroutineFlag.
+            // isRefreshingProgress.
             if (MediaPlayerManager.MediaPlayer == null || MediaPlayerManager.MediaPlayer.Control == null)
             {
                 yield return null;
@@ -547,15 +547,15 @@ public class Player2DPage : BasePlayerUIPage
             if (videoDuration != 0)
             {
                 //设置进度条
-                videoPlayingCourse = timeMs / videoDuration;
+                videoPlayingPercent = timeMs / videoDuration;
             }
             else
             {
-                videoPlayingCourse = 0;
+                videoPlayingPercent = 0;
             }
-            if (!isSliderDraging)
+            if (!isSliderDragging)
             {
-                sliderProgressBar.value = videoPlayingCourse;
+                sliderProgressBar.value = videoPlayingPercent;
             }
                 
 
@@ -705,11 +705,11 @@ public class Player2DPage : BasePlayerUIPage
         BaseVRModule.SetupVRModule().EnableGyro(true);
     }
 
-    void OnUISwitchClick(BaseEventData arg0)
+    void OnUISwitchClick(BaseEventData eventData)
     {
         // A drag over the switch area ends with a click event. The drag flag stops that from
         // toggling the bars.
-        if (isScreenDraging)
+        if (isScreenDragging)
         {
             return;
         }
@@ -740,13 +740,13 @@ public class Player2DPage : BasePlayerUIPage
         is2dBarShow = isOn;
     }
 
-    void OnUISwitchBeginDrag(BaseEventData arg0)
+    void OnUISwitchBeginDrag(BaseEventData eventData)
     {
-        isScreenDraging = true;
+        isScreenDragging = true;
     }
-    void OnUISwitchEndDrag(BaseEventData arg0)
+    void OnUISwitchEndDrag(BaseEventData eventData)
     {
-        isScreenDraging = false;
+        isScreenDragging = false;
     }
 
     void OnBuffering2D(bool isBuffering)
@@ -757,7 +757,7 @@ public class Player2DPage : BasePlayerUIPage
         }
 
         //记录播放过程中的中断次数
-        if ((loadingPanel.activeSelf != isBuffering)&& (Singleton<LogFps>.Instance.isCanKeep))
+        if (loadingPanel.activeSelf != isBuffering && Singleton<LogFps>.Instance.isCanKeep)
         {
                 AppConst.statisticsData.loading_number++;
 
@@ -776,12 +776,12 @@ public class Player2DPage : BasePlayerUIPage
     /// <param name="value"></param>
     void OnVideoSliderValueChanged(float value)
     {
-        if (!isSliderDraging)
+        if (!isSliderDragging)
         {
             // Skip a seek when the slider was set by the progress loop itself. That loop writes
-            // exactly videoPlayingCourse, so only a tap that moves the value seeks. For example, a
+            // exactly videoPlayingPercent, so only a tap that moves the value seeks. For example, a
             // value of 0.5 on a 120000 ms video seeks to 60000 ms.
-            if (value != videoPlayingCourse)
+            if (value != videoPlayingPercent)
                 MediaPlayerManager.MediaPlayer.Control.Seek(value * videoDuration);
         }
     }
@@ -792,7 +792,7 @@ public class Player2DPage : BasePlayerUIPage
         {
             // While dragging, the progress loop stops writing the slider and value changes do not
             // seek. Only the release seeks.
-            isSliderDraging = true;
+            isSliderDragging = true;
         }
     }
 
@@ -803,7 +803,7 @@ public class Player2DPage : BasePlayerUIPage
             // On release, seek to the dragged fraction rounded up to a whole millisecond. For
             // example, 0.3333 × 10000 ms gives 3333 ms.
             MediaPlayerManager.MediaPlayer.Control.Seek((float)Math.Ceiling(sliderProgressBar.value * videoDuration));
-            isSliderDraging = false;
+            isSliderDragging = false;
         }
     }
 
@@ -859,12 +859,12 @@ public class Player2DPage : BasePlayerUIPage
 
     void StartCoroutine()
     {
-        coroutineFlag = true;
+        isRefreshingProgress = true;
         Singleton<UIRoot>.Instance.StartCoroutine(Refresh2DProgress());
     }
     void StopCoroutine()
     {
-        coroutineFlag = false;
+        isRefreshingProgress = false;
     }
     /// <summary>
     /// Only waits. Refresh does not wait for it, so the pause there happens at once.
