@@ -32,13 +32,13 @@ public class GazePage : UIPage
     public override void Refresh()
     {
         // Every Refresh starts the loop again; Hide stops it, so only one loop runs at a time.
-        trigger = Singleton<UIRoot>.Instance.StartCoroutine(TriggerButton());
+        triggerCoroutine = Singleton<UIRoot>.Instance.StartCoroutine(TriggerButton());
     }
 
     public override void Hide()
     {
-        flag = false;
-        Singleton<UIRoot>.Instance.StopCoroutine(trigger);
+        isRunning = false;
+        Singleton<UIRoot>.Instance.StopCoroutine(triggerCoroutine);
         base.Hide();
     }
     
@@ -52,17 +52,17 @@ public class GazePage : UIPage
     private Color unlockBtnColor = Color.white;
     private float fadeTime = 15f;
 
-    private bool flag;
-    private Coroutine trigger;
+    private bool isRunning;
+    private Coroutine triggerCoroutine;
     private System.Collections.IEnumerator TriggerButton()
     {
-        flag = true;
+        isRunning = true;
 
-        while (flag)
+        while (isRunning)
         {
             var headPos = GvrViewer.Instance.HeadPose.Position;
-            var dir = GvrViewer.Instance.HeadPose.Orientation;
-            var direction = dir * Vector3.forward;
+            var headRotation = GvrViewer.Instance.HeadPose.Orientation;
+            var direction = headRotation * Vector3.forward;
             // Uses pitch only. The ray ignores head yaw and roll, so it always points straight
             // ahead on the world Z axis, tilted up or down.
             var devicePitch = Mathf.Rad2Deg * Mathf.Asin(direction.y);
@@ -70,7 +70,7 @@ public class GazePage : UIPage
 
             var ray = new Ray(headPos, rayDir);
 
-            gazeObj.transform.position = headPos + 2f * rayDir;
+            gazeObj.position = headPos + 2f * rayDir;
 
             Debug.DrawRay(ray.origin, rayDir * 100);
             RaycastHit hit;
