@@ -23,7 +23,7 @@ public class SelectTypePage : UIPage
 	}
 	public override void Awake(GameObject go)
 	{
-		toggleTran = go.transform.FindChild ("PlayModeDailog/ToggleGrid").transform;
+		toggleTran = go.transform.FindChild ("PlayModeDailog/ToggleGrid");
 		selectOkBtn = go.transform.FindChild ("PlayModeDailog/OkBtn").GetComponent<Button> ();
 		selectOkBtn.onClick.AddListener (OnSelectOkClick);
 
@@ -33,9 +33,9 @@ public class SelectTypePage : UIPage
 
 	public override void Refresh()
 	{
-		var type = Enum.GetValues(typeof(VideoType));
+		var videoTypes = Enum.GetValues(typeof(VideoType));
 
-		foreach (VideoType item in type) 
+		foreach (VideoType item in videoTypes) 
 		{
 			// Each enum value's integer is used as a child index, so the toggle grid must list one
 			// child per value in the same order as VideoType.
