@@ -37,13 +37,13 @@ public class Recommend2DPage : UIPage
         {
             // Each item is looked up with transform.Find, while the other lookups in this method
             // go through go.transform.
-            GameObject go1 = transform.Find("ContentLayout/RecommendItem" + i).gameObject;
-            if (go1 == null)
+            GameObject itemGo = transform.Find("ContentLayout/RecommendItem" + i).gameObject;
+            if (itemGo == null)
             {
                 continue;
             }
-            RecommendItem itemRec = new RecommendItem(go1, false);
-            ItemList.Add(itemRec);
+            RecommendItem item = new RecommendItem(itemGo, false);
+            ItemList.Add(item);
         }
         btnReplay = go.transform.FindChild("buttonBar/btnReplay").GetComponent<Button>();
         btnReplay.onClick.AddListener(OnReplayClick);
@@ -83,16 +83,16 @@ public class Recommend2DPage : UIPage
         {
             if (!ItemList[0].loadFinished)
             {
-                txtTip.text = string.Format("播放完毕");
+                txtTip.text = "播放完毕";
             }
             else
             {
-                txtTip.text = string.Format($"{timer}秒后自动播放下一个");
+                txtTip.text = $"{timer}秒后自动播放下一个";
                 timer--;
             }
             yield return new WaitForSeconds(1.0f);
         }
-        txtTip.text = string.Format($"播放下一个");
+        txtTip.text = "播放下一个";
         ItemList[0].OnClickToPlay(false);
     }
     private void RequestRecommend2D()
@@ -127,7 +127,7 @@ public class Recommend2DPage : UIPage
         MediaPlayerManager.SwitchEventSystem(false);
         UIManager.ClosePage<Recommend2DPage>();
         // Scene IDs other than 0 and 1 only close the page and load no scene.
-        if (AppConst.selectedVideoData.targetSceneID == 1)
+        if (AppConst.selectedVideoData.targetSceneID == (int)Scene.Start)
         {
             SceneController.LoadScene("MainUI");
         }
@@ -150,7 +150,7 @@ public class Recommend2DPage : UIPage
         {
             // When the item is collected the overlay image becomes fully transparent; when it is
             // removed the overlay turns opaque white.
-            imgCollect.color = new Color(0, 0, 0, 0);
+            imgCollect.color = Color.clear;
             BaseDevice.GetDevice().AddCollect(
                 AppConst.selectedVideoData.videoSetID,
                 AppConst.selectedVideoData.name,
@@ -161,7 +161,7 @@ public class Recommend2DPage : UIPage
         }
         else
         {
-            imgCollect.color = new Color(1, 1, 1, 1);
+            imgCollect.color = Color.white;
             BaseDevice.GetDevice().DeleteCollect(AppConst.selectedVideoData.videoSetID);
         }
     }
@@ -175,11 +175,11 @@ public class Recommend2DPage : UIPage
         bool isCollect = BaseDevice.GetDevice().IsCollected(AppConst.selectedVideoData.videoSetID);
         if (isCollect)
         {
-            imgCollect.color = new Color(0, 0, 0, 0);
+            imgCollect.color = Color.clear;
         }
         else
         {
-            imgCollect.color = new Color(1, 1, 1, 1);
+            imgCollect.color = Color.white;
         }
         return isCollect;
     }

@@ -35,13 +35,13 @@ public class Recommend3DPage : UIPage
         for (int i = 0; i < 6; i++)
         {
             // Lookup goes through transform.Find, unlike the go.transform lookups around it.
-            GameObject go1 = transform.Find("Recommend3DPanel/ContentLayout/RecommendItem" + i).gameObject;
-            if (go1 == null)
+            GameObject itemGo = transform.Find("Recommend3DPanel/ContentLayout/RecommendItem" + i).gameObject;
+            if (itemGo == null)
             {
                 continue;
             }
-            RecommendItem itemRec = new RecommendItem(go1, true);
-            ItemList.Add(itemRec);
+            RecommendItem item = new RecommendItem(itemGo, true);
+            ItemList.Add(item);
         }
         btnReplay = go.transform.FindChild("Recommend3DPanel/buttonBar/btnReplay").GetComponent<Button>();
         btnReplay.onClick.AddListener(OnReplayClick);
@@ -82,16 +82,16 @@ public class Recommend3DPage : UIPage
         {
             if (!ItemList[0].loadFinished)
             {
-                txtTip.text = string.Format("播放完毕");
+                txtTip.text = "播放完毕";
             }
             else
             {
-                txtTip.text = string.Format($"{timer}秒后自动播放下一个");
+                txtTip.text = $"{timer}秒后自动播放下一个";
                 timer--;
             }
             yield return new WaitForSeconds(1.0f);
         }
-        txtTip.text = string.Format("播放下一个");
+        txtTip.text = "播放下一个";
         ItemList[0].OnClickToPlay(true);
     }
     private void RequestRecommend3D()
@@ -125,7 +125,7 @@ public class Recommend3DPage : UIPage
     private void OnBackClick()
     {
         UIManager.ClosePage<Recommend3DPage>();
-        if (AppConst.selectedVideoData.targetSceneID == 1)
+        if (AppConst.selectedVideoData.targetSceneID == (int)Scene.Start)
         {
             SceneController.LoadScene("MainUI");
 
@@ -147,7 +147,7 @@ public class Recommend3DPage : UIPage
     {
         if (isOn)
         {
-            imgCollect.color = new Color(0, 0, 0, 0);
+            imgCollect.color = Color.clear;
             BaseDevice.GetDevice().AddCollect(
                 AppConst.selectedVideoData.videoSetID,
                 AppConst.selectedVideoData.name,
@@ -158,7 +158,7 @@ public class Recommend3DPage : UIPage
         }
         else
         {
-            imgCollect.color = new Color(1, 1, 1, 1);
+            imgCollect.color = Color.white;
             BaseDevice.GetDevice().DeleteCollect(AppConst.selectedVideoData.videoSetID);
 
         }
@@ -173,11 +173,11 @@ public class Recommend3DPage : UIPage
         bool isCollect = BaseDevice.GetDevice().IsCollected(AppConst.selectedVideoData.videoSetID);
         if (isCollect)
         {
-            imgCollect.color = new Color(0, 0, 0, 0);
+            imgCollect.color = Color.clear;
         }
         else
         {
-            imgCollect.color = new Color(1, 1, 1, 1);
+            imgCollect.color = Color.white;
         }
         return isCollect;
     }
