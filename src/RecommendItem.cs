@@ -165,14 +165,14 @@ public class RecommendItem
 
     private void GetDetailsData3d(string data)
     {
-        VideoData tmpData = JsonUtility.FromJson<VideoModelData>(data).data;
-        tmpData.isLocal = false;
-        tmpData.videoSetID = videoSetID;
+        VideoData videoData = JsonUtility.FromJson<VideoModelData>(data).data;
+        videoData.isLocal = false;
+        videoData.videoSetID = videoSetID;
         // Keeps targetSceneID from the previous selection, so AppConst.selectedVideoData has to be
         // non-null before any response comes in.
-        tmpData.targetSceneID = AppConst.selectedVideoData.targetSceneID;
-        AppConst.selectedVideoData = tmpData;
-        AppConst.statisticsData = new StatisticsModel(tmpData);
+        videoData.targetSceneID = AppConst.selectedVideoData.targetSceneID;
+        AppConst.selectedVideoData = videoData;
+        AppConst.statisticsData = new StatisticsModel(videoData);
 
         // at last 
         UIManager.ClosePage<Recommend3DPage>();
@@ -181,12 +181,12 @@ public class RecommendItem
 
     private void GetDetailsData2d(string data)
     {
-        VideoData tmpData = JsonUtility.FromJson<VideoModelData>(data).data;
-        tmpData.isLocal = false;
-        tmpData.videoSetID = videoSetID;
-        tmpData.targetSceneID = AppConst.selectedVideoData.targetSceneID;
-        AppConst.selectedVideoData = tmpData;
-        AppConst.statisticsData = new StatisticsModel(tmpData);
+        VideoData videoData = JsonUtility.FromJson<VideoModelData>(data).data;
+        videoData.isLocal = false;
+        videoData.videoSetID = videoSetID;
+        videoData.targetSceneID = AppConst.selectedVideoData.targetSceneID;
+        AppConst.selectedVideoData = videoData;
+        AppConst.statisticsData = new StatisticsModel(videoData);
 
         UIManager.ClosePage<Recommend2DPage>();
         UIManager.ShowPage<Player2DPage>();
@@ -198,8 +198,7 @@ public class RecommendItem
         // index 2; unknown types fall back to 0.
         if (Enum.IsDefined(typeof(RecommendVideoType), "_" + videotype))
         {
-            RecommendVideoType tmp = (RecommendVideoType)Enum.Parse(typeof(RecommendVideoType), ("_" + videotype));
-            return (int)tmp;
+            return (int)(RecommendVideoType)Enum.Parse(typeof(RecommendVideoType), "_" + videotype);
         }
         return 0;
     }
