@@ -32,7 +32,7 @@ public class PlayerCinemaEventTriggerManager : MonoBehaviour
     private Image progressSliderBg;
     private Text curSlidertext;
     public float videoDuration;
-    private float videoPlayingCourse;
+    private float videoPlayingPercent;
     private float curSliderValue;
     private bool isTrigger;
     private bool isDragging;

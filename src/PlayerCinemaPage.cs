@@ -23,8 +23,8 @@ public class PlayerCinemaPage : BasePlayerUIPage
     private Button btnHideScene;          //隐藏电影院
     private Slider sliderVolBar;     //音量滚动条
     private Slider sliderProgressBar; //视频进度滚动条
-    private Text textPastime;        //已播放时间
-    private Text textTotaltime;      //总时间
+    private Text textPastTime;        //已播放时间
+    private Text textTotalTime;      //总时间
     private ToggleGroup toggleGroup; //清晰度组
     private Toggle toggleSd;         //清晰度：标清
     private Toggle toggleHd;         //清晰度：高清
@@ -32,14 +32,14 @@ public class PlayerCinemaPage : BasePlayerUIPage
     #endregion
 
     #region Logic Component
-    private float videoPlayingCourse;    //视频播放进度
+    private float videoPlayingPercent;    //视频播放进度
     private float videoDuration;         //视频时长
     private GameObject loadingPanel;
     #endregion
     private PlayerCinemaEventTriggerManager eventTriggerManager;//射线管理
     private Transform playerCinemaPanel;
     private Button btnUnlockView;
-    private bool coroutineFlag;
+    private bool isRefreshingProgress;
     private bool isCinemaShow;//是否显示电影院，true：显示，false：不显示
 
     /// <summary>
@@ -76,8 +76,8 @@ public class PlayerCinemaPage : BasePlayerUIPage
         pauseBtnSprState = btnPause.spriteState;
 
         sliderProgressBar = go.transform.FindChild("PlayerCinemaPanel/BottomPanel/sliderVideoSeekBar").GetComponent<Slider>();
-        textPastime = go.transform.FindChild("PlayerCinemaPanel/BottomPanel/textPasttime").GetComponent<Text>();
-        textTotaltime = go.transform.FindChild("PlayerCinemaPanel/BottomPanel/textTotaltime").GetComponent<Text>();
+        textPastTime = go.transform.FindChild("PlayerCinemaPanel/BottomPanel/textPasttime").GetComponent<Text>();
+        textTotalTime = go.transform.FindChild("PlayerCinemaPanel/BottomPanel/textTotaltime").GetComponent<Text>();
 
         btnVolOn = go.transform.FindChild("PlayerCinemaPanel/RightPanel/btnVolOn").GetComponent<Button>();
         btnVolOn.gameObject.SetActive(true);
@@ -425,12 +425,12 @@ public class PlayerCinemaPage : BasePlayerUIPage
     #region UI Logic
 
     /// <summary>
-    /// This runs on UIRoot, not on the page, so it stops only when coroutineFlag turns false. The
-    /// loop then ends within a frame.
+    /// This runs on UIRoot, not on the page, so it stops only when isRefreshingProgress turns
+    /// false. The loop then ends within a frame.
     /// </summary>
     IEnumerator RefreshCinemaProgress()
     {
-        while (coroutineFlag)
+        while (isRefreshingProgress)
         {
             if (null == MediaPlayerManager.MediaPlayer || MediaPlayerManager.MediaPlayer.Control == null)
             {
@@ -446,16 +446,16 @@ public class PlayerCinemaPage : BasePlayerUIPage
                 sliderProgressBar.value = 0;
                 videoDuration = MediaPlayerManager.MediaPlayer.Info.GetDurationMs();
                 eventTriggerManager.videoDuration = videoDuration;
-                textTotaltime.text = Utils.ConvertTimeIntToStr(videoDuration);
+                textTotalTime.text = Utils.ConvertTimeIntToStr(videoDuration);
             }
             else
             {
                 float currentTime = MediaPlayerManager.MediaPlayer.Control.GetCurrentTimeMs();
-                textPastime.text = Utils.ConvertTimeIntToStr(currentTime);
+                textPastTime.text = Utils.ConvertTimeIntToStr(currentTime);
                 // For example, 30000 ms of 120000 ms gives 0.25, which assumes the slider runs
                 // from 0 to 1.
-                videoPlayingCourse = currentTime / videoDuration;
-                sliderProgressBar.value = videoPlayingCourse;
+                videoPlayingPercent = currentTime / videoDuration;
+                sliderProgressBar.value = videoPlayingPercent;
             }
             yield return new WaitForEndOfFrame();
         }
@@ -467,14 +467,14 @@ public class PlayerCinemaPage : BasePlayerUIPage
     /// </summary>
     void StartCoroutine()
     {
-        coroutineFlag = true;
+        isRefreshingProgress = true;
         videoDuration = 0;
         Singleton<UIRoot>.Instance.StartCoroutine(RefreshCinemaProgress());
     }
 
     void StopCoroutine()
     {
-        coroutineFlag = false;
+        isRefreshingProgress = false;
     }
 
     IEnumerator DelaySeconds(float time)

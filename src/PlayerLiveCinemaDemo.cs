@@ -313,7 +313,7 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
 
         // Leaving the panel hides the open sub-panel after 3 s; coming back in before then cancels
         // it through StopTimer.
-        StartTiemr(3.0f, () =>
+        StartTimer(3.0f, () =>
         {
             RotateHide(0.3f);
         });
@@ -513,7 +513,7 @@ public class PlayerLiveCinemaDemo : BasePlayerUIPage
     /// <summary>
     /// Only one timer runs at a time: any earlier one is cancelled before a new one is registered.
     /// </summary>
-    public void StartTiemr(float duration, System.Action onComplete)
+    public void StartTimer(float duration, System.Action onComplete)
     {
         if (myTimer != null)
         {
