@@ -7,7 +7,4 @@ using UnityEngine.Events;
 /// </summary>
 public class BaseScrollItem : MonoBehaviour
 {
-	public BaseScrollItem()
-    {
-    }
 }

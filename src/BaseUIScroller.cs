@@ -200,7 +200,7 @@ public class BaseUIScroller : MonoBehaviour
     /// </summary>
     public GameObject AddChild(Transform parent, GameObject prefab)
     {
-        GameObject go = Instantiate(prefab) as GameObject;
+        GameObject go = Instantiate(prefab);
 
         if (go != null && parent != null)
         {

@@ -75,12 +75,12 @@ public class CinemaUIScroller : BaseUIScroller
 
     public override void OnValueChanged(Vector2 pos)
     {
-        int i = GetFirstItemIndex();
+        int firstIndex = GetFirstItemIndex();
 
         // Rebuilds only when the first visible index changes.
-        if ((i != Index) && (i > -1))
+        if ((firstIndex != Index) && (firstIndex > -1))
         {
-            Index = i;
+            Index = firstIndex;
             //主要是处理向上滚动，遍历现有item，判断是不是达到删除条件，如果现有item在新范围之外，就删除
             for (int j = shownItemsList.Count; j > 0; j--)
             {
