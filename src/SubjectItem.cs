@@ -25,10 +25,10 @@ public class SubjectItem
         imgCover = obj.transform.FindChild("Image").gameObject;
         image = obj.transform.FindChild("Img").GetComponent<RawImage>();
         DefaultImage = image.texture;
-        Transform temp = obj.transform.FindChild("TitleTxt");
-        if (null != temp)
+        Transform titleTxt = obj.transform.FindChild("TitleTxt");
+        if (null != titleTxt)
         {
-            txtName = temp.GetComponent<Text>();
+            txtName = titleTxt.GetComponent<Text>();
         }
         txtSubTitle = obj.transform.FindChild("SubTitleTxt").GetComponent<Text>();
         btnEntry = obj.transform.FindChild("BtnEntry").GetComponent<Button>();
@@ -76,7 +76,7 @@ public class SubjectItem
             }
             if (image.texture != DefaultImage)
             {
-                UnityEngine.Object.DestroyImmediate(image.texture, true);
+                Object.DestroyImmediate(image.texture, true);
             }
             image.texture = tex;
         });
@@ -90,7 +90,7 @@ public class SubjectItem
         // Only downloaded textures are destroyed; the prefab default is kept for the next use.
         if (image.texture != DefaultImage)
         {
-            UnityEngine.Object.DestroyImmediate(image.texture, true);
+            Object.DestroyImmediate(image.texture, true);
         }
         image.texture = DefaultImage;
     }

@@ -10,16 +10,16 @@ public class SubjectListPage : UIPage {
 
 	public static string titleName; 
 	private Text txtPage;
-	private string caId;
+	private string subjectId;
 
 	private Button btnPrePage;
 	private Button btnNextPage;
-	private Text txtPagName;
+	private Text txtPageName;
 	private int pageListNumber;
 	private int pageListSize;
 	private GameObject pageGroup;
 	//应该显示的页数
-	private int page;
+	private int pageCount;
 	private int pageNumber;
 	private int pageSize = 8;
 	private int maxPageCount = Int32.MaxValue;
@@ -60,7 +60,7 @@ public class SubjectListPage : UIPage {
 		}
 		transform.Find ("PanoramaPage/ToggleGroup").gameObject.SetActive (false);
 		transform.Find ("PanoramaPage/Title").gameObject.SetActive (true);
-		txtPagName = transform.Find ("PanoramaPage/Title/Text").GetComponent<Text> ();
+		txtPageName = transform.Find ("PanoramaPage/Title/Text").GetComponent<Text> ();
 
 		for (int i = 0; i < 10; i++) {
 			Toggle toggle = transform.Find ("PanoramaPage/PageGroup1/TogglePageBtn" + i).gameObject.GetComponent<Toggle> ();
@@ -91,17 +91,17 @@ public class SubjectListPage : UIPage {
 
 	public override void Refresh()
 	{
-		txtPagName.text = SubjectListPage.titleName;
+		txtPageName.text = SubjectListPage.titleName;
 		PageNumber = 1;
 		pageListNumber = 1;
 		InputManager.OnEscapeClick += OnClickBack;
 
 		SubjectModel item = (SubjectModel)data;
-		caId = item.id;
+		subjectId = item.id;
 
 		togglePageBtnList [0].isOn = !togglePageBtnList [0].isOn;
 
-		RequestChannelList (caId);
+		RequestChannelList (subjectId);
 		// Runs after the request is sent, whose result arrives in GetChannelData.
 		HomeMenuPage.MenuBig ();
 	}
@@ -132,8 +132,8 @@ public class SubjectListPage : UIPage {
 		pageListNumber = AppConst.SubPageListNumber;
 		togglePageBtnList [index].isOn = true;
 		// Pages are counted from the number of videosets, e.g. 17 videosets give 3 pages.
-		page = (int)Math.Ceiling (subjectDetail.data.videosets.Length / (double)pageSize);
-		pageListSize = (int)Math.Ceiling(page/10.0);
+		pageCount = (int)Math.Ceiling (subjectDetail.data.videosets.Length / (double)pageSize);
+		pageListSize = (int)Math.Ceiling(pageCount/10.0);
 		PageManage ();
 		int count = 8;
 
@@ -190,7 +190,7 @@ public class SubjectListPage : UIPage {
 				pageNumber = i + (pageListNumber - 1) * 10;
 				AppConst.SubPageNumber = pageNumber;
 				AppConst.SubPageListNumber = pageListNumber;
-				RequestChannelList (caId);
+				RequestChannelList (subjectId);
 			}
 		}
 	}
@@ -201,7 +201,7 @@ public class SubjectListPage : UIPage {
 		{
 			pageListNumber -= 1;
 		}
-		LogUtil.Log ("+++++page" + page);
+		LogUtil.Log ("+++++page" + pageCount);
 		LogUtil.Log ("+++++pageListNumber" + pageListNumber);
 		PageManage ();
 		// Toggling the first button after changing groups triggers a page load for the new group.
@@ -214,7 +214,7 @@ public class SubjectListPage : UIPage {
 		LogUtil.Log ("+++++++pageListNumber" + pageListNumber);
 		for (int i = 0; i < 10; i++)
 		{
-			if ((i + 10 * (pageListNumber - 1)) <= page - 1)
+			if ((i + 10 * (pageListNumber - 1)) <= pageCount - 1)
 			{
 				togglePageBtnList [i].gameObject.SetActive (true);
 				pageTxtList [i].text = (i + 10 * (pageListNumber - 1) + 1).ToString();
@@ -247,7 +247,7 @@ public class SubjectListPage : UIPage {
 	void OnClickNextPage()
 	{
 		pageListNumber += 1;
-		LogUtil.Log ("+++++page" + page);
+		LogUtil.Log ("+++++page" + pageCount);
 		LogUtil.Log ("+++++pageListNumber" + pageListNumber);
 		PageManage ();
 		togglePageBtnList [0].isOn = !togglePageBtnList [0].isOn;

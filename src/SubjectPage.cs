@@ -31,7 +31,7 @@ public class SubjectPage : UIPage
 
     private string encryptToken = string.Empty;
 
-    private int page;
+    private int pageCount;
     /// <summary>
     /// 视频当前页码
     /// </summary>
@@ -183,7 +183,7 @@ public class SubjectPage : UIPage
             pageListNumber--;
         }
 
-        LogUtil.Log("+++++page" + page);
+        LogUtil.Log("+++++page" + pageCount);
         LogUtil.Log("+++++pageListNumber" + pageListNumber);
 
         PageManage();
@@ -204,7 +204,7 @@ public class SubjectPage : UIPage
         for (int i = 0; i < 10; i++)
         {
             LogUtil.Log("++++++++++++++++++++++++++pageListNumber" + i);
-            if (i + 10 * (pageListNumber - 1) <= page - 1)
+            if (i + 10 * (pageListNumber - 1) <= pageCount - 1)
             {
                 togglePageBtnList[i].gameObject.SetActive(true);
                 pageTxtList[i].text = (i + 10 * (pageListNumber - 1) + 1).ToString();
@@ -251,7 +251,7 @@ public class SubjectPage : UIPage
     {
         pageListNumber++;
 
-        LogUtil.Log("+++++page" + page);
+        LogUtil.Log("+++++page" + pageCount);
         LogUtil.Log("+++++pageListNumber" + pageListNumber);
 
         PageManage();
@@ -284,12 +284,12 @@ public class SubjectPage : UIPage
         SubjectData subData = JsonUtility.FromJson<SubjectData>(data);
         SubjectModel[] subjectData = subData.data;
         // Total pages from the item count, e.g. 30 items gives ceil(30 / 12) = 3.
-        page = (int)Math.Ceiling(int.Parse(subData.total.ToString()) / 12.0);
+        pageCount = (int)Math.Ceiling(subData.total / 12.0);
 
 
-        LogUtil.Log("++++++++++++++++++++++++++page" + page);
+        LogUtil.Log("++++++++++++++++++++++++++page" + pageCount);
         // Groups of ten page buttons, e.g. 23 pages gives 3 groups.
-        pageListSize = (int)Math.Ceiling(page / 10.0);
+        pageListSize = (int)Math.Ceiling(pageCount / 10.0);
         LogUtil.Log("++++++++++++++++++++++++++pageListSize" + pageListSize);
 
         PageManage();
