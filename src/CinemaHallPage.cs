@@ -29,13 +29,13 @@ public class CinemaHallPage : UIPage
         // Slots must be named Item0, Item1, ... in order, one per MiddlePart child.
         for (int i = 0; i < transform.FindChild("MiddlePart").childCount; i++)
         {
-            GameObject temp = transform.FindChild("MiddlePart/Item" + i).gameObject;
-            hallList.Add(temp);
-            if (temp == null)
+            GameObject hallObj = transform.FindChild("MiddlePart/Item" + i).gameObject;
+            hallList.Add(hallObj);
+            if (hallObj == null)
             {
                 continue;
             }
-            HallItem hall = new HallItem(temp);
+            HallItem hall = new HallItem(hallObj);
             itemList.Add(hall);
         }
  
@@ -61,11 +61,11 @@ public class CinemaHallPage : UIPage
     {
         if (AppConst.selectedVideoData.targetSceneID == (int)Scene.Start)
         {
-            Galrinex.VrPlayer.Internal.SceneController.Instance.LoadSceneFadeInOut("MainUI");
+            SceneController.Instance.LoadSceneFadeInOut("MainUI");
         }
         else
         {
-            Galrinex.VrPlayer.Internal.SceneController.LoadScene("Start");
+            SceneController.LoadScene("Start");
         }
     }
 
@@ -79,7 +79,7 @@ public class CinemaHallPage : UIPage
 
         string login_token = "YOUR_LOGIN_TOKEN";
         param.Add("login_token", login_token);
-        string hallUrl = String.Format("{0}{1}", "https://api.example/v1", "/cinema/public/");
+        string hallUrl = String.Format("{0}{1}", AppConst.HallURL, "/cinema/public/");
         NetworkManager.Instance.Request(hallUrl, param, GetHallData);
     }
 

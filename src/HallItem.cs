@@ -21,25 +21,25 @@ public class HallItem
         filmPoster.gameObject.SetActive(posterState);
         TitleName.text = hallModel.title;
         TitleDesc.text = hallModel.desc.ToString();
-        TilteNum.text = hallModel.online.ToString();
-        int programLenth = hallModel.program.Length;
+        TitleNum.text = hallModel.online.ToString();
+        int programLength = hallModel.program.Length;
         // Rows past the programme count are hidden instead of removed so the card can be rebound
         // to a hall with more programmes.
         for (int i = 0; i < itemList.Count; i++)
         {
-            GameObject iGO = itemList[i].gameObject;
-            if (i < programLenth)
+            GameObject row = itemList[i].gameObject;
+            if (i < programLength)
             {
                 HallProgramModel item = hallModel.program[i];
-                iGO.gameObject.SetActive(true);
-                iGO.transform.FindChild("ItemName").GetComponent<Text>().text = item.title;
-                iGO.transform.FindChild("ItemTime").GetComponent<Text>().text = GetVideoLength(item.video_length);
-                iGO.transform.FindChild("StartTime").GetComponent<Text>().text = GetStartTime(item.start);
-                iGO.transform.FindChild("ItemState").GetComponent<Text>().text = GetCurState(System.Convert.ToInt64(item.start), item.video_length);
+                row.gameObject.SetActive(true);
+                row.transform.FindChild("ItemName").GetComponent<Text>().text = item.title;
+                row.transform.FindChild("ItemTime").GetComponent<Text>().text = GetVideoLength(item.video_length);
+                row.transform.FindChild("StartTime").GetComponent<Text>().text = GetStartTime(item.start);
+                row.transform.FindChild("ItemState").GetComponent<Text>().text = GetCurState(Convert.ToInt64(item.start), item.video_length);
             }
             else
             {
-                iGO.gameObject.SetActive(false);
+                row.gameObject.SetActive(false);
             }
         }
         RefreshPoster();
@@ -59,7 +59,7 @@ public class HallItem
     {
         long hour = Convert.ToInt64(curTime) / 60 / 60;
         long minutes = Convert.ToInt64(curTime) % 3600 / 60;
-        return string.Format("{0}:{1}", (string.Format("{0:d2}", hour)), string.Format("{0:d2}", minutes));
+        return string.Format("{0}:{1}", string.Format("{0:d2}", hour), string.Format("{0:d2}", minutes));
     }
 
     /// <summary>
@@ -88,11 +88,11 @@ public class HallItem
     {
         TitleName = obj.transform.FindChild("Up/TitleName").GetComponent<Text>();
         TitleDesc = obj.transform.FindChild("Up/TitleDesc").GetComponent<Text>();
-        TilteNum  = obj.transform.FindChild("Up/TilteNum").GetComponent<Text>();
-        Transform ItemList = obj.transform.FindChild("PlayList/List");
+        TitleNum  = obj.transform.FindChild("Up/TilteNum").GetComponent<Text>();
+        Transform listRoot = obj.transform.FindChild("PlayList/List");
         // Children are looked up by the name pattern Item0, Item1…, so they must be named in order
         // with no gaps, or the lookup returns null and throws.
-        for (int i = 0; i < ItemList.childCount; i++)
+        for (int i = 0; i < listRoot.childCount; i++)
         {
             itemList.Add(obj.transform.FindChild("PlayList/List/Item" + i).gameObject);
         }
@@ -164,7 +164,7 @@ public class HallItem
 
     private Text TitleName;
     private Text TitleDesc;
-    private Text TilteNum;
+    private Text TitleNum;
     private List<GameObject> itemList = new List<GameObject>();
     private RawImage filmPoster;
     private Texture defaultPoster;
