@@ -40,7 +40,7 @@ public class FollowPage : UIPage
         string sceneName = SceneManager.GetActiveScene().name;
         if (sceneName.Equals("MainUI"))
         {
-            (btnRecenter).transform.localPosition = new Vector3(0f, 350f, 1.5f);
+            btnRecenter.transform.localPosition = new Vector3(0f, 350f, 1.5f);
             Guide.SetActive(!PlayerPrefs.HasKey("FirstUseFlag"));
             if (!PlayerPrefs.HasKey("FirstUseFlag"))
             {
@@ -51,7 +51,7 @@ public class FollowPage : UIPage
         }
         else if (sceneName.Equals("Cinema"))
         {
-            (btnRecenter).transform.localPosition = new Vector3(0f, 618f, 1.5f);
+            btnRecenter.transform.localPosition = new Vector3(0f, 618f, 1.5f);
             Guide.SetActive(false);
         }
     }
