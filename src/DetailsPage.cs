@@ -21,7 +21,7 @@ public class DetailsPage : UIPage
 
     private string vid;
 
-    private Button collectBtn, collectClerarBtn, play;
+    private Button collectBtn, collectClearBtn, playBtn;
 
     private Toggle toggleSd, toggleHd, toggleUhd;
 
@@ -70,10 +70,10 @@ public class DetailsPage : UIPage
 
         collectBtn = transform.FindChild("DetailsPage/Details/BtnCollect").GetComponent<Button>();
         collectBtn.onClick.AddListener(OnClickAddCollect);
-        collectClerarBtn = transform.FindChild("DetailsPage/Details/BtnClearCollect").GetComponent<Button>();
-        collectClerarBtn.onClick.AddListener(OnClickClearCollect);
-        play = transform.FindChild("DetailsPage/Details/BtnPlay").GetComponent<Button>();
-        play.onClick.AddListener(OnClickPlay);
+        collectClearBtn = transform.FindChild("DetailsPage/Details/BtnClearCollect").GetComponent<Button>();
+        collectClearBtn.onClick.AddListener(OnClickClearCollect);
+        playBtn = transform.FindChild("DetailsPage/Details/BtnPlay").GetComponent<Button>();
+        playBtn.onClick.AddListener(OnClickPlay);
         btnCacheObj = transform.FindChild("DetailsPage/Details/BtnCache").gameObject;
         btnCacheObj.GetComponent<Button>().onClick.AddListener(OnClickCache);
         cacheTextObj = transform.FindChild("DetailsPage/Details/CachedText").gameObject;
@@ -85,7 +85,7 @@ public class DetailsPage : UIPage
         toggleHd = transform.Find("DetailsPage/Details/ToggleGroup/BtnHigh").GetComponent<Toggle>();
         toggleHd.onValueChanged.AddListener(OnClickTogHd);
         toggleUhd = transform.Find("DetailsPage/Details/ToggleGroup/BtnSuper").GetComponent<Toggle>();
-        toggleUhd.onValueChanged.AddListener(OnClickTogUd);
+        toggleUhd.onValueChanged.AddListener(OnClickTogUhd);
 
         for (int i = 0; i < 4; i++)
         {
@@ -107,12 +107,12 @@ public class DetailsPage : UIPage
       // This keeps a downloaded texture from the previous video from lingering.
       if (!this.imgVideo.texture.name.Equals("yinxing"))
       {
-        UnityEngine.Object.DestroyImmediate(this.imgVideo.texture, true);
+        Object.DestroyImmediate(this.imgVideo.texture, true);
         this.imgVideo.texture = this.DefaultImage;
       }
       // Refresh subscribes and Hide unsubscribes, so each showing holds exactly one escape
       // handler.
-      InputManager.OnEscapeClick += new System.Action(this.OnClickBack);
+      InputManager.OnEscapeClick += this.OnClickBack;
       this.htdData = (HomeToDetailsData) this.data;
       for (int index = 0; index < 4; ++index)
       {
@@ -139,9 +139,9 @@ public class DetailsPage : UIPage
       // Play and download are greyed out here and re-enabled only in GetVideoData once play data
       // exists; the favourite buttons are hidden until CheckCache shows one then.
       this.collectBtn.gameObject.SetActive(false);
-      this.collectClerarBtn.gameObject.SetActive(false);
-      this.play.enabled = false;
-      this.play.gameObject.GetComponent<Image>().color = Color.grey;
+      this.collectClearBtn.gameObject.SetActive(false);
+      this.playBtn.enabled = false;
+      this.playBtn.gameObject.GetComponent<Image>().color = Color.grey;
       this.btnCacheObj.GetComponent<Button>().enabled = false;
       this.btnCacheObj.GetComponent<Image>().color = Color.grey;
       // Recommended entries carry only a set id, so the full details are fetched first and
@@ -154,14 +154,14 @@ public class DetailsPage : UIPage
         }
       else
       {
-        NetworkManager.Instance.Request(this.htdData.imgURL, (System.Action<Texture2D>) (tex =>
+        NetworkManager.Instance.Request(this.htdData.imgURL, tex =>
         {
           // The placeholder texture is shared and must survive, so only a texture loaded by this
           // page is destroyed before it is replaced.
           if (this.imgVideo.texture != this.DefaultImage)
-            UnityEngine.Object.DestroyImmediate(this.imgVideo.texture, true);
-          this.imgVideo.texture = (Texture) tex;
-        }));
+            Object.DestroyImmediate(this.imgVideo.texture, true);
+          this.imgVideo.texture = tex;
+        });
         this.RequestVideos(this.htdData.vSetId, this.htdData.videoId);
       }
       HomeMenuPage.MenuBig();
@@ -171,10 +171,10 @@ public class DetailsPage : UIPage
     {
       if (!this.imgVideo.texture.name.Equals("yinxing"))
       {
-        UnityEngine.Object.DestroyImmediate(this.imgVideo.texture, true);
+        Object.DestroyImmediate(this.imgVideo.texture, true);
         this.imgVideo.texture = this.DefaultImage;
       }
-      InputManager.OnEscapeClick -= new System.Action(this.OnClickBack);
+      InputManager.OnEscapeClick -= this.OnClickBack;
       base.Hide();
     }
 
@@ -260,13 +260,13 @@ public class DetailsPage : UIPage
         BaseDevice.GetDevice().AddCollect(htdData.vSetId, videoJsonData.name, htdData.imgURL, htdData.info, htdData.videoId);
 
         collectBtn.gameObject.SetActive(false);
-        collectClerarBtn.gameObject.SetActive(true);
+        collectClearBtn.gameObject.SetActive(true);
         // The opposite button stays unclickable for three seconds so a quick double tap cannot add
         // and remove at once.
-        collectClerarBtn.enabled = false;
-        collectClerarBtn.GetComponent<Image>().raycastTarget = false;
+        collectClearBtn.enabled = false;
+        collectClearBtn.GetComponent<Image>().raycastTarget = false;
 
-        UIRoot.Instance.StartCoroutine(CacheBtnOff(collectClerarBtn));
+        UIRoot.Instance.StartCoroutine(EnableBtnAfterDelay(collectClearBtn));
     }
 
     private void OnClickClearCollect()
@@ -274,18 +274,18 @@ public class DetailsPage : UIPage
         htdData = (HomeToDetailsData)data;
         BaseDevice.GetDevice().DeleteCollect(htdData.vSetId);
 
-        collectClerarBtn.gameObject.SetActive(false);
+        collectClearBtn.gameObject.SetActive(false);
         collectBtn.gameObject.SetActive(true);
         collectBtn.enabled = false;
         collectBtn.GetComponent<Image>().raycastTarget = false;
 
-        UIRoot.Instance.StartCoroutine(CacheBtnOff(collectBtn));
+        UIRoot.Instance.StartCoroutine(EnableBtnAfterDelay(collectBtn));
     }
 
     /// <summary>
     /// Runs on UIRoot's MonoBehaviour because this page is not itself a component.
     /// </summary>
-    IEnumerator CacheBtnOff(Button btn)
+    IEnumerator EnableBtnAfterDelay(Button btn)
     {
         yield return new WaitForSeconds(3);
         btn.enabled = true;
@@ -301,32 +301,32 @@ public class DetailsPage : UIPage
     {
         // The back handler is removed here because playing loads another level instead of going
         // through Hide.
-        InputManager.OnEscapeClick -= new System.Action(OnClickBack);
+        InputManager.OnEscapeClick -= OnClickBack;
 
         htdData = (HomeToDetailsData)data;
 
-        VideoData tempdata = new VideoData();
+        VideoData videoData = new VideoData();
 
-        tempdata.name = videoJsonData.name;
-        tempdata.sd_url = GetLocalUrl(Definition.SD);
-        tempdata.hd_url = GetLocalUrl(Definition.HD);
-        tempdata.uhd_url = GetLocalUrl(Definition.UHD);
-        LogUtil.Log("+++++++++++data.selectedUrl:" + tempdata.selectedUrl);
+        videoData.name = videoJsonData.name;
+        videoData.sd_url = GetLocalUrl(Definition.SD);
+        videoData.hd_url = GetLocalUrl(Definition.HD);
+        videoData.uhd_url = GetLocalUrl(Definition.UHD);
+        LogUtil.Log("+++++++++++data.selectedUrl:" + videoData.selectedUrl);
         string type = videoJsonData.type;
-        tempdata.type = type;
-        tempdata.is_interaction = videoJsonData.is_interaction;
-        tempdata.scripts = videoJsonData.scripts;
-        tempdata.definition = this.SelectedDefinition;
-        tempdata.targetSceneID = 1;
+        videoData.type = type;
+        videoData.is_interaction = videoJsonData.is_interaction;
+        videoData.scripts = videoJsonData.scripts;
+        videoData.definition = this.SelectedDefinition;
+        videoData.targetSceneID = (int)Scene.Start;
 
-        BaseDevice.GetDevice().AddWatchHistory(htdData.vSetId, tempdata.name, htdData.imgURL, htdData.info, htdData.videoId);
+        BaseDevice.GetDevice().AddWatchHistory(htdData.vSetId, videoData.name, htdData.imgURL, htdData.info, htdData.videoId);
 
-        tempdata.videoSetID = htdData.vSetId;
-        tempdata.imgURL = htdData.imgURL;
-        tempdata.info = htdData.info;
-        tempdata.id = htdData.videoId;
-        tempdata.scripts = videoJsonData.scripts;
-        tempdata.ad = videoJsonData.ad;
+        videoData.videoSetID = htdData.vSetId;
+        videoData.imgURL = htdData.imgURL;
+        videoData.info = htdData.info;
+        videoData.id = htdData.videoId;
+        videoData.scripts = videoJsonData.scripts;
+        videoData.ad = videoJsonData.ad;
 
         // For recommended entries GetDetailsData replaced vSetId and videoId with server values.
         // This puts back the ids saved in Refresh before the statistics are built.
@@ -337,13 +337,13 @@ public class DetailsPage : UIPage
         }
 
         AppConst.statisticsData = new StatisticsModel(htdData, videoJsonData, SelectedDefinition);
-        AppConst.selectedVideoData = tempdata;
+        AppConst.selectedVideoData = videoData;
 
         // An empty type loads no level. The history entry and the selected data are still
         // recorded.
         if (type.Length > 0)
         {
-            AppManager.LoadLevel(tempdata.GetVideoType());
+            AppManager.LoadLevel(videoData.GetVideoType());
         }
     }
 
@@ -391,24 +391,24 @@ public class DetailsPage : UIPage
 
             htdData.imgURL = imgURL;
 
-            NetworkManager.Instance.Request(imgURL, (System.Action<Texture2D>)(tex =>
+            NetworkManager.Instance.Request(imgURL, tex =>
             {
                 if (imgVideo.texture != DefaultImage)
-                    UnityEngine.Object.DestroyImmediate(imgVideo.texture, true);
+                    Object.DestroyImmediate(imgVideo.texture, true);
                 imgVideo.texture = tex;
-            }));
+            });
         }
         else
         {
             // Other types keep the poster URL that came with the navigation data.
             htdData = (HomeToDetailsData)this.data;
 
-            NetworkManager.Instance.Request(htdData.imgURL, (System.Action<Texture2D>)(tex =>
+            NetworkManager.Instance.Request(htdData.imgURL, tex =>
             {
                 if (imgVideo.texture != DefaultImage)
-                    UnityEngine.Object.DestroyImmediate(imgVideo.texture, true);
+                    Object.DestroyImmediate(imgVideo.texture, true);
                 imgVideo.texture = tex;
-            }));
+            });
 
         }
 
@@ -452,12 +452,12 @@ public class DetailsPage : UIPage
     /// </summary>
     private void GetVideoData(string data)
     {
-        VideoModelData video_details = JsonUtility.FromJson<VideoModelData>(data);
+        VideoModelData playData = JsonUtility.FromJson<VideoModelData>(data);
 
-        videoJsonData = video_details.data;
+        videoJsonData = playData.data;
 
-        play.enabled = true;
-        play.gameObject.GetComponent<Image>().color = Color.white;
+        playBtn.enabled = true;
+        playBtn.gameObject.GetComponent<Image>().color = Color.white;
         btnCacheObj.GetComponent<Button>().enabled = true;
         btnCacheObj.GetComponent<Image>().color = Color.white;
 
@@ -504,7 +504,7 @@ public class DetailsPage : UIPage
             return;
         SelectedDefinition = Definition.HD;
     }
-    private void OnClickTogUd(bool toggle)
+    private void OnClickTogUhd(bool toggle)
     {
         if (!toggle)
             return;
@@ -536,7 +536,7 @@ public class DetailsPage : UIPage
         bool collected = BaseDevice.GetDevice().IsCollected(htdData.vSetId);
 
         collectBtn.gameObject.SetActive(!collected);
-        collectClerarBtn.gameObject.SetActive(collected);
+        collectClearBtn.gameObject.SetActive(collected);
     }
 
     /// <summary>
@@ -547,15 +547,14 @@ public class DetailsPage : UIPage
     {
         string key = GetVideoUrl(definition);
 
-        string str = BaseDevice.GetDevice().IsDownload(key);
+        string localUrl = BaseDevice.GetDevice().IsDownload(key);
 
-        if (str.Equals("ios123"))
+        if (localUrl.Equals("ios123"))
         {
-            string tempkey = GetVideoUrl(definition);
-            str = tempkey;
+            localUrl = GetVideoUrl(definition);
         }
 
-        return !string.IsNullOrEmpty(str);
+        return !string.IsNullOrEmpty(localUrl);
     }
 
     /// <summary>
@@ -593,18 +592,18 @@ public class DetailsPage : UIPage
         string url = GetVideoUrl(definition);
         htdData = (HomeToDetailsData)data;
 
-        string str = BaseDevice.GetDevice().IsDownload(url);
+        string localUrl = BaseDevice.GetDevice().IsDownload(url);
 
-        if (string.IsNullOrEmpty(str))
+        if (string.IsNullOrEmpty(localUrl))
         {
-            str = url;
+            localUrl = url;
         }
 
-        else if (str.Equals("ios123"))
+        else if (localUrl.Equals("ios123"))
         {
-            str = url;
+            localUrl = url;
         }
 
-        return str;
+        return localUrl;
     }
 }
