@@ -84,11 +84,11 @@ public class DetailsPlay
         Singleton<NetworkManager>.Instance.Request("https://api.vrvideo.example/v1" + "/videoset/play/" + videoId, dict, GetVideoData);
     }
 
-    private void GetVideoData(string data1) {
+    private void GetVideoData(string json) {
 
         // The response callback assumes HotItemData was set by the matching Play call; it reads
         // media.videos[0] again below.
-        videoJsonData = JsonUtility.FromJson<VideoModelData>(data1).data;
+        videoJsonData = JsonUtility.FromJson<VideoModelData>(json).data;
 
         HomeToDetailsData data = new HomeToDetailsData();
         data.videoId = HotItemData.media.videos[0].id;
@@ -127,18 +127,18 @@ public class DetailsPlay
 
         Singleton<NetworkManager>.Instance.Request("https://api.vrvideo.example/v1" + "/videoset/play/" + videoId, dict, GetDetailsVideoData);
     }
-    private void GetDetailsVideoData(string data1)
+    private void GetDetailsVideoData(string json)
     {
-        videoJsonData = JsonUtility.FromJson<VideoModelData>(data1).data;
+        videoJsonData = JsonUtility.FromJson<VideoModelData>(json).data;
         HomeToDetailsData data = new HomeToDetailsData();
         data.videoId = DetailsItemData.videos[0].id;
         data.vSetId = DetailsItemData.id;
         data.title = DetailsItemData.name;
         data.videoImg = CacheImage;
-        string[] detailImgLength = DetailsItemData.post_url;
+        string[] postUrls = DetailsItemData.post_url;
         // Uses the second poster when there are two or more, otherwise the first; an empty
         // post_url array throws.
-        data.imgURL = detailImgLength.Length < 2 ? detailImgLength[0].ToString() : detailImgLength[1].ToString();
+        data.imgURL = postUrls.Length < 2 ? postUrls[0].ToString() : postUrls[1].ToString();
         data.info = DetailsItemData.desc;
         data.director = DetailsItemData.director;
         data.actors = DetailsItemData.actors;
@@ -166,9 +166,9 @@ public class DetailsPlay
 
         Singleton<NetworkManager>.Instance.Request("https://api.vrvideo.example/v1" + "/videoset/play/" + videoId, dict, GetLocalVideoData);
     }
-    private void GetLocalVideoData(string data1)
+    private void GetLocalVideoData(string json)
     {
-        videoJsonData = JsonUtility.FromJson<VideoModelData>(data1).data;
+        videoJsonData = JsonUtility.FromJson<VideoModelData>(json).data;
         HomeToDetailsData data = new HomeToDetailsData();
         data.videoId = localItemData.videoId;
         data.vSetId = localItemData.id;
@@ -205,7 +205,7 @@ public class DetailsPlay
         data.is_interaction = videoJsonData.is_interaction;
         data.scripts = videoJsonData.scripts;
         data.definition = SelectedDefinition;
-        data.targetSceneID = 1;
+        data.targetSceneID = (int)Scene.Start;
         // The viewing is recorded before the type check, so it is saved even when no scene is
         // loaded.
         BaseDevice.GetDevice().AddWatchHistory(detailData.vSetId, data.name, detailData.imgURL,
@@ -250,9 +250,9 @@ public class DetailsPlay
     private string GetVideoUrl(Definition definition)
     {
         // Only the three known definition strings map to a URL; any other yields an empty string.
-        string srt = Utils.GetDefinitionStr(definition);
+        string definitionStr = Utils.GetDefinitionStr(definition);
         string url = string.Empty;
-        switch (srt)
+        switch (definitionStr)
         {
             case "sd_url":
                 url = videoJsonData.sd_url.ToString();
