@@ -135,14 +135,14 @@ public class SubjectListPage : UIPage {
 		pageCount = (int)Math.Ceiling (subjectDetail.data.videosets.Length / (double)pageSize);
 		pageListSize = (int)Math.Ceiling(pageCount/10.0);
 		PageManage ();
-		int count = 8;
+		int count = pageSize;
 
 		// Items left from this page's start: with 17 videosets on page 3, 17 - 16 = 1 item is
 		// shown and slots 1 to 7 are cleared.
-		if ((subjectDetail.data.videosets.Length - (pageNumber - 1) * 8) > 8) {
-			count = 8;
+		if ((subjectDetail.data.videosets.Length - (pageNumber - 1) * pageSize) > pageSize) {
+			count = pageSize;
 		} else {
-			count = subjectDetail.data.videosets.Length - (pageNumber - 1) * 8;
+			count = subjectDetail.data.videosets.Length - (pageNumber - 1) * pageSize;
 			for (int i = 0; i < 8; i++) {
 				if (i >= count)
 				{
@@ -154,7 +154,7 @@ public class SubjectListPage : UIPage {
 			for (int i = 0; i < count; i++) {
 				// Offset into the full list is eight per earlier page, so page 3 starts at index
 				// 16.
-				channelItemList [i].InitItem (subjectDetail.data.videosets [i + 8 * (pageNumber - 1)]);
+				channelItemList [i].InitItem (subjectDetail.data.videosets [i + pageSize * (pageNumber - 1)]);
 			}
 		}
 	}
