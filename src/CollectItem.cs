@@ -134,7 +134,7 @@ public class CollectItem
         LogUtil.Log("+++++++++++++++++++++++++data.actors" + data.actors);
         // Marks the detail request as coming from a recommendation-style entry rather than a
         // catalogue set.
-        data.isRecommand = true;
+        data.isRecommend = true;
 
         UIManager.ShowPage<DetailsPage>(data);
         tra.localPosition = new Vector3(tra.localPosition.x, tra.localPosition.y, 0f);

@@ -147,7 +147,7 @@ public class DetailsPage : UIPage
       // Recommended entries carry only a set id, so the full details are fetched first and
       // RequestVideos follows from GetDetailsData. Other entries already hold the poster URL and
       // ids.
-      if (this.htdData.isRecommand)
+      if (this.htdData.isRecommend)
             {
           this.RequestDetails(this.htdData.videoId);
           LogUtil.Log(htdData.videoId);
@@ -330,7 +330,7 @@ public class DetailsPage : UIPage
 
         // For recommended entries GetDetailsData replaced vSetId and videoId with server values.
         // This puts back the ids saved in Refresh before the statistics are built.
-        if (htdData.isRecommand)
+        if (htdData.isRecommend)
         {
             htdData.vSetId = vsid;
             htdData.videoId = vid;

@@ -15,5 +15,5 @@ public class HomeToDetailsData
     public string time;
     public int number;
     public Galrinex.VrPlayer.Model.Tag[] tags;
-    public bool isRecommand;
+    public bool isRecommend;
 }

@@ -93,7 +93,7 @@ public class HotItem
         // Assumes the resource carries a media object; a null media throws here.
         data.info = ItemData.media.desc;
         data.tags = ItemData.media.tags;
-        data.isRecommand = true;
+        data.isRecommend = true;
         UIManager.ShowPage<DetailsPage>(data);
 
         tra.localPosition = new Vector3(tra.localPosition.x, tra.localPosition.y, 0f);
