@@ -14,7 +14,7 @@ public class SpecialPage : UIPage {
 
 	private Button btnPrePage;
 	private Button btnNextPage;
-	private Text txtPagName;
+	private Text txtPageName;
 	private int pageListNumber;
 	private int pageListSize;
 	private GameObject pageGroup;
@@ -88,8 +88,8 @@ public class SpecialPage : UIPage {
 
 		pageListNumber = 1;
 
-		txtPagName = transform.Find ("PanoramaPage/Title/Text").GetComponent<Text> ();
-		txtPagName.text = SpecialPage.titleName;
+		txtPageName = transform.Find ("PanoramaPage/Title/Text").GetComponent<Text> ();
+		txtPageName.text = SpecialPage.titleName;
 		transform.Find ("PanoramaPage/BtnBack").gameObject.SetActive(true);
 		transform.Find ("PanoramaPage/BtnBack").GetComponent<Button>().onClick.AddListener(OnClickBack);
 
@@ -103,7 +103,7 @@ public class SpecialPage : UIPage {
 
 	public override void Refresh()
 	{
-		txtPagName.text = SpecialPage.titleName;
+		txtPageName.text = SpecialPage.titleName;
 		PageNumber = 1;
 		pageListNumber = 1;
 		InputManager.OnEscapeClick += OnClickBack;

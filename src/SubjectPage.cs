@@ -349,7 +349,7 @@ public class SubjectPage : UIPage
         SceneController.LoadScene("Start");
     }
 
-    void DotweenStar(GameObject obj)
+    void DotweenStart(GameObject obj)
     {
         obj.SetActive(true);
     }
