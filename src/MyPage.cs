@@ -236,7 +236,7 @@ public class MyPage : UIPage
         nativeItemObj = transform.Find("NativePage").gameObject;
         cacheItemObj = transform.Find("CachePage").gameObject;
 
-        // collectItemObj is never assigned in the shown code, so this adds null to the list.
+        // collectItemObj is never assigned, so this adds null to the list.
         firstPanelObj.Add(collectItemObj);
 
         nativeTitleBtn = transform.Find("TitleBtns/NativeTitleBtn").GetComponent<Toggle>();
@@ -316,7 +316,7 @@ public class MyPage : UIPage
         }
 
         UIManager.ClosePage<MyPage>();
-        System.GC.Collect();
+        GC.Collect();
         SceneController.LoadScene("Start");
     }
 
@@ -379,12 +379,12 @@ public class MyPage : UIPage
 
         // Page count rounds up, so 17 files give 3 pages; group count rounds that up by ten, so 23
         // pages give 3 groups. These must be set before NativePageManage, which reads them.
-        nativePage = (int)Math.Ceiling(local.data.Length / 8.0);
+        nativePage = (int)Math.Ceiling(local.data.Length / (double)pageSizeNative);
         LogUtil.Log("++++++++++++++++++++++++++page" + nativePage);
         nativePageListSize = (int)Math.Ceiling(nativePage / 10.0);
         LogUtil.Log("++++++++++++++++++++++++++pageListSize" + nativePageListSize);
         NativePageManage();
-        int num = 0;
+        int itemCount = 0;
 
         // Items left from this page's start: 20 files on page 3 gives 20 - 16 = 4, so slots 4 to 7
         // are blanked and only 0 to 3 are filled. A full later page takes the else branch and
@@ -393,14 +393,14 @@ public class MyPage : UIPage
         {
             if (local.data != null)
 
-                num = local.data.Length - (pageNumberNative - 1) * pageSizeNative;
+                itemCount = local.data.Length - (pageNumberNative - 1) * pageSizeNative;
             else
             {
-                num = 0;
+                itemCount = 0;
             }
             for (int i = 0; i < pageSizeNative; i++)
             {
-                if (i >= num)
+                if (i >= itemCount)
                 {
                     nativeTxtTitle[i].text = string.Empty;
                     nativeItemList[i].GetComponent<EventTrigger>().enabled = false;
@@ -414,9 +414,9 @@ public class MyPage : UIPage
         }
         else if (local.data.Length - (pageNumberNative - 1) * pageSizeNative > pageSizeNative)
         {
-            num = pageSizeNative;
+            itemCount = pageSizeNative;
         }
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < itemCount; i++)
         {
             nativeItemList[i].GetComponent<EventTrigger>().enabled = true;
             nativeItemList[i].transform.FindChild("BtnPlay").gameObject.SetActive(false);
@@ -468,27 +468,27 @@ public class MyPage : UIPage
         }
         // Same rounding as the native tab: 9 downloads give 2 pages and 1 group. CachePageManage
         // below reads both values.
-        cachePage = (int)Math.Ceiling(cache.data.Length / 8.0);
+        cachePage = (int)Math.Ceiling(cache.data.Length / (double)pageSize);
         LogUtil.Log("++++++++++++++++++++++++++page" + cachePage);
         cachePageListSize = (int)Math.Ceiling(cachePage / 10.0);
         LogUtil.Log("++++++++++++++++++++++++++pageListSize" + cachePageListSize);
         CachePageManage();
-        int num = 0;
+        int itemCount = 0;
 
         // Remaining downloads from this page's start; with 10 downloads on page 2 that is 2, so
         // slots 2 to 7 are cleared and hidden.
-        if (cache.data == null || cache.data.Length - (pageNumber - 1) * pageSize <= 8)
+        if (cache.data == null || cache.data.Length - (pageNumber - 1) * pageSize <= pageSize)
         {
             if (cache.data != null)
 
-                num = cache.data.Length - (pageNumber - 1) * pageSize;
+                itemCount = cache.data.Length - (pageNumber - 1) * pageSize;
             else
             {
-                num = 0;
+                itemCount = 0;
             }
             for (int i = 0; i < pageSize; i++)
             {
-                if (i >= num)
+                if (i >= itemCount)
                 {
                     cacheItemList[i].GetComponent<EventTrigger>().enabled = false;
                     ImgCover[i].gameObject.SetActive(false);
@@ -506,13 +506,13 @@ public class MyPage : UIPage
                 return;
             }
         }
-        else if (cache.data.Length - (pageNumber - 1) * pageSize > 8)
+        else if (cache.data.Length - (pageNumber - 1) * pageSize > pageSize)
         {
-            num = pageSize;
+            itemCount = pageSize;
         }
         if (cache.data.Length > 0)
         {
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < itemCount; i++)
             {
                 cacheItemList[i].GetComponent<EventTrigger>().enabled = true;
                 btnPlay[i].gameObject.SetActive(false);
