@@ -166,27 +166,27 @@ public class Collectpage : UIPage
         LogUtil.Log("   ++++++++++++++++++++++++++pageNumberCollect" + pageNumber);
         // With eight items per page, 17 favourites give 3 pages. pageListSize is the number of
         // ten-button groups, which is 1 here.
-        page = (int)Math.Ceiling(localRecord.data.Length / 8.0);
+        page = (int)Math.Ceiling(localRecord.data.Length / (double)pageSize);
         LogUtil.Log("++++++++++++++++++++++++++page" + page);
         pageListSize = (int)Math.Ceiling(page / 10.0);
         LogUtil.Log("++++++++++++++++++++++++++pageListSize" + pageListSize);
         PageManage();
-        int item = 0;
+        int itemCount = 0;
         // More than eight items remaining means a full page. Otherwise only the remainder is
         // filled, for example 1 item on page 3 of 17, and the trailing slots are blanked and made
         // non-interactive.
-        if (localRecord.data.Length - (pageNumber - 1) * 8 > 8)
+        if (localRecord.data.Length - (pageNumber - 1) * pageSize > pageSize)
         {
-            item = 8;
+            itemCount = pageSize;
 
         }
         else
         {
-            item = localRecord.data.Length - (pageNumber - 1) * 8;
+            itemCount = localRecord.data.Length - (pageNumber - 1) * pageSize;
             for (int i = 0; i < pageSize; i++)
             {
                 LogUtil.Log("++++++++++++++++++++++++++1con" + i);
-                if (i >= item)
+                if (i >= itemCount)
                 {
                     txtName[i].text = null;
                     btnEntry[i].enabled = false;
@@ -197,7 +197,7 @@ public class Collectpage : UIPage
         }
 
 
-        for (int i = 0; i < item; i++)
+        for (int i = 0; i < itemCount; i++)
         {
             LogUtil.Log("++++++++++++++++++++++++++2con" + i);
 
@@ -205,7 +205,7 @@ public class Collectpage : UIPage
             channelItemList[i].ItemObj.GetComponent<EventTrigger>().enabled = true;
             btnEntry[i].onClick.RemoveAllListeners();
             // Maps slot i on page p to data index i + 8 * (p - 1). Slot 0 on page 3 reads item 16.
-            channelItemList[i].InitItem(localRecord.data[i + 8 * (pageNumber - 1)]);
+            channelItemList[i].InitItem(localRecord.data[i + pageSize * (pageNumber - 1)]);
 
 
         }
