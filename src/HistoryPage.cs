@@ -112,23 +112,23 @@ public class HistoryPage : UIPage
         pageListNumber = 1;
         InputManager.OnEscapeClick += OnClickBack;
 
-        RequestCollectRecommend();
+        RequestWatchHistory();
 
         //默认选中
         togglePageBtnList[0].isOn = !togglePageBtnList[0].isOn;
     }
 
-    private void RequestCollectRecommend()
+    private void RequestWatchHistory()
     {
         for (int i = 0; i < pageSize; i++)
         {
             channelItemList[i].Clear();
         }
-        string Collectdata = BaseDevice.GetDevice().GetWatchHistory();
+        string historyData = BaseDevice.GetDevice().GetWatchHistory();
         // With no history the grid stays cleared and the pager is not updated.
-        if (Collectdata.Length > 0)
+        if (historyData.Length > 0)
         {
-            GetHistoryData(Collectdata);
+            GetHistoryData(historyData);
         }
         
     }
@@ -139,14 +139,14 @@ public class HistoryPage : UIPage
         base.Hide();
     }
 
-    private void GetHistoryData(string Collectdata)
+    private void GetHistoryData(string historyData)
     {
-        LogUtil.Log("++++++++++++++++++++++++++Collectdata" + Collectdata);
-        LocalRecordData wacthHistoryData = JsonUtility.FromJson<LocalRecordData>(Collectdata);
+        LogUtil.Log("++++++++++++++++++++++++++Collectdata" + historyData);
+        LocalRecordData watchHistoryData = JsonUtility.FromJson<LocalRecordData>(historyData);
         LogUtil.Log("++++++++++++++++++++++++++pageNumberCollect" + pageNumber);
 
         //页数
-        page = (int)Math.Ceiling(wacthHistoryData.data.Length / (double)pageSize);
+        page = (int)Math.Ceiling(watchHistoryData.data.Length / (double)pageSize);
         LogUtil.Log("++++++++++++++++++++++++++page" + page);
 
         pageListSize = (int)Math.Ceiling(page / 10.0);
@@ -158,11 +158,11 @@ public class HistoryPage : UIPage
 
         // A full page shows 8 items; the last page shows the remainder, and the unused slots are
         // cleared and made non-interactive.
-        if ((wacthHistoryData.data.Length - (pageNumber - 1) * pageSize) > pageSize) {
-            channelCount = 8;
+        if ((watchHistoryData.data.Length - (pageNumber - 1) * pageSize) > pageSize) {
+            channelCount = pageSize;
         }
         else {
-            channelCount = wacthHistoryData.data.Length - (pageNumber - 1) * pageSize;
+            channelCount = watchHistoryData.data.Length - (pageNumber - 1) * pageSize;
             for (int i = 0; i < pageSize; i++) {
                 if (i >= channelCount) {
                     txtName[i].text = null;
@@ -176,7 +176,7 @@ public class HistoryPage : UIPage
             channelItemList[i].ItemObj.GetComponent<EventTrigger>().enabled = true;
             btnEntry[i].onClick.RemoveAllListeners();
             // Maps the slot to the global record index; for example, page 2, slot 0 is record 8.
-            channelItemList[i].InitItem(wacthHistoryData.data[i + pageSize * (pageNumber - 1)]);
+            channelItemList[i].InitItem(watchHistoryData.data[i + pageSize * (pageNumber - 1)]);
         }
     }
     private int page;
@@ -227,7 +227,7 @@ public class HistoryPage : UIPage
                 return;
             }
             pageNumber = i + (pageListNumber - 1) * 10;
-            RequestCollectRecommend();
+            RequestWatchHistory();
         }
     }
 
