@@ -192,7 +192,7 @@ public class CacheItem
         videoData.uhd_url = string.Empty;
         videoData.definition = Definition.HD;
         LogUtil.Log("++++++++++++++++selectedUrl" + videoData.selectedUrl);
-        videoData.targetSceneID = 1;
+        videoData.targetSceneID = (int)Scene.Start;
         videoData.type = ItemData.parameter1;
         videoData.isLocal = true;
         videoData.imgURL = ItemData.image;

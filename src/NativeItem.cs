@@ -136,7 +136,7 @@ public class NativeItem
             videoData.hd_url = ItemData.videoPath;
             videoData.uhd_url = string.Empty;
             LogUtil.Log("++++++++++++++++selectedUrl" + videoData.selectedUrl);
-            videoData.targetSceneID = 1;
+            videoData.targetSceneID = (int)Scene.Start;
             videoData.type = playMode;
             LogUtil.Log(playMode + "类型下标");
 
