@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;            //EventTrigger作用域
 
 public class CachePageRequest : MonoBehaviour
 {
-    private string url1;
+    private string messageUrl;
     /// <summary>
     /// Position i in url and title matches CacheItem i, so a matching url at index 8 or above would
     /// overrun the eight-slot lists.
@@ -17,7 +17,7 @@ public class CachePageRequest : MonoBehaviour
     public static int pageNumber = 1;
     private int weizhi;
     private string panduan;
-    private string pecent;
+    private string percent;
     private string speed;
 
     private List<GameObject> cacheItemList = new List<GameObject>();
@@ -37,8 +37,8 @@ public class CachePageRequest : MonoBehaviour
         for (int i = 0; i < 8; i++)
         {
 
-            GameObject temp = base.transform.Find("Page/GridGroup/CacheItem" + i).gameObject;
-            cacheItemList.Add(temp);
+            GameObject item = base.transform.Find("Page/GridGroup/CacheItem" + i).gameObject;
+            cacheItemList.Add(item);
         }
 
         // All per-item lists are filled in the same order, so one index addresses the same item in
@@ -46,20 +46,20 @@ public class CachePageRequest : MonoBehaviour
         for (int i = 0; i < 8; i++)
         {
             groupSystem.Add(cacheItemList[i].GetComponent<EventTrigger>());
-            ImgCover.Add((cacheItemList[i].transform.FindChild("BtnGroup/ImgCover")));
-            txtPercent.Add((cacheItemList[i].transform.FindChild("BtnGroup/TxtPercent")).gameObject.GetComponent<Text>());
-            txtSpeed.Add((cacheItemList[i].transform.FindChild("BtnGroup/TxtSpeed")).gameObject.GetComponent<Text>());
-            btnDownload.Add((cacheItemList[i].transform.FindChild("BtnGroup/BtnDownload")));
-            btnPause.Add((cacheItemList[i].transform.FindChild("BtnGroup/BtnPause")));
-            btnPlay.Add((cacheItemList[i].transform.FindChild("BtnGroup/BtnPlay")));
-            btnGroup.Add((cacheItemList[i].transform.FindChild("BtnGroup")).gameObject.GetComponent<RawImage>());
+            ImgCover.Add(cacheItemList[i].transform.FindChild("BtnGroup/ImgCover"));
+            txtPercent.Add(cacheItemList[i].transform.FindChild("BtnGroup/TxtPercent").gameObject.GetComponent<Text>());
+            txtSpeed.Add(cacheItemList[i].transform.FindChild("BtnGroup/TxtSpeed").gameObject.GetComponent<Text>());
+            btnDownload.Add(cacheItemList[i].transform.FindChild("BtnGroup/BtnDownload"));
+            btnPause.Add(cacheItemList[i].transform.FindChild("BtnGroup/BtnPause"));
+            btnPlay.Add(cacheItemList[i].transform.FindChild("BtnGroup/BtnPlay"));
+            btnGroup.Add(cacheItemList[i].transform.FindChild("BtnGroup").gameObject.GetComponent<RawImage>());
         }
 
 
     }
     private static Dictionary<string, int> hz; 
     /*** 这个原生过来的 代码决定当前地址url，为哪一个ui item赋值 */
-    public void NativeRequst(string SS)
+    public void NativeRequst(string message)
     {
 
         // Only acts once Awake has filled all eight slots; messages that arrive earlier are
@@ -69,31 +69,31 @@ public class CachePageRequest : MonoBehaviour
 
             // Expected message shape is url, state, percent and speed joined by H_U_3D (any letter
             // case). Fewer than four parts throws at the indexing below.
-            string[] sArray = Regex.Split(SS, "H_U_3D", RegexOptions.IgnoreCase);
+            string[] parts = Regex.Split(message, "H_U_3D", RegexOptions.IgnoreCase);
 
-            url1 = sArray[0];
-            panduan = sArray[1];
-            pecent = sArray[2];
-            speed = sArray[3];
+            messageUrl = parts[0];
+            panduan = parts[1];
+            percent = parts[2];
+            speed = parts[3];
             LogUtil.Log("++++++++++++++++++++url.Count" + url.Count);
             // No break here, so every slot whose url equals the message's url is updated. A url
             // found nowhere changes nothing.
             for (int i = 0; i < url.Count; i++)
             {
-                if (url[i] == url1)
+                if (url[i] == messageUrl)
                 {
                     LogUtil.Log("+++++++++++++++++++++++++url[i]" + url[i]);
                     weizhi = i;
                     LogUtil.Log("weizhi:" + weizhi);
-                    ShuaXin1(weizhi, panduan, pecent, speed);
-                    LogUtil.Log(sArray.Length);
+                    ShuaXin1(weizhi, panduan, percent, speed);
+                    LogUtil.Log(parts.Length);
                 }
             }
         }
 
     }
 
-    public void ShuaXin1(int weizhi, string panduan, string pecent, string speed)
+    public void ShuaXin1(int weizhi, string panduan, string percent, string speed)
     {
         // While AppConst.isPause is true, incoming states are discarded, so the item keeps its
         // last shown state.
@@ -113,7 +113,7 @@ public class CachePageRequest : MonoBehaviour
                     txtSpeed[weizhi].text = string.Empty;
                     LogUtil.Log("++++++++++++++++++++++++txtPercent" + txtPercent[weizhi].text);
                     btnPlay[weizhi].gameObject.SetActive(false);
-                    btnDownload[weizhi].gameObject.SetActive(false); ;
+                    btnDownload[weizhi].gameObject.SetActive(false);
                     btnPause[weizhi].gameObject.SetActive(false);
                 }
                 break;
@@ -121,11 +121,11 @@ public class CachePageRequest : MonoBehaviour
                 {
                     LogUtil.Log("+++++++++++++pan1");
                     ImgCover[weizhi].gameObject.SetActive(true);
-                    txtPercent[weizhi].text = pecent + "%";
+                    txtPercent[weizhi].text = percent + "%";
                     txtSpeed[weizhi].text = speed;
                     LogUtil.Log("++++++++++++++++++++++++txtPercent" + txtPercent[weizhi].text);
                     btnPlay[weizhi].gameObject.SetActive(false);
-                    btnDownload[weizhi].gameObject.SetActive(true); ;
+                    btnDownload[weizhi].gameObject.SetActive(true);
                     btnPause[weizhi].gameObject.SetActive(false);
                 }
                 break;
@@ -133,10 +133,10 @@ public class CachePageRequest : MonoBehaviour
                 {
                     LogUtil.Log("+++++++++++++++++++++++pan2");
                     ImgCover[weizhi].gameObject.SetActive(true);
-                    txtPercent[weizhi].text = pecent + "%";
+                    txtPercent[weizhi].text = percent + "%";
                     txtSpeed[weizhi].text = speed;
                     btnPlay[weizhi].gameObject.SetActive(false);
-                    btnDownload[weizhi].gameObject.SetActive(true); ;
+                    btnDownload[weizhi].gameObject.SetActive(true);
                     btnPause[weizhi].gameObject.SetActive(false);
                 }
                 break;
@@ -151,7 +151,7 @@ public class CachePageRequest : MonoBehaviour
                     txtPercent[weizhi].text = string.Empty;
                     txtSpeed[weizhi].text = string.Empty;
                     btnPlay[weizhi].gameObject.SetActive(true);
-                    btnDownload[weizhi].gameObject.SetActive(false); ;
+                    btnDownload[weizhi].gameObject.SetActive(false);
                     btnPause[weizhi].gameObject.SetActive(false);
                 }
                 break;
@@ -161,9 +161,9 @@ public class CachePageRequest : MonoBehaviour
                     ImgCover[weizhi].gameObject.SetActive(true);
                     // A paused item keeps its last percent, prefixed, and shows the pause word in
                     // place of a speed.
-                    txtPercent[weizhi].text = "已下载：" + pecent + "%";
+                    txtPercent[weizhi].text = "已下载：" + percent + "%";
                     txtSpeed[weizhi].text = "暂停";
-                    btnDownload[weizhi].gameObject.SetActive(false); ;
+                    btnDownload[weizhi].gameObject.SetActive(false);
                     btnPause[weizhi].gameObject.SetActive(true);
                     btnPlay[weizhi].gameObject.SetActive(false);
                 }
