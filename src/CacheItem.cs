@@ -119,7 +119,7 @@ public class CacheItem
     Button btnPlay;
 
     /// <summary>
-    /// The same view as CachePageRequest.ShuaXin1: 0 waiting, 1 and 2 downloading, 3 done,
+    /// The same view as CachePageRequest.SetState: 0 waiting, 1 and 2 downloading, 3 done,
     /// 4 paused; any other state leaves the slot as it is.
     /// </summary>
     private void SetState(string state, string percent, string speed)

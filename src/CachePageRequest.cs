@@ -15,8 +15,8 @@ public class CachePageRequest : MonoBehaviour
     public static List<string> url = new List<string>();
     public static List<string> title = new List<string>();
     public static int pageNumber = 1;
-    private int weizhi;
-    private string panduan;
+    private int slotIndex;
+    private string state;
     private string percent;
     private string speed;
 
@@ -72,7 +72,7 @@ public class CachePageRequest : MonoBehaviour
             string[] parts = Regex.Split(message, "H_U_3D", RegexOptions.IgnoreCase);
 
             messageUrl = parts[0];
-            panduan = parts[1];
+            state = parts[1];
             percent = parts[2];
             speed = parts[3];
             LogUtil.Log("++++++++++++++++++++url.Count" + url.Count);
@@ -83,9 +83,9 @@ public class CachePageRequest : MonoBehaviour
                 if (url[i] == messageUrl)
                 {
                     LogUtil.Log("+++++++++++++++++++++++++url[i]" + url[i]);
-                    weizhi = i;
-                    LogUtil.Log("weizhi:" + weizhi);
-                    ShuaXin1(weizhi, panduan, percent, speed);
+                    slotIndex = i;
+                    LogUtil.Log("weizhi:" + slotIndex);
+                    SetState(slotIndex, state, percent, speed);
                     LogUtil.Log(parts.Length);
                 }
             }
@@ -93,7 +93,7 @@ public class CachePageRequest : MonoBehaviour
 
     }
 
-    public void ShuaXin1(int weizhi, string panduan, string percent, string speed)
+    public void SetState(int slotIndex, string state, string percent, string speed)
     {
         // While AppConst.isPause is true, incoming states are discarded, so the item keeps its
         // last shown state.
@@ -102,42 +102,42 @@ public class CachePageRequest : MonoBehaviour
             return;
         }
         // States 1 and 2 render identically. Any state outside 0 to 4 leaves the item untouched.
-        switch (panduan)
+        switch (state)
         {
             case "0":
                 {
 
                     LogUtil.Log("+++++++++++++pan1");
-                    ImgCover[weizhi].gameObject.SetActive(true);
-                    txtPercent[weizhi].text = "等待下载...";
-                    txtSpeed[weizhi].text = string.Empty;
-                    LogUtil.Log("++++++++++++++++++++++++txtPercent" + txtPercent[weizhi].text);
-                    btnPlay[weizhi].gameObject.SetActive(false);
-                    btnDownload[weizhi].gameObject.SetActive(false);
-                    btnPause[weizhi].gameObject.SetActive(false);
+                    ImgCover[slotIndex].gameObject.SetActive(true);
+                    txtPercent[slotIndex].text = "等待下载...";
+                    txtSpeed[slotIndex].text = string.Empty;
+                    LogUtil.Log("++++++++++++++++++++++++txtPercent" + txtPercent[slotIndex].text);
+                    btnPlay[slotIndex].gameObject.SetActive(false);
+                    btnDownload[slotIndex].gameObject.SetActive(false);
+                    btnPause[slotIndex].gameObject.SetActive(false);
                 }
                 break;
             case "1":
                 {
                     LogUtil.Log("+++++++++++++pan1");
-                    ImgCover[weizhi].gameObject.SetActive(true);
-                    txtPercent[weizhi].text = percent + "%";
-                    txtSpeed[weizhi].text = speed;
-                    LogUtil.Log("++++++++++++++++++++++++txtPercent" + txtPercent[weizhi].text);
-                    btnPlay[weizhi].gameObject.SetActive(false);
-                    btnDownload[weizhi].gameObject.SetActive(true);
-                    btnPause[weizhi].gameObject.SetActive(false);
+                    ImgCover[slotIndex].gameObject.SetActive(true);
+                    txtPercent[slotIndex].text = percent + "%";
+                    txtSpeed[slotIndex].text = speed;
+                    LogUtil.Log("++++++++++++++++++++++++txtPercent" + txtPercent[slotIndex].text);
+                    btnPlay[slotIndex].gameObject.SetActive(false);
+                    btnDownload[slotIndex].gameObject.SetActive(true);
+                    btnPause[slotIndex].gameObject.SetActive(false);
                 }
                 break;
             case "2":
                 {
                     LogUtil.Log("+++++++++++++++++++++++pan2");
-                    ImgCover[weizhi].gameObject.SetActive(true);
-                    txtPercent[weizhi].text = percent + "%";
-                    txtSpeed[weizhi].text = speed;
-                    btnPlay[weizhi].gameObject.SetActive(false);
-                    btnDownload[weizhi].gameObject.SetActive(true);
-                    btnPause[weizhi].gameObject.SetActive(false);
+                    ImgCover[slotIndex].gameObject.SetActive(true);
+                    txtPercent[slotIndex].text = percent + "%";
+                    txtSpeed[slotIndex].text = speed;
+                    btnPlay[slotIndex].gameObject.SetActive(false);
+                    btnDownload[slotIndex].gameObject.SetActive(true);
+                    btnPause[slotIndex].gameObject.SetActive(false);
                 }
                 break;
             case "3":
@@ -145,27 +145,27 @@ public class CachePageRequest : MonoBehaviour
                     LogUtil.Log("下载完成!");
                     // Only the finished state turns on the item's EventTrigger and the play Button
                     // component.
-                    groupSystem[weizhi].enabled = true;
-                    btnPlay[weizhi].GetComponent<Button>().enabled = true;
-                    ImgCover[weizhi].gameObject.SetActive(false);
-                    txtPercent[weizhi].text = string.Empty;
-                    txtSpeed[weizhi].text = string.Empty;
-                    btnPlay[weizhi].gameObject.SetActive(true);
-                    btnDownload[weizhi].gameObject.SetActive(false);
-                    btnPause[weizhi].gameObject.SetActive(false);
+                    groupSystem[slotIndex].enabled = true;
+                    btnPlay[slotIndex].GetComponent<Button>().enabled = true;
+                    ImgCover[slotIndex].gameObject.SetActive(false);
+                    txtPercent[slotIndex].text = string.Empty;
+                    txtSpeed[slotIndex].text = string.Empty;
+                    btnPlay[slotIndex].gameObject.SetActive(true);
+                    btnDownload[slotIndex].gameObject.SetActive(false);
+                    btnPause[slotIndex].gameObject.SetActive(false);
                 }
                 break;
             case "4":
                 {
                     LogUtil.Log("暂停下载!");
-                    ImgCover[weizhi].gameObject.SetActive(true);
+                    ImgCover[slotIndex].gameObject.SetActive(true);
                     // A paused item keeps its last percent, prefixed, and shows the pause word in
                     // place of a speed.
-                    txtPercent[weizhi].text = "已下载：" + percent + "%";
-                    txtSpeed[weizhi].text = "暂停";
-                    btnDownload[weizhi].gameObject.SetActive(false);
-                    btnPause[weizhi].gameObject.SetActive(true);
-                    btnPlay[weizhi].gameObject.SetActive(false);
+                    txtPercent[slotIndex].text = "已下载：" + percent + "%";
+                    txtSpeed[slotIndex].text = "暂停";
+                    btnDownload[slotIndex].gameObject.SetActive(false);
+                    btnPause[slotIndex].gameObject.SetActive(true);
+                    btnPlay[slotIndex].gameObject.SetActive(false);
                 }
                 break;
 
