@@ -19,14 +19,14 @@ public class FollowMediator : PureMVC.Patterns.Mediator
 
     private void OnRecenterClick() 
     {
-        var _vrModule = BaseVRModule.SetupVRModule();
-        _vrModule.Recenter();
+        var vrModule = BaseVRModule.SetupVRModule();
+        vrModule.Recenter();
         // Only the key's presence is checked; any stored value suppresses the guide.
         if(!UnityEngine.PlayerPrefs.HasKey("HasGuide"))
         {
             // A GuideMediator must already be registered under this name.
-            var grule = Facade.RetrieveMediator("GuideMediator") as GuideMediator;
-            grule.StartGuide();
+            var guideMediator = Facade.RetrieveMediator("GuideMediator") as GuideMediator;
+            guideMediator.StartGuide();
         }
     }
 }

@@ -10,7 +10,7 @@ public class GuideMediator : PureMVC.Patterns.Mediator, PureMVC.Interfaces.IMedi
         view.CompleteGuide += OnGuideComplete;
     }
 
-    private GuideView FollowView
+    private GuideView GuideView
     {
         get { return viewComponent as GuideView; }
     }
@@ -26,6 +26,6 @@ public class GuideMediator : PureMVC.Patterns.Mediator, PureMVC.Interfaces.IMedi
     {
         // This only moves the guide from step 1 to step 2. The guide's own buttons drive the later
         // steps.
-        FollowView.Step1();
+        GuideView.Step1();
     }
 }
