@@ -6,10 +6,6 @@ using UnityEngine;
 /// </summary>
 public class CollectionView : MonoBehaviour
 {
-    public CollectionView()
-    {
-    }
-    
     // Use this for initialization
     private void Start () {
 	}

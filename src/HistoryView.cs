@@ -6,10 +6,6 @@ using UnityEngine;
 /// </summary>
 public class HistoryView : MonoBehaviour
 {
-    public HistoryView()
-    {
-    }
-
     // Use this for initialization
     private void Start () {
 	}
