@@ -34,7 +34,7 @@ public class Collectpage : UIPage
     private string caId;
     private Button btnPrePage;
     private Button btnNextPage;
-    private Text txtPagName;
+    private Text txtPageName;
     private int pageListNumber = 0;
     private int pageListSize = 0;
     private GameObject pageGroup;
@@ -91,8 +91,8 @@ public class Collectpage : UIPage
         }
         transform.Find("PanoramaPage/ToggleGroup").gameObject.SetActive(false);
         transform.Find("PanoramaPage/Title").gameObject.SetActive(true);
-        txtPagName = transform.Find("PanoramaPage/Title/Text").GetComponent<Text>();
-        txtPagName.text = "我 的 收 藏";
+        txtPageName = transform.Find("PanoramaPage/Title/Text").GetComponent<Text>();
+        txtPageName.text = "我 的 收 藏";
 
         for (int i = 0; i < 10; i++)//添加每页页码
         {

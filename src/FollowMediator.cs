@@ -25,7 +25,7 @@ public class FollowMediator : PureMVC.Patterns.Mediator
         if(!UnityEngine.PlayerPrefs.HasKey("HasGuide"))
         {
             // A GuideMediator must already be registered under this name.
-            var guideMediator = Facade.RetrieveMediator("GuideMediator") as GuideMediator;
+            var guideMediator = Facade.RetrieveMediator(GuideMediator.NAME) as GuideMediator;
             guideMediator.StartGuide();
         }
     }

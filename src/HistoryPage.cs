@@ -25,7 +25,7 @@ public class HistoryPage : UIPage
     private Button btnNextPage;
 
     public static string titleName;
-    private Text txtPagName; //专辑名称
+    private Text txtPageName; //专辑名称
 
     private int pageListNumber;
     private int pageListSize;
@@ -76,8 +76,8 @@ public class HistoryPage : UIPage
         transform.Find("PanoramaPage/ToggleGroup").gameObject.SetActive(false); //频道类别
         transform.Find("PanoramaPage/Title").gameObject.SetActive(true);
 
-        txtPagName = transform.Find("PanoramaPage/Title/Text").GetComponent<Text>();
-        txtPagName.text = "观 看 历 史"; //设置title名字
+        txtPageName = transform.Find("PanoramaPage/Title/Text").GetComponent<Text>();
+        txtPageName.text = "观 看 历 史"; //设置title名字
 
         for (int i = 0; i < 10; i++)
         {
