@@ -19,18 +19,12 @@ public class BasePlayerUIPage : UIPage
         // through the SceneController instance. Any other value loads Start directly.
         if (AppConst.selectedVideoData == null || AppConst.selectedVideoData.targetSceneID == (int)Scene.Start)
         {
-            LogUtil.Log(new object[]
-            {
-                "退出到- MainUI"
-            });
+            LogUtil.Log("退出到- MainUI");
             Singleton<SceneController>.Instance.LoadSceneFadeInOut("MainUI");
         }
         else
         {
-            LogUtil.Log(new object[]
-            {
-                "退出到- Start"
-            });
+            LogUtil.Log("退出到- Start");
             SceneController.LoadScene("Start");
         }
     }
